@@ -9,6 +9,8 @@ using Microsoft.Win32;
 
 namespace BaseDeDatos
 {
+    using JaltaRia = BrileTro.JaltaRia;
+
     /// <summary>
     /// Static data layer over one shared SQLite connection. IniciarBaseDatos must run before any
     /// other method, and every query here runs on m_dbConnection.

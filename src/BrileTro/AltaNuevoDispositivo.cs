@@ -79,8 +79,8 @@ namespace BrileTro
             {
                 iniciarConfiguracionManager();
             }
-            label1.ForeColor = Colores.colorGrisTexto;
-            label2.ForeColor = Colores.colorGrisTextoResaltado;
+            label1.ForeColor = Colors.colorGrisTexto;
+            label2.ForeColor = Colors.colorGrisTextoResaltado;
         }
 
         //Metodo que se ejecuta cuando se carga la ventana
@@ -107,8 +107,8 @@ namespace BrileTro
             buttonRectangle2.Visible = false;
             buttonConfiguracion.Visible = false;
 
-            label1.ForeColor = Colores.colorGrisTextoResaltado;
-            label2.ForeColor = Colores.colorGrisTexto;
+            label1.ForeColor = Colors.colorGrisTextoResaltado;
+            label2.ForeColor = Colors.colorGrisTexto;
 
 
             label1.Text = "1. " + Language.rm.GetString("ElegirEquipos");

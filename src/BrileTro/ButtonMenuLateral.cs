@@ -32,7 +32,7 @@ namespace BrileTro
 
             Paint += CustomButton_Paint;
 
-            BackColor = Colores.colorGrisMenuLateral;
+            BackColor = Colors.colorGrisMenuLateral;
             Size = new Size(235, 50);
             Font = new Font("Source Sans Pro", 12);
             // nombre has not been assigned yet at this point, so the visible label comes from
@@ -85,7 +85,7 @@ namespace BrileTro
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            this.BackColor = Colores.colorGrisMenuLateralSelected;
+            this.BackColor = Colors.colorGrisMenuLateralSelected;
             // Pressing marks the item active, and only changeState clears it again.
             active = true;
         }

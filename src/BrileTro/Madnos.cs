@@ -1,8 +1,4 @@
-using Norrivan;
 using JaltaRia;
-using JaltaRia.Modelos;
-using JaltaRia.Modelos.Smart1;
-using JaltaRia.Modelos.Xbox16rfid;
 
 namespace BrileTro
 {

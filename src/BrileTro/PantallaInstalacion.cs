@@ -608,12 +608,12 @@ namespace BrileTro
             //cambiar el boton seleccionado en el panel izquierdo a un color
             for (int i = 0; i < flowLayoutAccesos.Controls.Count; i++)
             {
-                ((ButtonMenuLateral)this.flowLayoutAccesos.Controls[i]).BackColor = Colores.colorGrisMenuLateral;
+                ((ButtonMenuLateral)this.flowLayoutAccesos.Controls[i]).BackColor = Colors.colorGrisMenuLateral;
                 ((ButtonMenuLateral)this.flowLayoutAccesos.Controls[i]).changeState(false);
             }
             ButtonMenuLateral labelPulsado = (ButtonMenuLateral)pulsado;
             labelPulsado.changeState(true);
-            labelPulsado.BackColor = Colores.colorGrisMenuLateralSelected;
+            labelPulsado.BackColor = Colors.colorGrisMenuLateralSelected;
             //colocar los datos en el panel central
             this.labelNombreAcceso.Text = listaAccesos[label].Nombre;
 

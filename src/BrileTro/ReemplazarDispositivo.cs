@@ -686,7 +686,7 @@ namespace BrileTro
                             }
                             else
                             {
-                                DialogoPersonalizado2botones d = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramacionReceptor"));
+                                DialogoPersonalizado2botones d = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramandoReceptor"));
                                 d.ShowDialog();
                                 if (d.DialogResult == DialogResult.Retry)
                                 {
@@ -702,7 +702,7 @@ namespace BrileTro
                         }
                         else
                         {
-                            DialogoPersonalizado2botones d = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramacionReceptor"));
+                            DialogoPersonalizado2botones d = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramandoReceptor"));
                             d.ShowDialog();
                             if (d.DialogResult == DialogResult.Retry)
                             {

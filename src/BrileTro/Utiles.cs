@@ -1,4 +1,5 @@
 using System;
+using JaltaRia;
 
 namespace BrileTro
 {

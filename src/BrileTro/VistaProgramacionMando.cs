@@ -97,7 +97,7 @@ namespace BrileTro
         /// </summary>
         public void EsperarManager()
         {
-            label1.Text = Language.rm.GetString("EsperandoJaltaRia");
+            label1.Text = Language.rm.GetString("EsperandoManager");
             BackgroundWorker bw = new BackgroundWorker();
             bw.DoWork += new DoWorkEventHandler(BuscarManager);
             bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(ManagerEncontrado);
@@ -123,8 +123,8 @@ namespace BrileTro
                 if (SerialPort.DetectarExistePortoManagerNorrivan() >= 1)
                 {
                     string comPortoManager = SerialPort.DetectarPortoManagerNorrivan();
-                    JaltaRia.SerialPortComm.ConfigurePort(SerialPort.serialPortManager, comPortoManager);
-                    if (JaltaRia.ManagerFunctions.LeerModelo(SerialPort.serialPortManager).Substring(8, 2) == MULTI)
+                    global::JaltaRia.SerialPortComm.ConfigurePort(SerialPort.serialPortManager, comPortoManager);
+                    if (global::JaltaRia.ManagerFunctions.LeerModelo(SerialPort.serialPortManager).Substring(8, 2) == MULTI)
                     {
                         result = true;
                         return result;
@@ -184,7 +184,7 @@ namespace BrileTro
         private bool ComprobarMandoConectadoTimer()
         {
             bool result;
-            string receber = JaltaRia.ManagerFunctions.ComprobarMULTI(SerialPort.serialPortManager);
+            string receber = global::JaltaRia.ManagerFunctions.ComprobarMULTI(SerialPort.serialPortManager);
             if (receber == "MULTI" || receber == "SIMPLY" || receber == "NO MANAGER")
             {
                 mandoConectado = receber;
@@ -227,9 +227,9 @@ namespace BrileTro
                 {
                     case "MULTI":
                         Thread.Sleep(50);
-                        int tipoMando = JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
+                        int tipoMando = global::JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
                         Thread.Sleep(50);
-                        numeroSerieMando = JaltaRia.ManagerFunctions.GetNumeroSerieMULTI(SerialPort.serialPortManager);
+                        numeroSerieMando = global::JaltaRia.ManagerFunctions.GetNumeroSerieMULTI(SerialPort.serialPortManager);
 
                         // Convert.ToInt32 with base 16 reads 8 hex digits as a 32-bit two's
                         // complement value, so serials above 7FFFFFFF compare as negative numbers;
@@ -244,14 +244,14 @@ namespace BrileTro
                             foreach (Acceso acceso in borrar)
                             {
                                 Posicion posicion = SQLClass.getPosicionLlaveAcceso(llave.IdContenedor, acceso.IdAcceso);
-                                if (JaltaRia.ManagerFunctions.borrarPosicionMulti(SerialPort.serialPortManager, posicion.EspacioOcupado))
+                                if (global::JaltaRia.ManagerFunctions.borrarPosicionMulti(SerialPort.serialPortManager, posicion.EspacioOcupado))
                                 {
                                     SQLClass.reservarPosicion(posicion.IdPosicion, -1);
                                 }
                             }
                             // A true state means the button gets its combo box disabled, so the
                             // count below is of buttons left selectable.
-                            estados = JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
+                            estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
                             posOcupadas = 0;
                             for (int i = 0; i < estados.Length; i++)
                             {
@@ -316,7 +316,7 @@ namespace BrileTro
 
                     case "SIMPLY":
                         Thread.Sleep(30);
-                        string[] data = JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
+                        string[] data = global::JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
                         if(int.Parse(data[6]) == 0x03) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
                         {
                             numeroSerieMando = data[0];
@@ -327,12 +327,12 @@ namespace BrileTro
                                 foreach (Acceso acceso in borrar)
                                 {
                                     Posicion posicion = SQLClass.getPosicionLlaveAcceso(llave.IdContenedor, acceso.IdAcceso);
-                                    if (JaltaRia.ManagerFunctions.borrarPosicionSimply(SerialPort.serialPortManager, posicion.EspacioOcupado))
+                                    if (global::JaltaRia.ManagerFunctions.borrarPosicionSimply(SerialPort.serialPortManager, posicion.EspacioOcupado))
                                     {
                                         SQLClass.reservarPosicion(posicion.IdPosicion, -1);
                                     }
                                 }
-                                estados = JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
+                                estados = global::JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
                                 posOcupadas = 0;
                                 for (int i = 0; i < estados.Length; i++)
                                 {
@@ -382,9 +382,9 @@ namespace BrileTro
                 {
                     case "MULTI":                        
                         Thread.Sleep(50);
-                        int tipoMando = JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
+                        int tipoMando = global::JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
                         Thread.Sleep(50);
-                        numeroSerieMando = JaltaRia.ManagerFunctions.GetNumeroSerieMULTI(SerialPort.serialPortManager);
+                        numeroSerieMando = global::JaltaRia.ManagerFunctions.GetNumeroSerieMULTI(SerialPort.serialPortManager);
 
                         /*MANEJO DEL RESET DETECTADO*/
                         if (Convert.ToInt32(llave.IdentificadorNorrivan) == Convert.ToInt32(numeroSerieMando, 16))
@@ -435,7 +435,7 @@ namespace BrileTro
                             // A different remote is offered every access of the key, not only the
                             // new ones.
                             programar = SQLClass.getAccesosLlaves(llave.IdContenedor);
-                            bool[] estados = JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
+                            bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
                             int posOcupadas = 0;
                             for (int i = 0; i < estados.Length; i++)
                             {
@@ -482,7 +482,7 @@ namespace BrileTro
                             }
                             else
                             {
-                                DialogoPersonalizado dialogo = new DialogoPersonalizado(0, Language.rm.GetString("MandoProgramacionCorrecta"));
+                                DialogoPersonalizado dialogo = new DialogoPersonalizado(0, Language.rm.GetString("MandoProgramadoCorrectamente"));
                                 dialogo.ShowDialog();
                                 this.Dispose();
                             }
@@ -492,7 +492,7 @@ namespace BrileTro
 
                     case "SIMPLY":
                         Thread.Sleep(30);
-                        string[] data = JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
+                        string[] data = global::JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
                         if (int.Parse(data[6]) == 0x03) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
                         {
                             numeroSerieMando = data[0];
@@ -559,7 +559,7 @@ namespace BrileTro
 
                                 if (resultFirmware)
                                 {
-                                    bool[] estados = JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
+                                    bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
                                     int posOcupadas = 0;
                                     for (int i = 0; i < estados.Length; i++)
                                     {
@@ -651,8 +651,8 @@ namespace BrileTro
                 {
                     case "MULTI":
                         Thread.Sleep(50);
-                        int tipoMando = JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
-                        bool[] estados = JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
+                        int tipoMando = global::JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
+                        bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
                         int posOcupadas = 0;
                         for (int i = 0; i < estados.Length; i++)
                         {
@@ -666,7 +666,7 @@ namespace BrileTro
                         {
                             DeshabilitarComboboxMULTI(estados);
                             Thread.Sleep(50);
-                            numeroSerieMando = JaltaRia.ManagerFunctions.GetNumeroSerieMULTI(SerialPort.serialPortManager);
+                            numeroSerieMando = global::JaltaRia.ManagerFunctions.GetNumeroSerieMULTI(SerialPort.serialPortManager);
                             if (numeroSerieMando != "00000000" && numeroSerieMando != "FFFFFFFF")
                             {
                                 /*MANEJO: PROGRAMAR NUEVO KIT*/
@@ -701,7 +701,7 @@ namespace BrileTro
                             }
                             else
                             {
-                                DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MAndoNoNumeroSerie"));
+                                DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoNumeroSerie"));
                                 dialogo.ShowDialog();
                                 this.Dispose();
                             }
@@ -716,7 +716,7 @@ namespace BrileTro
 
                     case "SIMPLY":
                         Thread.Sleep(30);
-                        string[] data = JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
+                        string[] data = global::JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
                         if (int.Parse(data[6]) == 0x03) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
                         {
                             bool resultFirmware = false;
@@ -759,7 +759,7 @@ namespace BrileTro
                                     if (SQLClass.getIdLlaveIdNorrivan(Convert.ToInt32(numeroSerieMando, 16), idInstalacion) == -1)
                                     {
                                         //MANEJO: KIT FIRMWARE CORRECTO
-                                        bool[] estado = JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
+                                        bool[] estado = global::JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
                                         int posOcupadas1 = 0;
                                         for (int i = 0; i < estado.Length; i++)
                                         {
@@ -772,7 +772,7 @@ namespace BrileTro
                                         if (accesos.Count <= posOcupadas1)
                                         {
                                             DeshabilitarComboboxSIMPLY(estado);
-                                            labelTitulo.Text = Language.rm.GetString("EligirAccesoBoton");
+                                            labelTitulo.Text = Language.rm.GetString("ElegirAccesoBoton");
                                             panelPrincipal.Visible = false;
                                             panelMulti3b.Visible = true;
                                         }
@@ -1035,10 +1035,10 @@ namespace BrileTro
                     string claveMaestra = (SQLClass.getUserKeyPosicionManager(posicion.IdPosicion)).ToString("X16");
                     // mandoConectado is read again for every button, and its last value is what
                     // actualizarLlavesProgramada receives.
-                    mandoConectado = JaltaRia.ManagerFunctions.ComprobarMULTI(SerialPort.serialPortManager);
-                    string instalador = JaltaRia.ManagerFunctions.obtenerInstalador(SerialPort.serialPortManager);
+                    mandoConectado = global::JaltaRia.ManagerFunctions.ComprobarMULTI(SerialPort.serialPortManager);
+                    string instalador = global::JaltaRia.ManagerFunctions.obtenerInstalador(SerialPort.serialPortManager);
                     Thread.Sleep(250);
-                    data = JaltaRia.ManagerFunctions.EnviarProgramacion(GenerarComando(serieNumber, reposicion, canalFijo, numeroBoton, claveMaestra, instalador, "0000"), SerialPort.serialPortManager);
+                    data = global::JaltaRia.ManagerFunctions.EnviarProgramacion(GenerarComando(serieNumber, reposicion, canalFijo, numeroBoton, claveMaestra, instalador, "0000"), SerialPort.serialPortManager);
 
                     Thread.Sleep(500);
                     if (data != "00")
@@ -1376,7 +1376,7 @@ namespace BrileTro
             codeNumber += "55";
 
             //NUMERO SERIE
-            string numSerieEncriptado = JaltaRia.ReceiverFunctions.reordenarDato(numeroSerie) + "0" + repo;
+            string numSerieEncriptado = global::JaltaRia.ReceiverFunctions.reordenarDato(numeroSerie) + "0" + repo;
 
             // Turns the 16-digit master key into bytes, last pair first. For example,
             // 0123456789ABCDEF gives EF CD AB 89 67 45 23 01. A key longer than 16 digits
@@ -1389,7 +1389,7 @@ namespace BrileTro
 
             // NormalKeyGen parses the first 8 hex digits of numSerieEncriptado, so a shorter
             // string throws in Substring.
-            string IDClave = JaltaRia.ReceiverFunctions.reordenarDato(NormalKeyGen(numSerieEncriptado,b16Key));
+            string IDClave = global::JaltaRia.ReceiverFunctions.reordenarDato(NormalKeyGen(numSerieEncriptado,b16Key));
 
             string userKEY3 = "0000000000000000";
             byte[] b16Key2 = new byte[8];
@@ -1399,7 +1399,7 @@ namespace BrileTro
             }
 
             //ClaveFija
-            string claveFija = JaltaRia.ReceiverFunctions.reordenarDato(NormalKeyGen(numSerieEncriptado, b16Key2));
+            string claveFija = global::JaltaRia.ReceiverFunctions.reordenarDato(NormalKeyGen(numSerieEncriptado, b16Key2));
             string claveData1 = "0" + numSerieEncriptado.Substring(0, 1) + "00";
             
             string dataAGenerar = "000000";
@@ -1412,8 +1412,8 @@ namespace BrileTro
             string dataRelleno4 = "00";
             string dataRelleno5 = "09";
 
-            instalador = JaltaRia.ReceiverFunctions.reordenarDato(instalador);
-            instalacion = JaltaRia.ReceiverFunctions.reordenarDato(instalacion);
+            instalador = global::JaltaRia.ReceiverFunctions.reordenarDato(instalador);
+            instalacion = global::JaltaRia.ReceiverFunctions.reordenarDato(instalacion);
 
             codeNumber += IDClave + claveFija + numSerieEncriptado + instalador + instalacion
              + dataAGenerar + dataCanalFijo + dataAsignarBoton + dataBoton

@@ -55,5 +55,30 @@ namespace JaltaRia
         public const Byte NORRIVAN_MICRO_KARD_MODEL_1000_S = 0x06;
         public const Byte NORRIVAN_MICRO_KARD_MODEL_2000_S = 0x07;
         public const Byte NORRIVAN_MICRO_KARD_MODEL_4000_S = 0x08;
+
+        /// <summary>
+        /// Product ids as Utiles compares them.
+        /// </summary>
+        public enum IDENTIFICADOR
+        {
+            MODELO_RXPLUG = NORRIVAN_RXPLUG_PRODUCT_ID,
+            MODELO_SMART = NORRIVAN_SMART2_PRODUCT_ID,
+            MODELO_RFID_READER = NORRIVAN_RFID_READER_PRODUCT_ID,
+            PRODUCTO_KARD = NORRIVAN_RX_RFID_PRODUCT_ID,
+            PRODUCTO_UKARD = NORRIVAN_MICRO_KARD_PRODUCT_ID
+        }
+    }
+
+    /// <summary>
+    /// What a Kard reader answers to the model request: product 0x20, model 0x00.
+    /// </summary>
+    public enum ESTADO : byte
+    {
+        LEC_CONFIGURACION = Constantes.NORRIVAN_RFID_READER_PRODUCT_ID
+    }
+
+    public enum CONFIGURATION_RESULT : byte
+    {
+        LECTOR_CORRECTO = Constantes.NORRIVAN_RFID_READER_MODEL_0
     }
 }

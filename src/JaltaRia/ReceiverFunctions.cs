@@ -95,7 +95,7 @@ namespace JaltaRia
         /// </summary>
         /// <param name="serialPort1"></param>
         /// <returns></returns>
-        public static List<string> ReadConfiguration(SerialPort serialPort1)
+        public static List<string> ReadConfiguration(System.IO.Ports.SerialPort serialPort1)
         {
 
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -139,7 +139,7 @@ namespace JaltaRia
         /// </summary>
         /// <param name="serialPort1"></param>
         /// <returns></returns>
-        public static List<string> ReadModel(SerialPort serialPort1)
+        public static List<string> ReadModel(System.IO.Ports.SerialPort serialPort1)
         {
 
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -167,7 +167,7 @@ namespace JaltaRia
         /// </summary>
         /// <param name="serialPort1"></param>
         /// <returns></returns>
-        public static List<string> ReadModelReader(SerialPort serialPort1)
+        public static List<string> ReadModelReader(System.IO.Ports.SerialPort serialPort1)
         {
 
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -189,7 +189,7 @@ namespace JaltaRia
         }
 
         // Función que devolve o serial
-        public static string ReadSerial(SerialPort serialPort1)
+        public static string ReadSerial(System.IO.Ports.SerialPort serialPort1)
         {
 
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -213,7 +213,7 @@ namespace JaltaRia
             return reordenarDato(respuesta);
         }
 
-        public static string ReadSerialReader(SerialPort serialPort1)
+        public static string ReadSerialReader(System.IO.Ports.SerialPort serialPort1)
         {
 
             string comando = xerarComando('R', COMANDO_READ_SERIAL_READER, "");
@@ -235,7 +235,7 @@ namespace JaltaRia
             return reordenarDato(respuesta);
         }
 
-        public static string WriteSerial(string serial, SerialPort serialPort1)
+        public static string WriteSerial(string serial, System.IO.Ports.SerialPort serialPort1)
         {
             // The serial is sent as given, while ReadSerial reverses what it reads. The caller
             // supplies wire byte order.
@@ -253,7 +253,7 @@ namespace JaltaRia
             return "";
         }
 
-        public static string WriteUserKey(string user_key, SerialPort serialPort1)
+        public static string WriteUserKey(string user_key, System.IO.Ports.SerialPort serialPort1)
         {
 
             // Only the user key is reversed before framing; the master and reader keys are sent as
@@ -272,7 +272,7 @@ namespace JaltaRia
             return "";
         }
 
-        public static string WriteMasterKey(string master_key, SerialPort serialPort1)
+        public static string WriteMasterKey(string master_key, System.IO.Ports.SerialPort serialPort1)
         {
 
             string aux = xerarComando('R', COMANDO_WRITE_MASTER_KEY, master_key);
@@ -289,7 +289,7 @@ namespace JaltaRia
             return "";
         }
 
-        public static string Autenticar(string clave, SerialPort serialPort1)
+        public static string Autenticar(string clave, System.IO.Ports.SerialPort serialPort1)
         {
             //esta comprobado o 31-08-2015
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -358,7 +358,7 @@ namespace JaltaRia
             return cadea; 
         }
 
-        public static string WriteConfig(string canalApertura, string modoFuncionamento, string temporizacionDefecto, string bloqueoAlta, string canal1, string canal2, string canal3, string canal4, string instalador, string modoTempo, SerialPort serialPort1)
+        public static string WriteConfig(string canalApertura, string modoFuncionamento, string temporizacionDefecto, string bloqueoAlta, string canal1, string canal2, string canal3, string canal4, string instalador, string modoTempo, System.IO.Ports.SerialPort serialPort1)
         {
             string numUsuarios = RESPUESTA_CORRECTA;
             // The fields are concatenated as given, with no padding or check, then "00" as the
@@ -383,7 +383,7 @@ namespace JaltaRia
         /// This method and WritePosition neither open nor close the port. The caller must have it
         /// open, so many positions can be read in one session.
         /// </summary>
-        public static List<string> ReadPosition(int pos, SerialPort serialPort1)
+        public static List<string> ReadPosition(int pos, System.IO.Ports.SerialPort serialPort1)
         {
             
             // The position is sent as two bytes, low first: 300 is "012C", sent as "2C01". Values
@@ -413,7 +413,7 @@ namespace JaltaRia
             return datos;
         }
 
-        public static string WritePosition(int pos, string serial, int repo, int sync, string canal, string modo, string relay, string tempo, SerialPort serialPort1)
+        public static string WritePosition(int pos, string serial, int repo, int sync, string canal, string modo, string relay, string tempo, System.IO.Ports.SerialPort serialPort1)
         {
             string datos = "";
 
@@ -450,7 +450,7 @@ namespace JaltaRia
             return res;
         }
 
-        public static string GetNumUsers(SerialPort serialPort1)
+        public static string GetNumUsers(System.IO.Ports.SerialPort serialPort1)
         {
 
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -466,7 +466,7 @@ namespace JaltaRia
             return "";
         }
 
-        public static string RecuperarClave(SerialPort serialPort1)
+        public static string RecuperarClave(System.IO.Ports.SerialPort serialPort1)
         {
 
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -493,7 +493,7 @@ namespace JaltaRia
 
         }
 
-        public static string RespostaRecuperarClave(string solucion, SerialPort serialPort1)
+        public static string RespostaRecuperarClave(string solucion, System.IO.Ports.SerialPort serialPort1)
         {
             //Esta comprobado o 04-09-2015
             string envioRespuesta = xerarComando('R', COMANDO_RESPUESTA_RECUPERAR_CLAVE, solucion);
@@ -515,7 +515,7 @@ namespace JaltaRia
             return respostaRecuperar.Substring(8, 2);
         }
 
-        public static string ResetReceiver(SerialPort serialPort1)
+        public static string ResetReceiver(System.IO.Ports.SerialPort serialPort1)
         {
 
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -532,7 +532,7 @@ namespace JaltaRia
 
 
         //lector
-        public static string writeKeyLector(string readerKey, SerialPort serialPort1)
+        public static string writeKeyLector(string readerKey, System.IO.Ports.SerialPort serialPort1)
         {
             string aux = xerarComando('R', COMANDO_WRITE_READER_KEY, readerKey);
             SerialPortComm.OpenSerialPort(serialPort1);
@@ -982,7 +982,7 @@ namespace JaltaRia
         /// </summary>
         /// <param name="serialPort1">Port onde está conectado o receptor</param>
         /// <returns>list<string></returns>
-        public static List<string> ReadReceiverModelString(SerialPort serialPort1)
+        public static List<string> ReadReceiverModelString(System.IO.Ports.SerialPort serialPort1)
         {
             List<string> info = ReadModel(serialPort1);
             // The product byte is parsed as decimal, the model byte as hex. "00" and "01" read the

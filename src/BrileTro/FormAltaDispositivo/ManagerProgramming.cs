@@ -23,7 +23,7 @@ namespace BrileTro.FormAltaDispositivo
         private BackgroundWorker backgroundWorkerConfigReceiver;
         private UserControlProgress controlProgreso;
         private bool cancelarConfiguraciónReceptor;
-        private JaltaRia.JaltaRia jaltaRia;
+        private JaltaRia jaltaRia;
         public ManagerProgramming(PictureBox iconTitle, Label labelTitle, Panel panelTitulo, Panel panelContainer, FormAltaDispositivo padre)
         {
             this.iconTitle = iconTitle;
@@ -193,7 +193,7 @@ namespace BrileTro.FormAltaDispositivo
             return (int)(BitConverter.ToUInt32(bytes, 0) % (uint)maximo);
         }
 
-        private JaltaRia.JaltaRia crearInstalacionJaltaRia(int numeroUsuarios, int numeroSerie, string modelo)
+        private JaltaRia crearInstalacionJaltaRia(int numeroUsuarios, int numeroSerie, string modelo)
         {
             // se crea la key de proframación
             RandomNumberGenerator random = RandomNumberGenerator.Create();
@@ -221,7 +221,7 @@ namespace BrileTro.FormAltaDispositivo
             numberSeriesArray.Sort();
             // se crea la instalación con los datos ya creados
             int[] relayControlData = { 0x02, 0x04, 0x08, 0x01 };
-            return new JaltaRia.JaltaRia(0, Language.rm.GetString("Dispositivo") + " Norrivan Manager", numeroSerie, numeroUsuarios, 1,"Sin acceso" , keyValue, relayControlData, 1, modelo)
+            return new JaltaRia(0, Language.rm.GetString("Dispositivo") + " Norrivan Manager", numeroSerie, numeroUsuarios, 1,"Sin acceso" , keyValue, relayControlData, 1, modelo)
             {
                 NumerosSerie = numberSeriesArray
             };

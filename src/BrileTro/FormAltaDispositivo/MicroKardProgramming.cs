@@ -1,6 +1,4 @@
 using BaseDeDatos;
-using CryptoKardLib;
-using BrileTro.FormReports;
 using BrileTro.Properties;
 using JaltaRia;
 using TorleZo;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
-using Language;
 using System.Drawing;
 using BaseDeDatos;
 using JaltaRia;

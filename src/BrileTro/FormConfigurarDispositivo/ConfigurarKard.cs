@@ -211,7 +211,7 @@ namespace BrileTro.FormConfigurarDispositivo
         {
             UserControlConfiguration.ConfiguracionElegida configElegida = ucConfiguration.getConfiguracion();
 
-            int claveUsuario = BaseDeDatos.SQLClass.getDispositivoKard(dispositivo.IdDispositivo).ClaveUsuario;
+            long claveUsuario = BaseDeDatos.SQLClass.getDispositivoKard(dispositivo.IdDispositivo).ClaveUsuario;
 
             // The key is sent as 16 hex digits, e.g. 255 becomes "00000000000000FF".
             string autentificacion = Autenticar(claveUsuario.ToString("X16"), serialPortRFID);

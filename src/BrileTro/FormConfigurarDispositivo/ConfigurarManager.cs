@@ -215,7 +215,7 @@ namespace BrileTro.FormConfigurarDispositivo
         {
             UserControlConfiguration.ConfiguracionElegida configElegida = ucConfiguration.getConfiguracion();
 
-            int claveUsuario = BaseDeDatos.SQLClass.getDispositivoManager(dispositivo.IdDispositivo).ClaveUsuario;
+            long claveUsuario = BaseDeDatos.SQLClass.getDispositivoManager(dispositivo.IdDispositivo).ClaveUsuario;
 
             // The user key is padded to 16 hex digits, e.g. 4096 becomes "0000000000001000".
             string autentificacion = Autenticar(claveUsuario.ToString("X16"), serialPort);

@@ -9,8 +9,6 @@ using System.Threading;
 using System.ComponentModel;
 using BrileTro.FormAltaDispositivo;
 using System.Security.Cryptography;
-using BrileTro.Forms.AdministracionSistema;
-using BrileTro.FormAdministration;
 
 namespace BrileTro.FormDeleteDispositivo
 {

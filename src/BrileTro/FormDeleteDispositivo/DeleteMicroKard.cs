@@ -10,9 +10,6 @@ using TorleZo;
 using BaseDeDatos;
 using System.Data.SQLite;
 using System.Security.Cryptography;
-using BrileTro.FormAdministration;
-using BrileTro.ClasesGenericas.AdministracionSistema;
-using BrileTro.Forms.AdministracionSistema;
 
 
 namespace BrileTro.FormDeleteDispositivo

@@ -1,0 +1,10 @@
+#!/usr/bin/env bash
+# Builds the program and its tests, then runs the tests under Mono in a virtual display, on a
+# fresh HOME so that each run gets a new database.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build tests/Tests.csproj -nologo -v q
+paquetes=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+export HOME="$(mktemp -d)" LANG=es_ES.UTF-8 MONO_IOMAP=all
+mkdir -p "$HOME/Desktop"
+xvfb-run -a mono "${paquetes%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow
