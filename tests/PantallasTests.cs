@@ -28,6 +28,72 @@ namespace Tests
         }
 
         [Fact]
+        public void LaCopiaDeSeguridadQuedaSinClaveYElProgramaSigue()
+        {
+            PantallaPrincipal pantalla = new PantallaPrincipal();
+            Assert.Equal(2, Comun.responderDialogos(() => pantalla.buttonCopiaSeguridad_Click(null, null), Language.rm.GetString("Aceptar")));
+            string copia = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), "CopiaSeguridadSinClave.sqlite");
+            Assert.StartsWith("SQLite format 3", System.Text.Encoding.ASCII.GetString(System.IO.File.ReadAllBytes(copia), 0, 15));
+            Assert.NotNull(SQLClass.getInstalaciones());
+        }
+
+        [Fact]
+        public void UnAccesoSinNombreSeRechazaYConNombreSeGuarda()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Accesos", "Calle 3", "");
+            CrearNuevoAcceso dialogo = new CrearNuevoAcceso(instalacion);
+            Assert.Equal(1, Comun.responderDialogos(() => Comun.pulsar(dialogo, Language.rm.GetString("Guardar")), Language.rm.GetString("Aceptar")));
+            Assert.Empty(SQLClass.getAccesos(instalacion));
+            Comun.todos(dialogo).OfType<TextBox>().Single().Text = "Portal";
+            Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
+            Assert.Equal(DialogResult.OK, dialogo.DialogResult);
+            Assert.Equal("Portal", SQLClass.getAccesos(instalacion).Single().Nombre);
+        }
+
+        [Fact]
+        public void UnUsuarioNuevoSeCreaYLuegoSeEdita()
+        {
+            CrearNuevoUsuario nuevo = new CrearNuevoUsuario(null);
+            TextBox[] campos = Comun.todos(nuevo).OfType<TextBox>().ToArray();
+            campos[0].Text = "Luis";
+            campos[1].Text = "Gómez";
+            Comun.pulsar(nuevo, Language.rm.GetString("Guardar"));
+            Assert.Equal("Gómez", SQLClass.getUsuario(nuevo.usuarioCreado).Apellidos);
+
+            CrearNuevoUsuario edicion = new CrearNuevoUsuario(SQLClass.getUsuario(nuevo.usuarioCreado));
+            Comun.todos(edicion).OfType<TextBox>().ElementAt(4).Text = "611111111";
+            Comun.pulsar(edicion, Language.rm.GetString("Guardar"));
+            Assert.Equal("611111111", SQLClass.getUsuario(nuevo.usuarioCreado).Telefono);
+            Assert.Equal("Luis", SQLClass.getUsuario(nuevo.usuarioCreado).Nombre);
+        }
+
+        [Fact]
+        public void UnaLlaveNuevaOcupaUnaPosicionDeCadaAccesoElegido()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Llaves", "Calle 4", "");
+            int acceso = SQLClass.insertarAcceso("Puerta", instalacion);
+            int usuario = SQLClass.insertarUsuario("Eva", "Ruiz", "", "", "", "");
+            SQLClass.asignarUsuarioInstalacion(usuario, instalacion);
+            int manager = SQLClass.insertarJaltaRia("Manager", 1, 2, "00210101", acceso, 9, 2, 4, 8, 1, 1, 0x1234);
+            SQLClass.insertarPosicion(0x111111, manager);
+            SQLClass.insertarPosicion(0x222222, manager);
+
+            AsignarNuevaLlave dialogo = new AsignarNuevaLlave(null, instalacion);
+            ComboBox[] combos = Comun.todos(dialogo).OfType<ComboBox>().ToArray();
+            combos[0].SelectedIndex = TipoLlave.MULTI;
+            combos[1].SelectedIndex = 0;
+            Comun.todos(dialogo).OfType<TextBox>().First().Text = "Mando de Eva";
+            Comun.todos(dialogo).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+            Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
+
+            Llave llave = SQLClass.getLlavesInstalacion(instalacion).Single();
+            Assert.Equal("Mando de Eva", llave.Nombre);
+            Assert.Equal(TipoLlave.MULTI, llave.Tipo);
+            Assert.Equal(1, SQLClass.getPosicionesOcupadasDispositivo(manager));
+            Assert.Equal("Puerta", SQLClass.getAccesosLlaves(llave.IdContenedor).Single().Nombre);
+        }
+
+        [Fact]
         public void LaConfiguracionElegidaVuelveComoLaCambioElUsuario()
         {
             UserControlConfiguration control = new UserControlConfiguration();
