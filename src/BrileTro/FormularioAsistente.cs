@@ -5,18 +5,23 @@ using System.Windows.Forms;
 namespace BrileTro
 {
     /// <summary>
-    /// Layout shared by the device wizards: a green title bar with its picture and text above the
-    /// 484x551 panel where the step classes put their screens.
+    /// Base of the device wizards: a green title bar with its picture and text above the 484x551
+    /// panel where the step classes put their screens.
     /// </summary>
-    static class FormularioAsistente
+    public class FormularioAsistente : Form
     {
-        public static void prepararAsistente(Form asistente, Panel panelTitulo, PictureBox iconTitle, Label labelTitle, Panel panelContainer)
+        protected PictureBox iconTitle = new PictureBox();
+        protected Label labelTitle = new Label();
+        protected Panel panelTitulo = new Panel();
+        protected Panel panelContainer = new Panel();
+
+        protected FormularioAsistente(string titulo, Image icono)
         {
-            asistente.FormBorderStyle = FormBorderStyle.FixedDialog;
-            asistente.StartPosition = FormStartPosition.CenterParent;
-            asistente.MaximizeBox = false;
-            asistente.MinimizeBox = false;
-            asistente.ClientSize = new Size(484, 621);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.StartPosition = FormStartPosition.CenterParent;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.ClientSize = new Size(484, 621);
 
             panelTitulo.Bounds = new Rectangle(0, 0, 484, 70);
             panelTitulo.BackColor = Colors.VerdePrincipal;
@@ -30,8 +35,10 @@ namespace BrileTro
             panelTitulo.Controls.Add(labelTitle);
 
             panelContainer.Bounds = new Rectangle(0, 70, 484, 551);
-            asistente.Controls.Add(panelTitulo);
-            asistente.Controls.Add(panelContainer);
+            this.Controls.Add(panelTitulo);
+            this.Controls.Add(panelContainer);
+            labelTitle.Text = titulo;
+            iconTitle.Image = icono;
         }
     
         public const int MANAGER = 1;

@@ -8,20 +8,13 @@ namespace BrileTro.FormAltaDispositivo
     /// the chosen step class then swaps its screens into panelContainer, stores the device on
     /// acceso and sets DialogResult when it finishes.
     /// </summary>
-    public class FormAltaDispositivo : Form
+    public class FormAltaDispositivo : FormularioAsistente
     {
         public int acceso;
-        private PictureBox iconTitle = new PictureBox();
-        private Label labelTitle = new Label();
-        private Panel panelTitulo = new Panel();
-        private Panel panelContainer = new Panel();
 
-        public FormAltaDispositivo(int acceso)
+        public FormAltaDispositivo(int acceso) : base(Language.rm.GetString("AltaNuevoDispositivo"), Properties.Resources.select_device)
         {
             this.acceso = acceso;
-            FormularioAsistente.prepararAsistente(this, panelTitulo, iconTitle, labelTitle, panelContainer);
-            labelTitle.Text = Language.rm.GetString("AltaNuevoDispositivo");
-            iconTitle.Image = Properties.Resources.select_device;
 
             ManagerProgramming manager = new ManagerProgramming(iconTitle, labelTitle, panelTitulo, panelContainer, this);
             NorrivanKardProgramming kard = new NorrivanKardProgramming(iconTitle, labelTitle, panelTitulo, panelContainer, this);

@@ -7,18 +7,11 @@ namespace BrileTro.FormConfigurarDispositivo
     /// Wizard that changes a stored device's relay configuration through the step class of its
     /// kind, and closes when that class finishes.
     /// </summary>
-    public class FormConfigurarDispositivo : Form
+    public class FormConfigurarDispositivo : FormularioAsistente
     {
-        private PictureBox iconTitle = new PictureBox();
-        private Label labelTitle = new Label();
-        private Panel panelTitulo = new Panel();
-        private Panel panelContainer = new Panel();
 
-        public FormConfigurarDispositivo(int idDispositivo)
+        public FormConfigurarDispositivo(int idDispositivo) : base(Language.rm.GetString("ConfigurarDispositivo"), Properties.Resources.configure_device)
         {
-            FormularioAsistente.prepararAsistente(this, panelTitulo, iconTitle, labelTitle, panelContainer);
-            labelTitle.Text = Language.rm.GetString("ConfigurarDispositivo");
-            iconTitle.Image = Properties.Resources.configure_device;
             Dispositivo dispositivo = SQLClass.getDispositivoId(idDispositivo);
             switch (FormularioAsistente.tipoAsistente(dispositivo))
             {

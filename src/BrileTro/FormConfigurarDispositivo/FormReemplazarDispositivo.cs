@@ -8,18 +8,11 @@ namespace BrileTro.FormConfigurarDispositivo
     /// Wizard that replaces a stored device by another unit of its kind through the step class of
     /// that kind, and closes when that class finishes.
     /// </summary>
-    public class FormReemplazarDispositivo : Form
+    public class FormReemplazarDispositivo : FormularioAsistente
     {
-        private PictureBox iconTitle = new PictureBox();
-        private Label labelTitle = new Label();
-        private Panel panelTitulo = new Panel();
-        private Panel panelContainer = new Panel();
 
-        public FormReemplazarDispositivo(int idDispositivo)
+        public FormReemplazarDispositivo(int idDispositivo) : base(Language.rm.GetString("ReemplazarDispositivo"), Properties.Resources.change_device)
         {
-            FormularioAsistente.prepararAsistente(this, panelTitulo, iconTitle, labelTitle, panelContainer);
-            labelTitle.Text = Language.rm.GetString("ReemplazarDispositivo");
-            iconTitle.Image = Properties.Resources.change_device;
             Dispositivo dispositivo = SQLClass.getDispositivoId(idDispositivo);
             switch (FormularioAsistente.tipoAsistente(dispositivo))
             {

@@ -7,20 +7,13 @@ namespace BrileTro.FormDeleteDispositivo
     /// Wizard that deletes a stored device through the step class of its kind. When that class
     /// finishes, DialogResult is OK if the device is gone from the database and Cancel if not.
     /// </summary>
-    public class FormDeleteDispositivo : Form
+    public class FormDeleteDispositivo : FormularioAsistente
     {
-        private PictureBox iconTitle = new PictureBox();
-        private Label labelTitle = new Label();
-        private Panel panelTitulo = new Panel();
-        private Panel panelContainer = new Panel();
         private int idDispositivo;
 
-        public FormDeleteDispositivo(int idDispositivo)
+        public FormDeleteDispositivo(int idDispositivo) : base(Language.rm.GetString("EliminarDispositivo"), Properties.Resources.delete_device)
         {
             this.idDispositivo = idDispositivo;
-            FormularioAsistente.prepararAsistente(this, panelTitulo, iconTitle, labelTitle, panelContainer);
-            labelTitle.Text = Language.rm.GetString("EliminarDispositivo");
-            iconTitle.Image = Properties.Resources.delete_device;
             Dispositivo dispositivo = SQLClass.getDispositivoId(idDispositivo);
             switch (FormularioAsistente.tipoAsistente(dispositivo))
             {
