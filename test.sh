@@ -7,4 +7,4 @@ dotnet build tests/Tests.csproj -nologo -v q
 paquetes=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 export HOME="$(mktemp -d)" LANG=es_ES.UTF-8 MONO_IOMAP=all
 mkdir -p "$HOME/Desktop"
-xvfb-run -a mono "${paquetes%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow
+xvfb-run -a env LD_PRELOAD="$PWD/src/bin/Debug/net48/libptyioctl.so" mono "${paquetes%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow "$@"

@@ -70,15 +70,16 @@ namespace JaltaRia
     }
 
     /// <summary>
-    /// What a Kard reader answers to the model request: product 0x20, model 0x00.
+    /// What a Kard receiver answers to the model request, as DeleteKard probes it: product 0x21,
+    /// model 0x00 (NorrivanKardProgramming, ConfigurarKard and ReemplazarKard compare the same).
     /// </summary>
     public enum ESTADO : byte
     {
-        LEC_CONFIGURACION = Constantes.NORRIVAN_RFID_READER_PRODUCT_ID
+        LEC_CONFIGURACION = Constantes.NORRIVAN_RX_RFID_PRODUCT_ID
     }
 
     public enum CONFIGURATION_RESULT : byte
     {
-        LECTOR_CORRECTO = Constantes.NORRIVAN_RFID_READER_MODEL_0
+        LECTOR_CORRECTO = Constantes.NORRIVAN_RX_RFID_MODEL_1_RELE
     }
 }

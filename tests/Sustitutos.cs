@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace Tests
+{
+    /// <summary>
+    /// Plugs in a device stand-in from stubs/ for the length of a test (its state in a fresh
+    /// file), and unplugs it at the end, as a user does with the README's commands.
+    /// </summary>
+    sealed class Sustituto : IDisposable
+    {
+        private readonly Process proceso;
+        private readonly string puerto;
+
+        public Sustituto(string tipo, string opciones = "")
+        {
+            string raiz = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+            puerto = "/dev/ttyUSB4" + (tipo == "kode" ? 0 : tipo == "kard" ? 1 : 2);
+            string estado = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            proceso = Process.Start(new ProcessStartInfo("python3", raiz + "/stubs/dispositivos_serie.py " + tipo + " --estado " + estado + " " + opciones)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            proceso.StandardOutput.ReadLine();
+        }
+
+        public void Dispose()
+        {
+            Process.Start("kill", proceso.Id.ToString()).WaitForExit();
+            proceso.WaitForExit();
+            Thread.Sleep(100);
+        }
+    }
+}
