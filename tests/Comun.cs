@@ -26,7 +26,11 @@ namespace Tests
         /// </summary>
         public static void pulsar(Control padre, string texto)
         {
-            Control boton = todos(padre).First(c => c.Text == texto);
+            clic(todos(padre).First(c => c.Text == texto));
+        }
+
+        public static void clic(Control boton)
+        {
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boton, new object[] { EventArgs.Empty });
         }
 
@@ -37,6 +41,20 @@ namespace Tests
                 yield return hijo;
                 foreach (Control nieto in todos(hijo))
                     yield return nieto;
+            }
+        }
+
+        /// <summary>
+        /// Lets the forms run, as the program's message loop does, until condicion holds.
+        /// </summary>
+        public static void esperar(Func<bool> condicion, int segundos = 60)
+        {
+            DateTime limite = DateTime.Now.AddSeconds(segundos);
+            while (!condicion())
+            {
+                Assert.True(DateTime.Now < limite, "tiempo agotado");
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
             }
         }
 
