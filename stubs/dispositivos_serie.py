@@ -1,7 +1,8 @@
 #!/usr/bin/env python3
 """Stand-in, not the real hardware: the USB serial devices the program talks to (the Kode
 receiver of the Manager, VID 04D8 PID F0E2; the Kard receiver with its RFID reader, PID F09D;
-the Manager remote programmer with one remote plugged in, PID F15F).
+the Manager remote programmer with one remote plugged in, PID F15F), and the MicroKard behind
+its CP2110 USB bridge.
 
 Each run is one device plugged in: a pseudo-terminal linked where Mono's GetPortNames lists it,
 and the registry entry SerialPortComm.ComPortNames reads. Stopping it (Ctrl-C) unplugs it. It
@@ -11,6 +12,7 @@ The program must run with stubs/libptyioctl.so in LD_PRELOAD (README).
 
     python3 stubs/dispositivos_serie.py kode  [--serie 00A1B2C3] [--usuarios 100]
     python3 stubs/dispositivos_serie.py kard  [--serie ...] [--lector]
+    python3 stubs/dispositivos_serie.py microkard [--serie ...]   (with stubs/SLABHIDtoUART.c)
     python3 stubs/dispositivos_serie.py manager --mando multi|multi2018|simply [--serie ...]
 """
 import argparse
@@ -19,11 +21,13 @@ import os
 import pty
 import random
 import signal
+import socket
 import sys
 import tty
 
-PID = {'kode': 'F0E2', 'kard': 'F09D', 'manager': 'F15F'}
-PUERTO = {'kode': '/dev/ttyUSB40', 'kard': '/dev/ttyUSB41', 'manager': '/dev/ttyUSB42'}
+PID = {'kode': 'F0E2', 'kard': 'F09D', 'manager': 'F15F', 'microkard': None}
+PUERTO = {'kode': '/dev/ttyUSB40', 'kard': '/dev/ttyUSB41', 'manager': '/dev/ttyUSB42',
+          'microkard': os.environ.get('MICROKARD_SOCKET', '/tmp/microkard.sock')}
 
 
 def hexa(datos):
@@ -103,6 +107,7 @@ class Receptor:
             if bloqueado:
                 return trama('A', cmd, '09')
             e['clave'] = datos.hex().upper()
+            e['config'][2] = 1  # programming state: taken by an installation
             self.autenticado = False
             return trama('A', cmd, '00')
         if cmd == '34':
@@ -132,7 +137,6 @@ class Receptor:
             # users; read back at the places ConfigurarManager / ConfigurarKard take them from.
             c[0] = datos[0]
             c[4:15] = list(datos[1:12])
-            c[2] = 1
             return trama('A', cmd, '00')
         if cmd == '05':
             if bloqueado:
@@ -167,6 +171,49 @@ class Receptor:
             e['clave_lector'] = datos.hex().upper()
             return trama('A', cmd, '00')
         return trama('A', cmd, '03')
+
+
+class MicroKard(Receptor):
+    """MicroKard 500 (CP2110 bridge): the receiver's commands, with its own model, serial and
+    configuration layout as MicroKardFunctions reads them."""
+
+    def reset(self):
+        config = [0] * 19
+        config[0] = config[1] = 1
+        config[17:19] = [self.e['usuarios'] & 0xFF, self.e['usuarios'] >> 8]
+        self.e.update(config=config, clave='', clave_tarjeta='', posiciones={})
+        self.autenticado = False
+
+    def responder(self, letra, cmd, datos):
+        e = self.e
+        if cmd == '41':
+            return trama('A', cmd, '00', bytes.fromhex(e['modelo']))
+        if cmd == '42':
+            return trama('A', cmd, '00', bytes.fromhex(e['serie'])[::-1])
+        if cmd == '44':
+            if e['clave'] and not self.autenticado:
+                return trama('A', cmd, '09')
+            e['clave_tarjeta'] = datos.hex().upper()
+            return trama('A', cmd, '00')
+        if cmd == '36':
+            if e['clave'] and not self.autenticado:
+                return trama('A', cmd, '09')
+            if len(datos) != 12:
+                return trama('A', cmd, '02')
+            # Reserved, mode, time, internal relay, reserved, time code, reserved.
+            e['config'][5:17] = list(datos)
+            return trama('A', cmd, '00')
+        if cmd == 'EF':
+            return self.borrar(cmd)
+        if cmd in ('31', '32', '04', '06', '34', 'B5'):
+            return trama('A', cmd, '03')
+        return Receptor.responder(self, letra, cmd, datos)
+
+    def borrar(self, cmd):
+        if self.e['clave'] and not self.autenticado:
+            return trama('A', cmd, '09')
+        self.reset()
+        return trama('A', cmd, '00')
 
 
 def leer_tramas(buf):
@@ -204,7 +251,9 @@ def main():
     p.add_argument('--estado', help='JSON state file (default stubs/estado/<kind>-<serial>.json)')
     args = p.parse_args()
     args.serie = (args.serie or '%08X' % random.randrange(1, 1 << 31)).upper()
-    args.modelo = {'kode': '00210101', 'kard': '21000101', 'manager': ''}[args.tipo]
+    args.modelo = {'kode': '00210101', 'kard': '21000101', 'microkard': '220101010000', 'manager': ''}[args.tipo]
+    if args.tipo == 'microkard' and args.usuarios == 100:
+        args.usuarios = 500
     puerto = args.puerto or PUERTO[args.tipo]
     fichero = args.estado or os.path.join(os.path.dirname(os.path.abspath(__file__)), 'estado',
                                           '%s-%s.json' % (args.tipo, args.serie))
@@ -215,12 +264,26 @@ def main():
     if args.tipo == 'manager':
         from manager_mando import Manager
         dispositivo = Manager(estado, args)
+    elif args.tipo == 'microkard':
+        dispositivo = MicroKard(estado, args)
     else:
         dispositivo = Receptor(estado, args)
 
-    maestro, esclavo = pty.openpty()
-    tty.setraw(esclavo)
-    enchufar(PID[args.tipo], puerto, os.ttyname(esclavo))
+    def atender(texto):
+        """Answers every whole request in texto; returns the replies and what is left."""
+        respuestas = ''
+        for peticion in leer_tramas(texto):
+            try:
+                letra, cmd, datos = peticion[0], peticion[5:7], bytes.fromhex(peticion[7:-2])
+                respuesta = dispositivo.responder(letra, cmd, datos) if len(peticion) >= 9 \
+                    else dispositivo.responder(letra, peticion[1:], b'')
+            except ValueError:
+                respuesta = None
+            respuestas += respuesta or ''
+            os.makedirs(os.path.dirname(fichero), exist_ok=True)
+            with open(fichero, 'w') as f:
+                json.dump(estado, f)
+        return respuestas, leer_tramas.resto
 
     def desenchufar(*_):
         if os.path.islink(puerto):
@@ -228,24 +291,35 @@ def main():
         sys.exit(0)
     signal.signal(signal.SIGTERM, desenchufar)
     signal.signal(signal.SIGINT, desenchufar)
-    print('%s %s en %s' % (args.tipo, estado.get('serie', args.serie), puerto), flush=True)
 
+    if args.tipo == 'microkard':
+        # Reached through stubs/SLABHIDtoUART.c: one connection per HidUart_Open.
+        if os.path.exists(puerto):
+            os.remove(puerto)
+        servidor = socket.socket(socket.AF_UNIX, socket.SOCK_STREAM)
+        servidor.bind(puerto)
+        servidor.listen(4)
+        print('%s %s en %s' % (args.tipo, estado['serie'], puerto), flush=True)
+        while True:
+            conexion, _ = servidor.accept()
+            resto = ''
+            while True:
+                recibido = conexion.recv(4096)
+                if not recibido:
+                    break
+                respuestas, resto = atender(resto + recibido.decode('latin-1'))
+                conexion.sendall(respuestas.encode('latin-1'))
+            conexion.close()
+
+    maestro, esclavo = pty.openpty()
+    tty.setraw(esclavo)
+    enchufar(PID[args.tipo], puerto, os.ttyname(esclavo))
+    print('%s %s en %s' % (args.tipo, estado['serie'], puerto), flush=True)
     resto = ''
     while True:
-        resto += os.read(maestro, 4096).decode('latin-1')
-        for peticion in leer_tramas(resto):
-            try:
-                letra, cmd, datos = peticion[0], peticion[5:7], bytes.fromhex(peticion[7:-2])
-                respuesta = dispositivo.responder(letra, cmd, datos) if len(peticion) >= 9 \
-                    else dispositivo.responder(letra, peticion[1:], b'')
-            except ValueError:
-                respuesta = None
-            if respuesta:
-                os.write(maestro, respuesta.encode('latin-1'))
-            os.makedirs(os.path.dirname(fichero), exist_ok=True)
-            with open(fichero, 'w') as f:
-                json.dump(estado, f)
-        resto = leer_tramas.resto
+        respuestas, resto = atender(resto + os.read(maestro, 4096).decode('latin-1'))
+        if respuestas:
+            os.write(maestro, respuestas.encode('latin-1'))
 
 
 if __name__ == '__main__':

@@ -69,5 +69,23 @@ namespace Tests
                 asistente.Close();
             }
         }
+
+        [Fact]
+        public void UnMicroKardSeAnadeConSusPosiciones()
+        {
+            int acceso = SQLClass.insertarAcceso("Trastero", SQLClass.insertarInstalacion("MicroKard", "Calle 7", ""));
+            using (new Sustituto("microkard", "--serie 00000789"))
+            {
+                Form asistente = abrir(new FormAltaDispositivo(acceso));
+                Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().ElementAt(2));
+                configurarDetectado(asistente);
+                Comun.esperar(() => SQLClass.getDispositvosAcceso(acceso).Count == 1);
+                Dispositivo microKard = SQLClass.getDispositvosAcceso(acceso).Single();
+                Assert.Equal(0x789, microKard.NumeroSerie);
+                Assert.Equal(500, SQLClass.getNumerosSeriePosicion(microKard.IdDispositivo).Count);
+                Assert.Equal("01", MicroKardFunctions.ReadConfiguration(0)[2]);
+                asistente.Close();
+            }
+        }
     }
 }
