@@ -59,19 +59,24 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs accion, answering with respuesta every modal dialog it opens; returns how many
-        /// were opened.
+        /// Runs accion, answering with respuesta every modal dialog it opens that offers it;
+        /// returns how many were answered.
         /// </summary>
         public static int responderDialogos(Action accion, string respuesta)
         {
             int abiertos = 0;
+            var respondidos = new System.Collections.Generic.HashSet<Form>();
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
+                    Control boton = todos(f).FirstOrDefault(c => c.Text == respuesta);
+                    if (boton == null || !respondidos.Add(f))
+                        continue;
                     abiertos++;
-                    pulsar(f, respuesta);
+                    // On the dialog's own thread: the programming views show theirs from a worker.
+                    f.BeginInvoke((Action)(() => clic(boton)));
                 }
             };
             timer.Start();

@@ -7,8 +7,8 @@ namespace BrileTro
     /// <summary>
     /// Deletes a programmed key after confirmation. A remote is first taken out of the receivers
     /// of all its accesses through VistaProgramacionMando, and is deleted only if that finishes;
-    /// a card's positions are freed and their reposition raised, as ModificarLlave does when a
-    /// card loses an access. DialogResult is OK once the key is deleted.
+    /// a card's sectors are wiped from the card on the writer first. SQLClass.eliminarLlave frees
+    /// the key's positions. DialogResult is OK once the key is deleted.
     /// </summary>
     public class EliminarLlave : DialogoPersonalizado2botonesConfirmacion
     {
@@ -25,23 +25,19 @@ namespace BrileTro
         private static bool eliminar(int idContenedor)
         {
             Llave llave = SQLClass.getLlave(idContenedor);
-            if (llave.Tipo != TipoLlave.TARJETA)
+            if (llave.Tipo == TipoLlave.TARJETA)
             {
-                VistaProgramacionMando borrado = new VistaProgramacionMando(SQLClass.getInstalacionLlave(idContenedor).IdInstalacion, llave, new List<Acceso>(), SQLClass.getAccesosLlaves(idContenedor));
-                if (borrado.ShowDialog() != DialogResult.OK)
+                // The card on the writer is wiped and the key deleted by VistaProgramacionKard's
+                // erase mode (BorrarTarjetaNorrivan).
+                if (new VistaProgramacionKard(llave).ShowDialog() != DialogResult.OK)
                     return false;
             }
             else
             {
-                foreach (Posicion posicion in SQLClass.getPosicionesLlave(idContenedor))
-                {
-                    SQLClass.updatePosicionEspacioOcupado(posicion.IdPosicion, -1);
-                    SQLClass.reservarPosicion(posicion.IdPosicion, -1);
-                    SQLClass.updateRepoPosicion(posicion.IdPosicion, posicion.Reposicion + 1);
-                }
+                VistaProgramacionMando borrado = new VistaProgramacionMando(SQLClass.getInstalacionLlave(idContenedor).IdInstalacion, llave, new List<Acceso>(), SQLClass.getAccesosLlaves(idContenedor));
+                if (borrado.ShowDialog() != DialogResult.OK || !SQLClass.eliminarLlave(idContenedor))
+                    return false;
             }
-            if (!SQLClass.eliminarLlave(idContenedor))
-                return false;
             new DialogoPersonalizado(0, Language.rm.GetString("LlaveBorrada")).ShowDialog();
             return true;
         }

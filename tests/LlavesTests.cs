@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BaseDeDatos;
+using BrileTro;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Card keys through the card writer stand-in (stubs/HIDdll.c): programmed, identified and
+    /// deleted as the installation screen and the main window do it.
+    /// </summary>
+    public class LlavesTests
+    {
+        private readonly string escritor = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+
+        public LlavesTests()
+        {
+            Comun.BaseDeDatosAbierta();
+            Directory.CreateDirectory(escritor);
+            Environment.SetEnvironmentVariable("ESCRITOR_MIFARE", escritor);
+        }
+
+        private void ponerTarjetaNueva() { File.WriteAllBytes(Path.Combine(escritor, "tarjeta"), new byte[0]); }
+
+        /// <summary>
+        /// An installation with one Kard device on one access and a card key for a user there.
+        /// </summary>
+        private static Llave llaveTarjeta(int instalacion, out int kard)
+        {
+            int acceso = SQLClass.insertarAcceso("Entrada", instalacion);
+            int usuario = SQLClass.insertarUsuario("Ana", "Paz", "", "", "", "");
+            SQLClass.asignarUsuarioInstalacion(usuario, instalacion);
+            kard = SQLClass.insertarNorrivanKard("Kard", 0x456, 2, "21000101", acceso, 0x123456789ABC, 1, 0x0011223344556677);
+            SQLClass.insertarPosicion(0x0000A1, kard);
+            SQLClass.insertarPosicion(0x0000A2, kard);
+            AsignarNuevaLlave dialogo = new AsignarNuevaLlave(null, instalacion);
+            ComboBox[] combos = Comun.todos(dialogo).OfType<ComboBox>().ToArray();
+            combos[0].SelectedIndex = TipoLlave.TARJETA;
+            combos[1].SelectedIndex = 0;
+            Comun.todos(dialogo).OfType<TextBox>().First().Text = "Tarjeta de Ana";
+            Comun.todos(dialogo).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+            Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
+            return SQLClass.getLlavesInstalacion(instalacion).Single();
+        }
+
+        private static DialogResult programar(int instalacion, Llave llave)
+        {
+            DialogResult resultado = DialogResult.None;
+            Comun.responderDialogos(() => resultado = new VistaProgramacionKard(instalacion, llave).ShowDialog(), Language.rm.GetString("Aceptar"));
+            return resultado;
+        }
+
+        [Fact]
+        public void UnaTarjetaSeProgramaSeIdentificaYSeBorra()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Tarjetas", "Calle 8", "");
+            int kard;
+            Llave llave = llaveTarjeta(instalacion, out kard);
+            ponerTarjetaNueva();
+
+            Assert.Equal(DialogResult.OK, programar(instalacion, llave));
+            Assert.NotEqual("", SQLClass.getLlave(llave.IdContenedor).IdentificadorNorrivan);
+            Assert.Equal(1, SQLClass.getPosicionesOcupadasDispositivo(kard));
+
+            IdentificarLlave identificar = new IdentificarLlave();
+            identificar.Show();
+            Comun.pulsar(identificar, Language.rm.GetString("LeerTarjeta"));
+            ListView lista = Comun.todos(identificar).OfType<ListView>().First(l => l.Items.Count > 0);
+            Assert.Contains(lista.Items.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>()), s => s.Text == "Tarjeta de Ana");
+            identificar.Close();
+
+            DialogResult borrado = DialogResult.None;
+            Comun.responderDialogos(() => borrado = new EliminarLlave(llave.IdContenedor).ShowDialog(), Language.rm.GetString("Aceptar"));
+            Assert.Equal(DialogResult.OK, borrado);
+            Assert.Null(SQLClass.getLlave(llave.IdContenedor));
+            Assert.Equal(0, SQLClass.getPosicionesOcupadasDispositivo(kard));
+
+            // The wiped sectors are free again: the card takes a new key.
+            Llave otra = llaveTarjeta(instalacion, out kard);
+            Assert.Equal(DialogResult.OK, programar(instalacion, otra));
+        }
+
+        [Fact]
+        public void SinTarjetaEnElEscritorNoSeProgramaNada()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Sin tarjeta", "Calle 9", "");
+            int kard;
+            Llave llave = llaveTarjeta(instalacion, out kard);
+            Assert.Equal(DialogResult.Abort, programar(instalacion, llave));
+            Assert.Equal("", SQLClass.getLlave(llave.IdContenedor).IdentificadorNorrivan);
+        }
+    }
+}
