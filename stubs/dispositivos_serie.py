@@ -105,14 +105,14 @@ class Receptor:
             return trama('A', cmd, '00', bytes(e['config']))
         if cmd == '13':
             if bloqueado:
-                return trama('A', cmd, '09')
+                return trama('A', cmd, '08')
             e['clave'] = datos.hex().upper()
             e['config'][2] = 1  # programming state: taken by an installation
             self.autenticado = False
             return trama('A', cmd, '00')
         if cmd == '34':
             if bloqueado:
-                return trama('A', cmd, '09')
+                return trama('A', cmd, '08')
             e['maestra'] = datos.hex().upper()
             return trama('A', cmd, '00')
         if cmd == '1A':
@@ -129,7 +129,7 @@ class Receptor:
             return trama('A', cmd, '00' if self.autenticado else '09')
         if cmd == '36':
             if bloqueado:
-                return trama('A', cmd, '09')
+                return trama('A', cmd, '08')
             if len(datos) != 12:
                 return trama('A', cmd, '02')
             c = e['config']
@@ -140,7 +140,7 @@ class Receptor:
             return trama('A', cmd, '00')
         if cmd == '05':
             if bloqueado:
-                return trama('A', cmd, '09')
+                return trama('A', cmd, '08')
             pos = datos[0] | datos[1] << 8
             if pos >= e['usuarios']:
                 return trama('A', cmd, '02')
@@ -158,9 +158,10 @@ class Receptor:
             return trama('A', cmd, '00', bytes([n & 0xFF, n >> 8]))
         if cmd == 'B5':
             if bloqueado:
-                return trama('A', cmd, '09')
+                return trama('A', cmd, '08')
             self.reset()
-            return trama('A', cmd, '00')
+            # Answered in the state it leaves: no longer authenticated (DeleteManager, DeleteKard).
+            return trama('A', cmd, '09')
         if cmd in ('41', '42', '44') and not self.lector:
             return None
         if cmd == '41':
@@ -192,12 +193,12 @@ class MicroKard(Receptor):
             return trama('A', cmd, '00', bytes.fromhex(e['serie'])[::-1])
         if cmd == '44':
             if e['clave'] and not self.autenticado:
-                return trama('A', cmd, '09')
+                return trama('A', cmd, '08')
             e['clave_tarjeta'] = datos.hex().upper()
             return trama('A', cmd, '00')
         if cmd == '36':
             if e['clave'] and not self.autenticado:
-                return trama('A', cmd, '09')
+                return trama('A', cmd, '08')
             if len(datos) != 12:
                 return trama('A', cmd, '02')
             # Reserved, mode, time, internal relay, reserved, time code, reserved.
@@ -211,7 +212,7 @@ class MicroKard(Receptor):
 
     def borrar(self, cmd):
         if self.e['clave'] and not self.autenticado:
-            return trama('A', cmd, '09')
+            return trama('A', cmd, '08')
         self.reset()
         return trama('A', cmd, '00')
 

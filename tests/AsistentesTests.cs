@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using BaseDeDatos;
 using BrileTro;
 using BrileTro.FormAltaDispositivo;
+using BrileTro.FormConfigurarDispositivo;
+using BrileTro.FormDeleteDispositivo;
 using JaltaRia;
 using Xunit;
 
@@ -22,67 +24,93 @@ namespace Tests
             return asistente;
         }
 
-        private static void configurarDetectado(Form asistente)
+        private static void pulsarCuandoSalga(Form asistente, string clave)
         {
-            Comun.esperar(() => Comun.todos(asistente).Any(c => c.Text == Language.rm.GetString("ConfigurarDispositivo") && c.Visible));
-            Comun.pulsar(asistente, Language.rm.GetString("ConfigurarDispositivo"));
+            // A button, not the title, which can read the same.
+            System.Func<ButtonRectangle> boton = () => Comun.todos(asistente).OfType<ButtonRectangle>().FirstOrDefault(c => c.Text == Language.rm.GetString(clave) && c.Visible && c.Enabled);
+            Comun.esperar(() => boton() != null);
+            Comun.clic(boton());
+        }
+
+        /// <summary>
+        /// Adds the stand-in that is plugged in through FormAltaDispositivo's kind button boton
+        /// (0 Kode, 1 Kard, 2 MicroKard), as a user does, and returns the stored device.
+        /// </summary>
+        private static Dispositivo anadir(int boton, string calle)
+        {
+            int acceso = SQLClass.insertarAcceso("Acceso", SQLClass.insertarInstalacion("Instalación", calle, ""));
+            Form asistente = abrir(new FormAltaDispositivo(acceso));
+            Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().ElementAt(boton));
+            pulsarCuandoSalga(asistente, "ConfigurarDispositivo");
+            if (boton == 1)
+            {
+                Comun.esperar(() => Comun.todos(asistente).Any(c => c.Text == Language.rm.GetString("LectorKard")));
+                pulsarCuandoSalga(asistente, "ConfigurarDispositivo");
+            }
+            Comun.esperar(() => SQLClass.getDispositvosAcceso(acceso).Count == 1);
+            asistente.Close();
+            return SQLClass.getDispositvosAcceso(acceso).Single();
         }
 
         [Fact]
-        public void UnReceptorKodeSeAnadeConSusPosicionesEnElAcceso()
+        public void UnReceptorKodeSeAnadeConSusPosicionesYSeConfigura()
         {
-            int acceso = SQLClass.insertarAcceso("Garaje", SQLClass.insertarInstalacion("Kode", "Calle 5", ""));
             using (new Sustituto("kode", "--serie 00ABCDEF --usuarios 20"))
             {
-                Form asistente = abrir(new FormAltaDispositivo(acceso));
-                Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().First());
-                configurarDetectado(asistente);
-                Comun.esperar(() => SQLClass.getDispositvosAcceso(acceso).Count == 1);
-                Dispositivo receptor = SQLClass.getDispositvosAcceso(acceso).Single();
+                Dispositivo receptor = anadir(0, "Calle 5");
                 Assert.Equal(0xABCDEF, receptor.NumeroSerie);
                 List<string> series = SQLClass.getNumerosSeriePosicion(receptor.IdDispositivo);
                 Assert.Equal(20, series.Count);
-
                 System.IO.Ports.SerialPort puerto = SerialPort.serialPort;
                 SerialPortComm.OpenSerialPort(puerto);
                 Assert.Equal(ReceiverFunctions.reordenarDato(series[19]), ReceiverFunctions.ReadPosition(19, puerto)[1]);
                 SerialPortComm.CloseSerielPort(puerto);
+
+                Form asistente = abrir(new FormConfigurarDispositivo(receptor.IdDispositivo));
+                Comun.esperar(() => Comun.todos(asistente).OfType<UserControlConfiguration>().Any());
+                Comun.todos(asistente).OfType<UserControlConfiguration>().Single().setConfiguration(new UserControlConfiguration.ConfiguracionElegida { Modo = 1, Tiempo = 7, Temporizacion = 1 });
+                pulsarCuandoSalga(asistente, "ConfigurarDispositivo");
+                List<string> config = ReceiverFunctions.ReadConfiguration(puerto);
+                Assert.Equal(new[] { "01", "07", "01" }, new[] { config[4], config[5], config[13] });
                 asistente.Close();
             }
         }
 
         [Fact]
-        public void UnReceptorKardSeAnadeConSuLector()
+        public void UnReceptorKardConSuLectorSeAnadeYSeElimina()
         {
-            int acceso = SQLClass.insertarAcceso("Portal", SQLClass.insertarInstalacion("Kard", "Calle 6", ""));
             using (new Sustituto("kard", "--serie 00000456 --usuarios 10 --lector"))
             {
-                Form asistente = abrir(new FormAltaDispositivo(acceso));
-                Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().ElementAt(1));
-                configurarDetectado(asistente);
-                Comun.esperar(() => Comun.todos(asistente).Any(c => c.Text == Language.rm.GetString("LectorKard")));
-                configurarDetectado(asistente);
-                Comun.esperar(() => SQLClass.getDispositvosAcceso(acceso).Count == 1);
-                Dispositivo receptor = SQLClass.getDispositvosAcceso(acceso).Single();
+                Dispositivo receptor = anadir(1, "Calle 6");
                 Assert.Equal(0x456, receptor.NumeroSerie);
                 Assert.Equal(10, SQLClass.getNumerosSeriePosicion(receptor.IdDispositivo).Count);
-                asistente.Close();
+
+                FormDeleteDispositivo asistente = new FormDeleteDispositivo(receptor.IdDispositivo);
+                abrir(asistente);
+                pulsarCuandoSalga(asistente, "EliminarDispositivo");
+                pulsarCuandoSalga(asistente, "Salir");
+                Assert.Equal(DialogResult.OK, asistente.DialogResult);
+                Assert.Null(SQLClass.getDispositivoId(receptor.IdDispositivo));
+                Assert.Equal("00", ReceiverFunctions.ReadConfiguration(SerialPort.serialPortRFID)[2]);
             }
         }
 
         [Fact]
-        public void UnMicroKardSeAnadeConSusPosiciones()
+        public void UnMicroKardSeAnadeYOtroLoReemplaza()
         {
-            int acceso = SQLClass.insertarAcceso("Trastero", SQLClass.insertarInstalacion("MicroKard", "Calle 7", ""));
+            Dispositivo microKard;
             using (new Sustituto("microkard", "--serie 00000789"))
             {
-                Form asistente = abrir(new FormAltaDispositivo(acceso));
-                Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().ElementAt(2));
-                configurarDetectado(asistente);
-                Comun.esperar(() => SQLClass.getDispositvosAcceso(acceso).Count == 1);
-                Dispositivo microKard = SQLClass.getDispositvosAcceso(acceso).Single();
+                microKard = anadir(2, "Calle 7");
                 Assert.Equal(0x789, microKard.NumeroSerie);
                 Assert.Equal(500, SQLClass.getNumerosSeriePosicion(microKard.IdDispositivo).Count);
+                Assert.Equal("01", MicroKardFunctions.ReadConfiguration(0)[2]);
+            }
+            using (new Sustituto("microkard", "--serie 00000790"))
+            {
+                Form asistente = abrir(new FormReemplazarDispositivo(microKard.IdDispositivo));
+                pulsarCuandoSalga(asistente, "ConfigurarDispositivo");
+                Comun.esperar(() => SQLClass.getDispositivoId(microKard.IdDispositivo).NumeroSerie == 0x790);
                 Assert.Equal("01", MicroKardFunctions.ReadConfiguration(0)[2]);
                 asistente.Close();
             }

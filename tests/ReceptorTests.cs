@@ -20,7 +20,7 @@ namespace Tests
                 string clave = "0123456789ABCDEF";
                 Assert.Equal("00", ReceiverFunctions.WriteUserKey(clave, puerto));
                 Assert.Equal("09", ReceiverFunctions.Autenticar("0123456789ABCDEE", puerto));
-                Assert.Equal("09", ReceiverFunctions.WriteConfig("09", "00", "01", "00", "02", "04", "06", "08", "1111", "00", puerto));
+                Assert.Equal("08", ReceiverFunctions.WriteConfig("09", "00", "01", "00", "02", "04", "06", "08", "1111", "00", puerto));
                 Assert.Equal("00", ReceiverFunctions.Autenticar(clave, puerto));
                 Assert.Equal("00", ReceiverFunctions.WriteConfig("09", "00", "01", "00", "02", "04", "06", "08", "1111", "00", puerto));
                 Assert.NotEqual("00", ReceiverFunctions.ReadConfiguration(puerto)[2]);
