@@ -247,7 +247,9 @@ def main():
     p.add_argument('--usuarios', type=int, default=100, help='receiver user positions')
     p.add_argument('--lector', action='store_true', help='Kard reader attached to the receiver')
     p.add_argument('--serie-lector', default='00C0FFEE')
-    p.add_argument('--mando', default='multi', help='remote plugged into the Manager')
+    p.add_argument('--mando', default='multi', choices=['multi', 'multi2018', 'simply'],
+                   help='remote plugged into the Manager')
+    p.add_argument('--firmware', help='remote firmware: MULTI version word (0019), SIMPLY bytes (5504)')
     p.add_argument('--puerto', help='device path (default by kind, /dev/ttyUSB4x)')
     p.add_argument('--estado', help='JSON state file (default stubs/estado/<kind>-<serial>.json)')
     args = p.parse_args()

@@ -5,8 +5,8 @@ using BaseDeDatos;
 namespace BrileTro
 {
     /// <summary>
-    /// Deletes a programmed key after confirmation. A remote is first taken out of the receivers
-    /// of all its accesses through VistaProgramacionMando, and is deleted only if that finishes;
+    /// Deletes a programmed key after confirmation. A remote's buttons are first erased through
+    /// VistaProgramacionMando, and the key is deleted only once none of its positions is left;
     /// a card's sectors are wiped from the card on the writer first. SQLClass.eliminarLlave frees
     /// the key's positions. DialogResult is OK once the key is deleted.
     /// </summary>
@@ -34,8 +34,9 @@ namespace BrileTro
             }
             else
             {
-                VistaProgramacionMando borrado = new VistaProgramacionMando(SQLClass.getInstalacionLlave(idContenedor).IdInstalacion, llave, new List<Acceso>(), SQLClass.getAccesosLlaves(idContenedor));
-                if (borrado.ShowDialog() != DialogResult.OK || !SQLClass.eliminarLlave(idContenedor))
+                // The view releases each position the remote confirms erased, and closes itself.
+                new VistaProgramacionMando(SQLClass.getInstalacionLlave(idContenedor).IdInstalacion, llave, new List<Acceso>(), SQLClass.getAccesosLlaves(idContenedor)).ShowDialog();
+                if (SQLClass.getPosicionesLlave(idContenedor).Count != 0 || !SQLClass.eliminarLlave(idContenedor))
                     return false;
             }
             new DialogoPersonalizado(0, Language.rm.GetString("LlaveBorrada")).ShowDialog();

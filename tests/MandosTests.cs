@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BaseDeDatos;
+using BrileTro;
+using JaltaRia;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Remotes through the Manager stand-in: programmed from the keys tab, identified, and their
+    /// firmware updated with the file shipped under FIRMWARES.
+    /// </summary>
+    public class MandosTests
+    {
+        public MandosTests() { Comun.BaseDeDatosAbierta(); }
+
+        /// <summary>
+        /// An installation with a Kode receiver on one access and a remote key of tipo there.
+        /// </summary>
+        private static Llave llaveMando(string nombre, int tipo, out int manager)
+        {
+            int instalacion = SQLClass.insertarInstalacion(nombre, "Calle 10", "");
+            int acceso = SQLClass.insertarAcceso("Garaje", instalacion);
+            int usuario = SQLClass.insertarUsuario("Juan", "Sol", "", "", "", "");
+            SQLClass.asignarUsuarioInstalacion(usuario, instalacion);
+            manager = SQLClass.insertarJaltaRia("Kode", 0xABCDEF, 2, "00210101", acceso, 9, 2, 4, 8, 1, 1, 0x0123456789ABCDEF);
+            SQLClass.insertarPosicion(0x111111, manager);
+            SQLClass.insertarPosicion(0x222222, manager);
+            AsignarNuevaLlave dialogo = new AsignarNuevaLlave(null, instalacion);
+            ComboBox[] combos = Comun.todos(dialogo).OfType<ComboBox>().ToArray();
+            combos[0].SelectedIndex = tipo;
+            combos[1].SelectedIndex = 0;
+            Comun.todos(dialogo).OfType<TextBox>().First().Text = "Mando de Juan";
+            Comun.todos(dialogo).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+            Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
+            return SQLClass.getLlavesInstalacion(instalacion).Single();
+        }
+
+        /// <summary>
+        /// Runs the programming view as the keys tab opens it: the access goes on the first free
+        /// button of the panel shown, then Programar, and every message is accepted.
+        /// </summary>
+        private static DialogResult programar(Llave llave)
+        {
+            VistaProgramacionMando vista = new VistaProgramacionMando(SQLClass.getInstalacionLlave(llave.IdContenedor).IdInstalacion, llave);
+            Timer eleccion = new Timer { Interval = 100 };
+            eleccion.Tick += (s, e) =>
+            {
+                ComboBox boton = Comun.todos(vista).OfType<ComboBox>().FirstOrDefault(c => c.Visible && c.Parent.Visible && c.Enabled && c.SelectedIndex == -1);
+                if (boton == null)
+                    return;
+                eleccion.Stop();
+                boton.SelectedIndex = 0;
+                Comun.clic(Comun.todos(vista).OfType<ButtonRectangle>().First(b => b.Visible && b.Parent.Visible));
+            };
+            eleccion.Start();
+            DialogResult resultado = DialogResult.None;
+            Comun.responderDialogos(() => resultado = vista.ShowDialog(), Language.rm.GetString("Aceptar"));
+            eleccion.Stop();
+            return resultado;
+        }
+
+        [Fact]
+        public void UnMandoMultiSeProgramaSeIdentificaYSeBorra()
+        {
+            int manager;
+            Llave llave = llaveMando("Mandos", TipoLlave.MULTI, out manager);
+            using (new Sustituto("manager", "--mando multi --serie 00ABC123"))
+            {
+                Assert.Equal(DialogResult.OK, programar(llave));
+                Assert.Equal(0xABC123.ToString(), SQLClass.getLlave(llave.IdContenedor).IdentificadorNorrivan);
+                Assert.Equal(1, SQLClass.getPosicionesOcupadasDispositivo(manager));
+                int boton = SQLClass.getPosicionesLlave(llave.IdContenedor).Single().EspacioOcupado;
+                Assert.Equal(new[] { boton }, Enumerable.Range(0, 4).Where(i => ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager)[i]));
+
+                IdentificarLlave identificar = new IdentificarLlave();
+                identificar.Show();
+                Comun.pulsar(identificar, Language.rm.GetString("LeerMando"));
+                ListView lista = Comun.todos(identificar).OfType<ListView>().First(l => l.Items.Count > 0);
+                Assert.Equal("Mando de Juan", lista.Items[0].SubItems[1].Text);
+                identificar.Close();
+
+                DialogResult borrado = DialogResult.None;
+                Comun.responderDialogos(() => borrado = new EliminarLlave(llave.IdContenedor).ShowDialog(), Language.rm.GetString("Aceptar"));
+                Assert.Equal(DialogResult.OK, borrado);
+                Assert.Null(SQLClass.getLlave(llave.IdContenedor));
+                Assert.Equal(0, SQLClass.getPosicionesOcupadasDispositivo(manager));
+                Assert.DoesNotContain(true, ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager).Take(4));
+            }
+        }
+
+        [Fact]
+        public void UnSimplyConFirmwareAntiguoSeActualizaConElFicheroYLuegoSePrograma()
+        {
+            int manager;
+            Llave llave = llaveMando("Simply", TipoLlave.SIMPLY, out manager);
+            using (new Sustituto("manager", "--mando simply --serie 00DEF456 --firmware 5504"))
+            {
+                System.IO.Ports.SerialPort puerto = SerialPort.serialPortManager;
+                SerialPortComm.ConfigurePort(puerto, SerialPort.DetectarPortoManagerNorrivan());
+                Assert.Equal("04", ManagerFunctions.getConfiguracionSimply(puerto)[4]);
+
+                string raiz = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+                string fichero = Directory.GetFiles(Path.Combine(raiz, "src/FIRMWARES/SIMPLY"), "*.hex").Single();
+                var comandos = MULTI_UPDATE.SIMPLY.getFirmwareCommandsFromFile(fichero, 1);
+                Assert.Equal("00", ManagerFunctions.SIMPLYmodoBootloader(puerto));
+                SerialPortComm.OpenSerialPort(puerto);
+                Assert.All(comandos, c => Assert.Equal(0, ManagerFunctions.EnviarComandoActualizacion2018(puerto, c)));
+                SerialPortComm.CloseSerielPort(puerto);
+                string[] configuracion = ManagerFunctions.getConfiguracionSimply(puerto);
+                Assert.Equal(new[] { "55", "05" }, new[] { configuracion[3], configuracion[4] });
+
+                Assert.Equal(DialogResult.OK, programar(llave));
+                Assert.Equal(0xDEF456.ToString(), SQLClass.getLlave(llave.IdContenedor).IdentificadorNorrivan);
+            }
+        }
+    }
+}
