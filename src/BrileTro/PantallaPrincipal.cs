@@ -112,6 +112,11 @@ namespace BrileTro
                 return;
             try
             {
+                // Readers the screens left unclosed still hold the file: they are let go before
+                // its password is taken off.
+                SQLClass.closeDB();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
                 SQLClass.cambiarContraseñaBDYcopiar();
                 SQLClass.IniciarBaseDatos();
                 new DialogoPersonalizado(0, Language.rm.GetString("CopiaSeguridadRealizada")).ShowDialog();
