@@ -533,7 +533,6 @@ namespace BrileTro
                                 {
                                     DialogoPersonalizado2botonesConfirmacion dialogo = new DialogoPersonalizado2botonesConfirmacion(1, Language.rm.GetString("VersionFirmwareNoCompatible"));
                                     dialogo.ShowDialog();
-                                    this.Dispose();
                                     if (dialogo.DialogResult == DialogResult.OK)
                                     {
                                         ActualizarMandos actualizarMandos = new ActualizarMandos();
@@ -728,7 +727,6 @@ namespace BrileTro
                             {
                                 DialogoPersonalizado2botonesConfirmacion dialogo = new DialogoPersonalizado2botonesConfirmacion(1, Language.rm.GetString("VersionFirmwareNoCompatible"));
                                 dialogo.ShowDialog();
-                                this.Dispose();
                                 if (dialogo.DialogResult == DialogResult.OK)
                                 {
                                     ActualizarMandos actualizarMandos = new ActualizarMandos();
