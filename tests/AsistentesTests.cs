@@ -115,5 +115,34 @@ namespace Tests
                 asistente.Close();
             }
         }
+
+        [Fact]
+        public void SinReceptorLaBusquedaSeCancelaSinGuardarNada()
+        {
+            int acceso = SQLClass.insertarAcceso("Acceso", SQLClass.insertarInstalacion("Sin receptor", "Calle 11", ""));
+            Form asistente = abrir(new FormAltaDispositivo(acceso));
+            Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().First());
+            pulsarCuandoSalga(asistente, "Cancelar");
+            pulsarCuandoSalga(asistente, "Salir");
+            Assert.Equal(DialogResult.OK, asistente.DialogResult);
+            Assert.Empty(SQLClass.getDispositvosAcceso(acceso));
+        }
+
+        [Fact]
+        public void UnDispositivoConLlavesNoSeDejaEliminar()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Ocupado", "Calle 12", "");
+            int acceso = SQLClass.insertarAcceso("Puerta", instalacion);
+            int kard = SQLClass.insertarNorrivanKard("Kard", 0x457, 2, "21000101", acceso, 0x123456789ABC, 1, 0x0011223344556677);
+            int llave = SQLClass.insertarLlave("Tarjeta", TipoLlave.TARJETA, SQLClass.insertarUsuario("Rosa", "Gil", "", "", "", ""));
+            SQLClass.reservarPosicion(SQLClass.insertarPosicion(0x0000A1, kard), llave);
+            PantallaInstalacion pantalla = new PantallaInstalacion(SQLClass.getInstalacion(instalacion), false);
+            pantalla.Show();
+            Comun.pulsar(pantalla, Language.rm.GetString("Accesos"));
+            CuadroDispositivo cuadro = Comun.todos(pantalla).OfType<CuadroDispositivo>().Single();
+            Assert.Equal(1, Comun.responderDialogos(() => Comun.clic(cuadro.BotonEliminar), Language.rm.GetString("Aceptar")));
+            Assert.NotNull(SQLClass.getDispositivoId(kard));
+            pantalla.Close();
+        }
     }
 }

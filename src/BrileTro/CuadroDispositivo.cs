@@ -10,9 +10,10 @@ namespace BrileTro
     /// </summary>
     public class CuadroDispositivo : UserControl
     {
-        public ButtonRectangle BotonConfigurar = new ButtonRectangle();
-        public ButtonRectangle BotonReemplazar = new ButtonRectangle();
-        public ButtonRectangle BotonEliminar = new ButtonRectangle();
+        // Buttons, as PantallaInstalacion's handlers read the device id from ((Button)sender).Tag.
+        public Button BotonConfigurar = new Button();
+        public Button BotonReemplazar = new Button();
+        public Button BotonEliminar = new Button();
 
         public CuadroDispositivo(int tipo, string nombre, string instaladoEn, int ocupados, int numeroUsuarios, int idDispositivo)
         {
@@ -38,12 +39,15 @@ namespace BrileTro
                 this.Controls.Add(linea);
             }
 
-            ButtonRectangle[] botones = { BotonConfigurar, BotonReemplazar, BotonEliminar };
+            Button[] botones = { BotonConfigurar, BotonReemplazar, BotonEliminar };
             string[] textos = { "Configurar", "Reemplazar", "Eliminar" };
             for (int i = 0; i < botones.Length; i++)
             {
                 botones[i].Text = Language.rm.GetString(textos[i]);
                 botones[i].Font = new Font("Source Sans Pro", 9);
+                botones[i].FlatStyle = FlatStyle.Flat;
+                botones[i].FlatAppearance.BorderSize = 0;
+                botones[i].BackColor = Colors.VerdePrincipal;
                 botones[i].Bounds = new Rectangle(8 + i * 96, 200, 90, 40);
                 this.Controls.Add(botones[i]);
             }
