@@ -218,17 +218,19 @@ class MicroKard(Receptor):
 
 
 def leer_tramas(buf):
-    """Splits '(L' + length + command + data + crc + ')' requests out of buf."""
+    """Splits the whole '(L' + length + command + data + crc + ')' requests out of buf; returns
+    them and the start of an unfinished one."""
+    peticiones = []
     while '(' in buf and ')' in buf[buf.index('('):]:
         i = buf.index('(')
         j = buf.index(')', i)
-        yield buf[i + 1:j]
+        peticiones.append(buf[i + 1:j])
         buf = buf[j + 1:]
-    leer_tramas.resto = buf[buf.index('('):] if '(' in buf else ''
+    return peticiones, buf[buf.index('('):] if '(' in buf else ''
 
 
 def enchufar(pid, puerto, nombre_esclavo):
-    raiz = os.environ.get('MONO_REGISTRY_PATH', '/etc/mono/registry')
+    raiz = '/etc/mono/registry'  # Mono's LocalMachine hive
     clave = os.path.join(raiz, 'LocalMachine', 'system', 'currentcontrolset', 'enum', 'usb',
                          'vid_04d8&pid_' + pid.lower(), 'standin' + os.path.basename(puerto).lower(),
                          'device parameters')
@@ -275,7 +277,8 @@ def main():
     def atender(texto):
         """Answers every whole request in texto; returns the replies and what is left."""
         respuestas = ''
-        for peticion in leer_tramas(texto):
+        peticiones, resto = leer_tramas(texto)
+        for peticion in peticiones:
             try:
                 letra, cmd, datos = peticion[0], peticion[5:7], bytes.fromhex(peticion[7:-2])
                 respuesta = dispositivo.responder(letra, cmd, datos) if len(peticion) >= 9 \
@@ -286,7 +289,7 @@ def main():
             os.makedirs(os.path.dirname(fichero), exist_ok=True)
             with open(fichero, 'w') as f:
                 json.dump(estado, f)
-        return respuestas, leer_tramas.resto
+        return respuestas, resto
 
     def desenchufar(*_):
         if os.path.islink(puerto):
