@@ -45,6 +45,47 @@ namespace Tests
         }
 
         /// <summary>
+        /// Creates a key as the keys tab does, through AsignarNuevaLlave: its type, name, the
+        /// installation's first user and first access.
+        /// </summary>
+        public static BrileTro.Llave crearLlave(int instalacion, int tipo, string nombre)
+        {
+            BrileTro.AsignarNuevaLlave dialogo = new BrileTro.AsignarNuevaLlave(null, instalacion);
+            ComboBox[] combos = todos(dialogo).OfType<ComboBox>().ToArray();
+            combos[0].SelectedIndex = tipo;
+            combos[1].SelectedIndex = 0;
+            todos(dialogo).OfType<TextBox>().First().Text = nombre;
+            todos(dialogo).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+            pulsar(dialogo, BrileTro.Language.rm.GetString("Guardar"));
+            return BaseDeDatos.SQLClass.getLlavesInstalacion(instalacion).Single(l => l.Nombre == nombre);
+        }
+
+        /// <summary>
+        /// Reads the key on the device with IdentificarLlave's button boton, as from the main
+        /// window, and returns the names of the keys it lists.
+        /// </summary>
+        public static string[] identificar(string boton)
+        {
+            BrileTro.IdentificarLlave identificar = new BrileTro.IdentificarLlave();
+            identificar.Show();
+            pulsar(identificar, BrileTro.Language.rm.GetString(boton));
+            ListView lista = todos(identificar).OfType<ListView>().First();
+            string[] nombres = lista.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).ToArray();
+            identificar.Close();
+            return nombres;
+        }
+
+        /// <summary>
+        /// Deletes a key through EliminarLlave, accepting its question and messages.
+        /// </summary>
+        public static DialogResult eliminarLlave(int llave)
+        {
+            DialogResult borrado = DialogResult.None;
+            responderDialogos(() => borrado = new BrileTro.EliminarLlave(llave).ShowDialog(), BrileTro.Language.rm.GetString("Aceptar"));
+            return borrado;
+        }
+
+        /// <summary>
         /// Lets the forms run, as the program's message loop does, until condicion holds.
         /// </summary>
         public static void esperar(Func<bool> condicion, int segundos = 60)

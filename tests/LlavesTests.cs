@@ -36,14 +36,7 @@ namespace Tests
             kard = SQLClass.insertarNorrivanKard("Kard", 0x456, 2, "21000101", acceso, 0x123456789ABC, 1, 0x0011223344556677);
             SQLClass.insertarPosicion(0x0000A1, kard);
             SQLClass.insertarPosicion(0x0000A2, kard);
-            AsignarNuevaLlave dialogo = new AsignarNuevaLlave(null, instalacion);
-            ComboBox[] combos = Comun.todos(dialogo).OfType<ComboBox>().ToArray();
-            combos[0].SelectedIndex = TipoLlave.TARJETA;
-            combos[1].SelectedIndex = 0;
-            Comun.todos(dialogo).OfType<TextBox>().First().Text = "Tarjeta de Ana";
-            Comun.todos(dialogo).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
-            Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
-            return SQLClass.getLlavesInstalacion(instalacion).Single();
+            return Comun.crearLlave(instalacion, TipoLlave.TARJETA, "Tarjeta de Ana");
         }
 
         private static DialogResult programar(int instalacion, Llave llave)
@@ -65,16 +58,9 @@ namespace Tests
             Assert.NotEqual("", SQLClass.getLlave(llave.IdContenedor).IdentificadorNorrivan);
             Assert.Equal(1, SQLClass.getPosicionesOcupadasDispositivo(kard));
 
-            IdentificarLlave identificar = new IdentificarLlave();
-            identificar.Show();
-            Comun.pulsar(identificar, Language.rm.GetString("LeerTarjeta"));
-            ListView lista = Comun.todos(identificar).OfType<ListView>().First(l => l.Items.Count > 0);
-            Assert.Contains(lista.Items.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>()), s => s.Text == "Tarjeta de Ana");
-            identificar.Close();
+            Assert.Equal(new[] { "Tarjeta de Ana" }, Comun.identificar("LeerTarjeta"));
 
-            DialogResult borrado = DialogResult.None;
-            Comun.responderDialogos(() => borrado = new EliminarLlave(llave.IdContenedor).ShowDialog(), Language.rm.GetString("Aceptar"));
-            Assert.Equal(DialogResult.OK, borrado);
+            Assert.Equal(DialogResult.OK, Comun.eliminarLlave(llave.IdContenedor));
             Assert.Null(SQLClass.getLlave(llave.IdContenedor));
             Assert.Equal(0, SQLClass.getPosicionesOcupadasDispositivo(kard));
 

@@ -29,14 +29,7 @@ namespace Tests
             manager = SQLClass.insertarJaltaRia("Kode", 0xABCDEF, 2, "00210101", acceso, 9, 2, 4, 8, 1, 1, 0x0123456789ABCDEF);
             SQLClass.insertarPosicion(0x111111, manager);
             SQLClass.insertarPosicion(0x222222, manager);
-            AsignarNuevaLlave dialogo = new AsignarNuevaLlave(null, instalacion);
-            ComboBox[] combos = Comun.todos(dialogo).OfType<ComboBox>().ToArray();
-            combos[0].SelectedIndex = tipo;
-            combos[1].SelectedIndex = 0;
-            Comun.todos(dialogo).OfType<TextBox>().First().Text = "Mando de Juan";
-            Comun.todos(dialogo).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
-            Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
-            return SQLClass.getLlavesInstalacion(instalacion).Single();
+            return Comun.crearLlave(instalacion, tipo, "Mando de Juan");
         }
 
         /// <summary>
@@ -76,16 +69,9 @@ namespace Tests
                 int boton = SQLClass.getPosicionesLlave(llave.IdContenedor).Single().EspacioOcupado;
                 Assert.Equal(new[] { boton }, Enumerable.Range(0, 4).Where(i => ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager)[i]));
 
-                IdentificarLlave identificar = new IdentificarLlave();
-                identificar.Show();
-                Comun.pulsar(identificar, Language.rm.GetString("LeerMando"));
-                ListView lista = Comun.todos(identificar).OfType<ListView>().First(l => l.Items.Count > 0);
-                Assert.Equal("Mando de Juan", lista.Items[0].SubItems[1].Text);
-                identificar.Close();
+                Assert.Equal(new[] { "Mando de Juan" }, Comun.identificar("LeerMando"));
 
-                DialogResult borrado = DialogResult.None;
-                Comun.responderDialogos(() => borrado = new EliminarLlave(llave.IdContenedor).ShowDialog(), Language.rm.GetString("Aceptar"));
-                Assert.Equal(DialogResult.OK, borrado);
+                Assert.Equal(DialogResult.OK, Comun.eliminarLlave(llave.IdContenedor));
                 Assert.Null(SQLClass.getLlave(llave.IdContenedor));
                 Assert.Equal(0, SQLClass.getPosicionesOcupadasDispositivo(manager));
                 Assert.DoesNotContain(true, ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager).Take(4));

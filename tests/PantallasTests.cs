@@ -78,16 +78,8 @@ namespace Tests
             SQLClass.insertarPosicion(0x111111, manager);
             SQLClass.insertarPosicion(0x222222, manager);
 
-            AsignarNuevaLlave dialogo = new AsignarNuevaLlave(null, instalacion);
-            ComboBox[] combos = Comun.todos(dialogo).OfType<ComboBox>().ToArray();
-            combos[0].SelectedIndex = TipoLlave.MULTI;
-            combos[1].SelectedIndex = 0;
-            Comun.todos(dialogo).OfType<TextBox>().First().Text = "Mando de Eva";
-            Comun.todos(dialogo).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
-            Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
-
-            Llave llave = SQLClass.getLlavesInstalacion(instalacion).Single();
-            Assert.Equal("Mando de Eva", llave.Nombre);
+            Llave llave = Comun.crearLlave(instalacion, TipoLlave.MULTI, "Mando de Eva");
+            Assert.Single(SQLClass.getLlavesInstalacion(instalacion));
             Assert.Equal(TipoLlave.MULTI, llave.Tipo);
             Assert.Equal(1, SQLClass.getPosicionesOcupadasDispositivo(manager));
             Assert.Equal("Puerta", SQLClass.getAccesosLlaves(llave.IdContenedor).Single().Nombre);
