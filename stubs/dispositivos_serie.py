@@ -76,6 +76,9 @@ def descifrar(texto, clave):
 class Receptor:
     """Kode or Kard receiver (with the Kard reader when attached)."""
 
+    # Writes refused with 08 once a user key is set, until the challenge is answered.
+    PROTEGIDOS = ('13', '34', '36', '05', 'B5')
+
     def __init__(self, estado, args):
         self.e = estado
         self.lector = args.lector
@@ -95,8 +98,12 @@ class Receptor:
         self.autenticado = False
 
     def responder(self, letra, cmd, datos):
+        if cmd in self.PROTEGIDOS and self.e['clave'] and not self.autenticado:
+            return trama('A', cmd, '08')
+        return self.ejecutar(cmd, datos)
+
+    def ejecutar(self, cmd, datos):
         e = self.e
-        bloqueado = e['clave'] and not self.autenticado
         if cmd == '31':
             return trama('A', cmd, '00', bytes.fromhex(e['modelo']) + b'\0\0')
         if cmd == '32':
@@ -104,15 +111,11 @@ class Receptor:
         if cmd == '35':
             return trama('A', cmd, '00', bytes(e['config']))
         if cmd == '13':
-            if bloqueado:
-                return trama('A', cmd, '08')
             e['clave'] = datos.hex().upper()
             e['config'][2] = 1  # programming state: taken by an installation
             self.autenticado = False
             return trama('A', cmd, '00')
         if cmd == '34':
-            if bloqueado:
-                return trama('A', cmd, '08')
             e['maestra'] = datos.hex().upper()
             return trama('A', cmd, '00')
         if cmd == '1A':
@@ -128,8 +131,6 @@ class Receptor:
             self.reto = None
             return trama('A', cmd, '00' if self.autenticado else '09')
         if cmd == '36':
-            if bloqueado:
-                return trama('A', cmd, '08')
             if len(datos) != 12:
                 return trama('A', cmd, '02')
             c = e['config']
@@ -139,8 +140,6 @@ class Receptor:
             c[4:15] = list(datos[1:12])
             return trama('A', cmd, '00')
         if cmd == '05':
-            if bloqueado:
-                return trama('A', cmd, '08')
             pos = datos[0] | datos[1] << 8
             if pos >= e['usuarios']:
                 return trama('A', cmd, '02')
@@ -157,8 +156,6 @@ class Receptor:
             n = len(e['posiciones'])
             return trama('A', cmd, '00', bytes([n & 0xFF, n >> 8]))
         if cmd == 'B5':
-            if bloqueado:
-                return trama('A', cmd, '08')
             self.reset()
             # Answered in the state it leaves: no longer authenticated (DeleteManager, DeleteKard).
             return trama('A', cmd, '09')
@@ -178,6 +175,8 @@ class MicroKard(Receptor):
     """MicroKard 500 (CP2110 bridge): the receiver's commands, with its own model, serial and
     configuration layout as MicroKardFunctions reads them."""
 
+    PROTEGIDOS = ('13', '44', '36', '05', 'EF')
+
     def reset(self):
         config = [0] * 19
         config[0] = config[1] = 1
@@ -185,36 +184,27 @@ class MicroKard(Receptor):
         self.e.update(config=config, clave='', clave_tarjeta='', posiciones={})
         self.autenticado = False
 
-    def responder(self, letra, cmd, datos):
+    def ejecutar(self, cmd, datos):
         e = self.e
         if cmd == '41':
             return trama('A', cmd, '00', bytes.fromhex(e['modelo']))
         if cmd == '42':
             return trama('A', cmd, '00', bytes.fromhex(e['serie'])[::-1])
         if cmd == '44':
-            if e['clave'] and not self.autenticado:
-                return trama('A', cmd, '08')
             e['clave_tarjeta'] = datos.hex().upper()
             return trama('A', cmd, '00')
         if cmd == '36':
-            if e['clave'] and not self.autenticado:
-                return trama('A', cmd, '08')
             if len(datos) != 12:
                 return trama('A', cmd, '02')
             # Reserved, mode, time, internal relay, reserved, time code, reserved.
             e['config'][5:17] = list(datos)
             return trama('A', cmd, '00')
         if cmd == 'EF':
-            return self.borrar(cmd)
+            self.reset()
+            return trama('A', cmd, '00')
         if cmd in ('31', '32', '04', '06', '34', 'B5'):
             return trama('A', cmd, '03')
-        return Receptor.responder(self, letra, cmd, datos)
-
-    def borrar(self, cmd):
-        if self.e['clave'] and not self.autenticado:
-            return trama('A', cmd, '08')
-        self.reset()
-        return trama('A', cmd, '00')
+        return Receptor.ejecutar(self, cmd, datos)
 
 
 def leer_tramas(buf):
@@ -286,6 +276,7 @@ def main():
             except ValueError:
                 respuesta = None
             respuestas += respuesta or ''
+        if peticiones:
             os.makedirs(os.path.dirname(fichero), exist_ok=True)
             with open(fichero, 'w') as f:
                 json.dump(estado, f)
