@@ -54,7 +54,19 @@ static void clave_de_fabrica(const uint8_t *uid, uint8_t *clave)
         clave[i] = (uint8_t)(k >> (40 - 8 * i));
 }
 
-/* Loads the card on the writer; 0 when there is none. */
+static void guardar_tarjeta(const uint8_t *m)
+{
+    char f[512];
+    ruta(f, "tarjeta");
+    FILE *fp = fopen(f, "wb");
+    if (fp) {
+        fwrite(m, 1, BLOQUES * 16, fp);
+        fclose(fp);
+    }
+}
+
+/* Loads the card on the writer; 0 when there is none. An empty file is formatted as a new card
+ * and saved, so every later call sees the same card. */
 static int leer_tarjeta(uint8_t *m)
 {
     char f[512];
@@ -79,18 +91,8 @@ static int leer_tarjeta(uint8_t *m)
         memcpy(t + 6, "\xFF\x07\x80\x69", 4);
         memset(t + 10, 0xFF, 6);
     }
+    guardar_tarjeta(m);
     return 1;
-}
-
-static void guardar_tarjeta(const uint8_t *m)
-{
-    char f[512];
-    ruta(f, "tarjeta");
-    FILE *fp = fopen(f, "wb");
-    if (fp) {
-        fwrite(m, 1, BLOQUES * 16, fp);
-        fclose(fp);
-    }
 }
 
 /* Authenticates every sector from bloque to bloque + n - 1 with clave (KeyA for modes 0 and 1,
@@ -162,7 +164,6 @@ int API_USBMF_GET_SNR(void *hcomm, int direccion, unsigned short modo, unsigned 
     uint8_t m[BLOQUES * 16];
     if (!leer_tarjeta(m))
         return ERROR_TARJETA;
-    guardar_tarjeta(m);
     buffer[0] = 4;
     memcpy(buffer + 1, m, 4);
     return 0;
