@@ -12,12 +12,10 @@ namespace Tests
     sealed class Sustituto : IDisposable
     {
         private readonly Process proceso;
-        private readonly string puerto;
 
         public Sustituto(string tipo, string opciones = "")
         {
             string raiz = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
-            puerto = "/dev/ttyUSB4" + (tipo == "kode" ? 0 : tipo == "kard" ? 1 : 2);
             string estado = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             proceso = Process.Start(new ProcessStartInfo("python3", raiz + "/stubs/dispositivos_serie.py " + tipo + " --estado " + estado + " " + opciones)
             {
