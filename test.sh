@@ -5,6 +5,6 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/Tests.csproj -nologo -v q
 paquetes=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
-export HOME="$(mktemp -d)" LANG=es_ES.UTF-8 MONO_IOMAP=all
+export HOME="$(mktemp -d)" LANG=es_ES.UTF-8 MONO_IOMAP=all FONTCONFIG_FILE="$PWD/src/bin/Debug/net48/fonts.conf"
 mkdir -p "$HOME/Desktop"
 xvfb-run -a env LD_PRELOAD="$PWD/src/bin/Debug/net48/libptyioctl.so" mono "${paquetes%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow "$@"
