@@ -291,7 +291,7 @@ namespace BrileTro
                     {
                         DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoCompatible"));
                         dialogo.ShowDialog();
-                        Dispose();
+                        Close();
                     }
                     break;
 

@@ -71,7 +71,8 @@ namespace BrileTro
                  borderRectangle.Y + borderRectangle.Height - 30,
                  30,
                  30, 90, 90);
-            // The Region fills the path, which closes the gap from the last arc back to the first.
+            graph.CloseFigure();
+            // The figure is closed from the last arc back to the first, and the Region fills it.
             // Pixels outside the corners are clipped.
             Region = new Region(graph);
 

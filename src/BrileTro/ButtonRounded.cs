@@ -60,6 +60,7 @@ namespace BrileTro
                  borderRectangle.Y,
                  borderRectangle.Height,
                  borderRectangle.Height, 90, 90);
+            graph.CloseFigure();
             Region = new Region(graph);
 
         }

@@ -282,7 +282,7 @@ namespace BrileTro
                                         case MULTI2018_868:
                                             DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("Mando868"));
                                             dialogo.ShowDialog();
-                                            this.Dispose();
+                                            this.Close();
                                             break;
                                         case MULTI2018_433:
                                             labelTitulo.Text = Language.rm.GetString("ElegirAccesoBoton");
@@ -295,7 +295,7 @@ namespace BrileTro
                                 {
                                     DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoCapacidad"));
                                     dialogo.ShowDialog();
-                                    this.Dispose();
+                                    this.Close();
                                 }
 
                             }
@@ -303,14 +303,14 @@ namespace BrileTro
                             {
                                 DialogoPersonalizado dialogo = new DialogoPersonalizado(0, Language.rm.GetString("MandoProgramadoCorrectamente"));
                                 dialogo.ShowDialog();
-                                this.Dispose();
+                                this.Close();
                             }                            
                         }
                         else
                         {
                             DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoIncorrecto"));
                             dialogo.ShowDialog();
-                            this.Dispose();
+                            this.Close();
                         }
                         break;
 
@@ -354,14 +354,14 @@ namespace BrileTro
                                 {
                                     DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoCapacidad"));
                                     dialogo.ShowDialog();
-                                    this.Dispose();
+                                    this.Close();
                                 }
                             }
                             else
                             {
                                 DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoIncorrecto"));
                                 dialogo.ShowDialog();
-                                this.Dispose();
+                                this.Close();
                             }
                         }
                         break;
@@ -464,7 +464,7 @@ namespace BrileTro
                                         case MULTI2018_868:
                                             DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("Mando868"));
                                             dialogo.ShowDialog();
-                                            this.Dispose();
+                                            this.Close();
                                             break;
                                         case MULTI2018_433:
                                             labelTitulo.Text = Language.rm.GetString("ElegirAccesoBoton");
@@ -477,14 +477,14 @@ namespace BrileTro
                                 {
                                     DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoCapacidad"));
                                     dialogo.ShowDialog();
-                                    this.Dispose();
+                                    this.Close();
                                 }
                             }
                             else
                             {
                                 DialogoPersonalizado dialogo = new DialogoPersonalizado(0, Language.rm.GetString("MandoProgramadoCorrectamente"));
                                 dialogo.ShowDialog();
-                                this.Dispose();
+                                this.Close();
                             }
                         }
                         break;
@@ -579,14 +579,14 @@ namespace BrileTro
                                     {
                                         DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoCapacidad"));
                                         dialogo.ShowDialog();
-                                        this.Dispose();
+                                        this.Close();
                                     }
                                 }
                                 else
                                 {
                                     DialogoPersonalizado2botonesConfirmacion dialogo = new DialogoPersonalizado2botonesConfirmacion(1, Language.rm.GetString("VersionFirmwareNoCompatible"));
                                     dialogo.ShowDialog();
-                                    this.Dispose();
+                                    this.Close();
                                 }
                             }
                         }
@@ -682,7 +682,7 @@ namespace BrileTro
                                         case MULTI2018_868:
                                             DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("Mando868"));
                                             dialogo.ShowDialog();
-                                            this.Dispose();
+                                            this.Close();
                                             break;
                                         case MULTI2018_433:
                                             labelTitulo.Text = Language.rm.GetString("ElegirAccesoBoton");
@@ -695,21 +695,21 @@ namespace BrileTro
                                 {
                                     DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("ReposicionMismoMando"));
                                     dialogo.ShowDialog();
-                                    this.Dispose();
+                                    this.Close();
                                 }
                             }
                             else
                             {
                                 DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoNumeroSerie"));
                                 dialogo.ShowDialog();
-                                this.Dispose();
+                                this.Close();
                             }
                         }
                         else
                         {
                             DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoCapacidad"));
                             dialogo.ShowDialog();
-                            this.Dispose();
+                            this.Close();
                         }
                         break;
 
@@ -778,35 +778,35 @@ namespace BrileTro
                                         {
                                             DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoCapacidad"));
                                             dialogo.ShowDialog();
-                                            this.Dispose();
+                                            this.Close();
                                         }
                                     }
                                     else
                                     {
                                         DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoYaUtilizado"));
                                         dialogo.ShowDialog();
-                                        this.Dispose();
+                                        this.Close();
                                     }
                                 }
                                 else
                                 {
                                     DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("MandoNoNumeroSerie"));
                                     dialogo.ShowDialog();
-                                    this.Dispose();
+                                    this.Close();
                                 }
                             }
                             else
                             {
                                 DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("VersionFirmwareIncompatible"));
                                 dialogo.ShowDialog();
-                                this.Dispose();
+                                this.Close();
                             }
                         }
                         else
                         {
                             DialogoPersonalizado dialogo = new DialogoPersonalizado(1, Language.rm.GetString("SimplyNoCompatible"));
                             dialogo.ShowDialog();
-                            this.Dispose();
+                            this.Close();
                         }
                         break;
                     default:
