@@ -79,6 +79,23 @@ namespace Tests
         }
 
         [Fact]
+        public void UnMandoDeOtraLlaveSeRechazaYLaPantallaDeDetrasSigueActiva()
+        {
+            int manager;
+            Llave llave = llaveMando("Repetido", TipoLlave.MULTI, out manager);
+            int instalacion = SQLClass.getInstalacionLlave(llave.IdContenedor).IdInstalacion;
+            SQLClass.actualizarLlavesProgramada(0xABC124, llave.IdContenedor, "MULTI");
+            Llave otra = Comun.crearLlave(instalacion, TipoLlave.MULTI, "Mando repetido");
+            PantallaPrincipal pantalla = new PantallaPrincipal();
+            pantalla.Show();
+            using (new Sustituto("manager", "--mando multi --serie 00ABC124"))
+                Assert.Equal(DialogResult.Cancel, programar(otra));
+            Assert.Equal("", SQLClass.getLlave(otra.IdContenedor).IdentificadorNorrivan);
+            Assert.True(pantalla.Enabled);
+            pantalla.Close();
+        }
+
+        [Fact]
         public void UnSimplyConFirmwareAntiguoSeActualizaConElFicheroYLuegoSePrograma()
         {
             int manager;

@@ -86,6 +86,27 @@ namespace Tests
         }
 
         [Fact]
+        public void LosBotonesRedondeadosSiguenDibujadosAlRepintarse()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Botones", "Calle 5", "");
+            SQLClass.insertarAcceso("Portal", instalacion);
+            Form[] pantallas = { new PantallaPrincipal(), new PantallaInstalacion(SQLClass.getInstalacion(instalacion), false) };
+            foreach (Form pantalla in pantallas)
+                pantalla.Show();
+            Control[] botones = pantallas.SelectMany(Comun.todos).Where(c => (c is ButtonRounded || c is ButtonMenuLateral) && c.Visible).ToArray();
+            Assert.Contains(botones, b => b is ButtonRounded);
+            Assert.Contains(botones, b => b is ButtonMenuLateral);
+            foreach (Control boton in botones)
+            {
+                boton.Refresh();
+                using (System.Drawing.Graphics g = boton.CreateGraphics())
+                    Assert.False(boton.Region.IsEmpty(g), boton.Text);
+            }
+            foreach (Form pantalla in pantallas)
+                pantalla.Close();
+        }
+
+        [Fact]
         public void LaConfiguracionElegidaVuelveComoLaCambioElUsuario()
         {
             UserControlConfiguration control = new UserControlConfiguration();
