@@ -70,6 +70,41 @@ namespace Tests
         }
 
         [Fact]
+        public void UnaTarjetaModificadaConUnUsuarioNuevoPasaAEseUsuario()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Modificar", "Calle 11", "");
+            int kard;
+            Llave llave = llaveTarjeta(instalacion, out kard);
+            ponerTarjetaNueva();
+            Assert.Equal(DialogResult.OK, programar(instalacion, llave));
+
+            ModificarLlave dialogo = new ModificarLlave(SQLClass.getLlave(llave.IdContenedor), instalacion, SQLClass.getUsuarioLlave(llave.IdContenedor).IdUsuarios);
+            dialogo.Show();
+            Timer alta = new Timer { Interval = 50 };
+            alta.Tick += (s, e) =>
+            {
+                CrearNuevoUsuario nuevo = Application.OpenForms.OfType<CrearNuevoUsuario>().FirstOrDefault();
+                if (nuevo == null)
+                    return;
+                alta.Stop();
+                TextBox[] campos = Comun.todos(nuevo).OfType<TextBox>().ToArray();
+                campos[0].Text = "Pedro";
+                campos[1].Text = "Vidal";
+                Comun.pulsar(nuevo, Language.rm.GetString("Guardar"));
+            };
+            alta.Start();
+            Comun.pulsar(dialogo, Language.rm.GetString("CrearNuevoUsuario"));
+            Assert.Equal("Pedro Vidal", Comun.todos(dialogo).OfType<TextBox>().Single(t => t.Enabled).Text);
+
+            Comun.responderDialogos(() => Comun.pulsar(dialogo, Language.rm.GetString("Guardar")), Language.rm.GetString("Aceptar"));
+            Assert.Equal(DialogResult.OK, dialogo.DialogResult);
+            Usuario usuario = SQLClass.getUsuarioLlave(llave.IdContenedor);
+            Assert.Equal("Pedro", usuario.Nombre);
+            Assert.Contains(SQLClass.getUsuariosInstalacion(instalacion), u => u.IdUsuarios == usuario.IdUsuarios);
+            Assert.Equal("Tarjeta de Ana", SQLClass.getLlave(llave.IdContenedor).Nombre);
+        }
+
+        [Fact]
         public void SinTarjetaEnElEscritorNoSeProgramaNada()
         {
             int instalacion = SQLClass.insertarInstalacion("Sin tarjeta", "Calle 9", "");

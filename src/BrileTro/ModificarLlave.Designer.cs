@@ -70,6 +70,7 @@ namespace BrileTro
             this.buttonRectangle2.Size = new System.Drawing.Size(234, 30);
             this.buttonRectangle2.TabIndex = 7;
             this.buttonRectangle2.Text = "Crear nuevo usuario";
+            this.buttonRectangle2.Click += new System.EventHandler(this.buttonRectangle2_Click);
             // 
             // label3
             // 

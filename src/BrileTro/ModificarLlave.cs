@@ -132,6 +132,23 @@ namespace BrileTro
         }
 
         /// <summary>
+        /// Creates a user as AddUsuarioInstalacion does, adds it to the installation and makes it
+        /// the chosen one.
+        /// </summary>
+        private void buttonRectangle2_Click(object sender, EventArgs e)
+        {
+            CrearNuevoUsuario ventanaCrear = new CrearNuevoUsuario(null);
+            ventanaCrear.ShowDialog();
+            if (ventanaCrear.DialogResult == DialogResult.OK)
+            {
+                BaseDeDatos.SQLClass.asignarUsuarioInstalacion(ventanaCrear.usuarioCreado, idInstalacion);
+                usuarioElegido = ventanaCrear.usuarioCreado;
+                Usuario usuarioCreado = BaseDeDatos.SQLClass.getUsuario(usuarioElegido);
+                textBoxUsuario.Text = usuarioCreado.Nombre + " " + usuarioCreado.Apellidos;
+            }
+        }
+
+        /// <summary>
         /// Splits the ticked and unticked accesses, then either updates a contactless card on the
         /// USB writer (Tipo 0) or hands the changes to the remote-control view. Additions are done
         /// before removals.
@@ -169,6 +186,7 @@ namespace BrileTro
             //Si hay algún acceso elegido empezamos a actualizar las posiciones:
             if (accesosAEscribir.Count != 0)
             {
+                BaseDeDatos.SQLClass.modificarLlave(llave.IdContenedor, llave.Nombre, usuarioElegido);
                 bool exito = true;
                 //PROGRAMAR TARJETA ESCRITORA KARD
                 if (llave.Tipo == 0)
