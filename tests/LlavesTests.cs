@@ -78,8 +78,11 @@ namespace Tests
             ponerTarjetaNueva();
             Assert.Equal(DialogResult.OK, programar(instalacion, llave));
 
-            ModificarLlave dialogo = new ModificarLlave(SQLClass.getLlave(llave.IdContenedor), instalacion, SQLClass.getUsuarioLlave(llave.IdContenedor).IdUsuarios);
-            dialogo.Show();
+            // As the keys tab opens it for this key, then its Modificar button.
+            PantallaInstalacion pantalla = new PantallaInstalacion(SQLClass.getInstalacion(instalacion), false, SQLClass.getLlave(llave.IdContenedor));
+            pantalla.Show();
+            Control modificar = Comun.todos(pantalla).Single(c => c.Name == "buttonModificarLlave");
+            Comun.esperar(() => modificar.Tag != null);
             Timer alta = new Timer { Interval = 50 };
             alta.Tick += (s, e) =>
             {
@@ -92,12 +95,23 @@ namespace Tests
                 campos[1].Text = "Vidal";
                 Comun.pulsar(nuevo, Language.rm.GetString("Guardar"));
             };
-            alta.Start();
-            Comun.pulsar(dialogo, Language.rm.GetString("CrearNuevoUsuario"));
-            Assert.Equal("Pedro Vidal", Comun.todos(dialogo).OfType<TextBox>().Single(t => t.Enabled).Text);
+            Timer enDialogo = new Timer { Interval = 50 };
+            enDialogo.Tick += (s, e) =>
+            {
+                ModificarLlave dialogo = Application.OpenForms.OfType<ModificarLlave>().FirstOrDefault();
+                if (dialogo == null)
+                    return;
+                enDialogo.Stop();
+                alta.Start();
+                Comun.pulsar(dialogo, Language.rm.GetString("CrearNuevoUsuario"));
+                Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
+            };
+            enDialogo.Start();
+            Comun.responderDialogos(() => Comun.clic(modificar), Language.rm.GetString("Aceptar"));
 
-            Comun.responderDialogos(() => Comun.pulsar(dialogo, Language.rm.GetString("Guardar")), Language.rm.GetString("Aceptar"));
-            Assert.Equal(DialogResult.OK, dialogo.DialogResult);
+            ListView lista = Comun.todos(pantalla).OfType<ListView>().Single(l => l.Name == "listViewLlaves");
+            Assert.Equal("Pedro Vidal", lista.Items[0].SubItems[3].Text);
+            pantalla.Close();
             Usuario usuario = SQLClass.getUsuarioLlave(llave.IdContenedor);
             Assert.Equal("Pedro", usuario.Nombre);
             Assert.Contains(SQLClass.getUsuariosInstalacion(instalacion), u => u.IdUsuarios == usuario.IdUsuarios);

@@ -558,6 +558,7 @@ namespace BrileTro
 
                     VistaProgramacionMando programacionMando = new VistaProgramacionMando(idInstalacion, llave, accesosMandoAEscribir, accesosMandoABorrar);
                     programacionMando.ShowDialog();
+                    DialogResult = DialogResult.OK;
                 }
 
 

@@ -1225,6 +1225,11 @@ namespace BrileTro
             ModificarLlave f = new ModificarLlave(llave, instalacion.IdInstalacion, usuario.IdUsuarios);
 
             f.ShowDialog();
+            if (f.DialogResult == DialogResult.OK)
+            {
+                refrescarListViewLlaves("");
+                this.panelLlave.Visible = false;
+            }
         }
 
         /// <summary>
