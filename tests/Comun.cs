@@ -100,6 +100,23 @@ namespace Tests
         }
 
         /// <summary>
+        /// Runs accion, from the message loop, on the first form of type T as soon as one is open.
+        /// </summary>
+        public static void cuandoSeAbra<T>(Action<T> accion) where T : Form
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T abierto = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (abierto == null)
+                    return;
+                timer.Stop();
+                accion(abierto);
+            };
+            timer.Start();
+        }
+
+        /// <summary>
         /// Runs accion, answering with respuesta every modal dialog it opens that offers it;
         /// returns how many were answered.
         /// </summary>

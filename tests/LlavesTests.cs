@@ -83,32 +83,23 @@ namespace Tests
             pantalla.Show();
             Control modificar = Comun.todos(pantalla).Single(c => c.Name == "buttonModificarLlave");
             Comun.esperar(() => modificar.Tag != null);
-            Timer alta = new Timer { Interval = 50 };
-            alta.Tick += (s, e) =>
+            string elegido = null;
+            Comun.cuandoSeAbra<ModificarLlave>(dialogo =>
             {
-                CrearNuevoUsuario nuevo = Application.OpenForms.OfType<CrearNuevoUsuario>().FirstOrDefault();
-                if (nuevo == null)
-                    return;
-                alta.Stop();
-                TextBox[] campos = Comun.todos(nuevo).OfType<TextBox>().ToArray();
-                campos[0].Text = "Pedro";
-                campos[1].Text = "Vidal";
-                Comun.pulsar(nuevo, Language.rm.GetString("Guardar"));
-            };
-            Timer enDialogo = new Timer { Interval = 50 };
-            enDialogo.Tick += (s, e) =>
-            {
-                ModificarLlave dialogo = Application.OpenForms.OfType<ModificarLlave>().FirstOrDefault();
-                if (dialogo == null)
-                    return;
-                enDialogo.Stop();
-                alta.Start();
+                Comun.cuandoSeAbra<CrearNuevoUsuario>(nuevo =>
+                {
+                    TextBox[] campos = Comun.todos(nuevo).OfType<TextBox>().ToArray();
+                    campos[0].Text = "Pedro";
+                    campos[1].Text = "Vidal";
+                    Comun.pulsar(nuevo, Language.rm.GetString("Guardar"));
+                });
                 Comun.pulsar(dialogo, Language.rm.GetString("CrearNuevoUsuario"));
+                elegido = Comun.todos(dialogo).OfType<TextBox>().Single(t => t.Enabled).Text;
                 Comun.pulsar(dialogo, Language.rm.GetString("Guardar"));
-            };
-            enDialogo.Start();
+            });
             Comun.responderDialogos(() => Comun.clic(modificar), Language.rm.GetString("Aceptar"));
 
+            Assert.Equal("Pedro Vidal", elegido);
             ListView lista = Comun.todos(pantalla).OfType<ListView>().Single(l => l.Name == "listViewLlaves");
             Assert.Equal("Pedro Vidal", lista.Items[0].SubItems[3].Text);
             pantalla.Close();
