@@ -43,6 +43,8 @@ namespace Tests
             Assert.Equal("Garaje", SQLClass.getAccesos(instalacion).Single().Nombre);
             Assert.Equal("12345678Z", SQLClass.getUsuariosInstalacion(instalacion).Single().Dni);
             NorrivanKard kard = SQLClass.getDispositivoKard(dispositivo);
+            Assert.Equal("Garaje", kard.InstaladoEn);
+            Assert.Equal("Garaje", SQLClass.getDispositivoManager(SQLClass.insertarJaltaRia("Kode", 0x99, 2, "00210101", acceso, 9, 2, 4, 8, 1, 1, 0x12)).InstaladoEn);
             Assert.Equal(0x1122334455667788, kard.ClaveUsuario);
             Assert.Equal("21000101", kard.Modelo);
             Assert.Equal(1, SQLClass.getPosicionesOcupadasDispositivo(dispositivo));

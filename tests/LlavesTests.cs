@@ -110,6 +110,18 @@ namespace Tests
         }
 
         [Fact]
+        public void UnaEscrituraQueNoSeHaceNoSeDaPorBuena()
+        {
+            ponerTarjetaNueva();
+            IntPtr handle;
+            Assert.Equal(0, HIDdllinterface.HIDdll.API_USBOpenWithNum(out handle, 0, 64));
+            byte[] claveEquivocada = { 1, 2, 3, 4, 5, 6 };
+            Assert.Equal(1, MIFARE1K.Mifare1K.SetSerial(handle, "00A1B2C3", 0, claveEquivocada, 8));
+            Assert.Equal(1, MIFARE1K.Mifare1K.SetSincronismo(handle, "00A1B2C3", "0011223344556677", 0, claveEquivocada, 9));
+            HIDdllinterface.HIDdll.API_USBCloseComm(handle);
+        }
+
+        [Fact]
         public void SinTarjetaEnElEscritorNoSeProgramaNada()
         {
             int instalacion = SQLClass.insertarInstalacion("Sin tarjeta", "Calle 9", "");

@@ -96,6 +96,29 @@ namespace Tests
         }
 
         [Fact]
+        public void UnFicheroConUnSaltoDeDireccionDaUnaTramaPorCada64Bytes()
+        {
+            // 16 bytes at 0000, 16 at 0100: 272 bytes padded to five frames, and the closing one.
+            string fichero = Path.GetTempFileName();
+            File.WriteAllLines(fichero, new[] { ":10000000" + new string('0', 32) + "F0", ":10010000" + new string('1', 32) + "DF", ":00000001FF" });
+            Assert.Equal(6, MULTI_UPDATE.MULTI2018.getFirmwareCommandsFromFile(fichero, 1).Count);
+            Assert.Equal(6, MULTI_UPDATE.SIMPLY.getFirmwareCommandsFromFile(fichero, 1).Count);
+        }
+
+        [Fact]
+        public void UnMultiEnSuArranqueDaSuTipoYDejaElPuertoCerrado()
+        {
+            using (new Sustituto("manager", "--mando multi2018"))
+            {
+                System.IO.Ports.SerialPort puerto = SerialPort.serialPortManager;
+                SerialPortComm.ConfigurePort(puerto, SerialPort.DetectarPortoManagerNorrivan());
+                Assert.Equal("00", ManagerFunctions.MULTImodoBootloader(puerto));
+                Assert.Equal(3, ManagerFunctions.GetTipoMULTI(puerto));
+                Assert.False(puerto.IsOpen);
+            }
+        }
+
+        [Fact]
         public void UnSimplyConFirmwareAntiguoSeActualizaConElFicheroYLuegoSePrograma()
         {
             int manager;

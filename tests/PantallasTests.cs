@@ -31,8 +31,17 @@ namespace Tests
         public void LaCopiaDeSeguridadQuedaSinClaveYElProgramaSigue()
         {
             PantallaPrincipal pantalla = new PantallaPrincipal();
+            string escritorio = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
+            string copia = System.IO.Path.Combine(escritorio, "CopiaSeguridadSinClave.sqlite");
+
+            // Without a desktop folder the copy fails, and the database keeps its password.
+            System.IO.Directory.Move(escritorio, escritorio + ".no");
+            try { Assert.Equal(2, Comun.responderDialogos(() => pantalla.buttonCopiaSeguridad_Click(null, null), Language.rm.GetString("Aceptar"))); }
+            finally { System.IO.Directory.Move(escritorio + ".no", escritorio); }
+            Assert.NotEqual("SQLite format 3", System.Text.Encoding.ASCII.GetString(System.IO.File.ReadAllBytes(SQLClass.m_dbConnection.FileName), 0, 15));
+            Assert.NotNull(SQLClass.getInstalaciones());
+
             Assert.Equal(2, Comun.responderDialogos(() => pantalla.buttonCopiaSeguridad_Click(null, null), Language.rm.GetString("Aceptar")));
-            string copia = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), "CopiaSeguridadSinClave.sqlite");
             Assert.StartsWith("SQLite format 3", System.Text.Encoding.ASCII.GetString(System.IO.File.ReadAllBytes(copia), 0, 15));
             Assert.NotNull(SQLClass.getInstalaciones());
         }

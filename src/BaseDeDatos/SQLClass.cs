@@ -83,7 +83,7 @@ namespace BaseDeDatos
 
         /// <summary>
         /// Removes the password, copies the now-unencrypted file to the desktop, then sets the
-        /// password again. If the copy throws, the password is not put back.
+        /// password again, also when the copy throws.
         /// </summary>
         public static void cambiarContraseñaBDYcopiar()
         {
@@ -105,14 +105,19 @@ namespace BaseDeDatos
 
             string desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
 
-            // Overwrites any earlier copy with the same name.
-            File.Copy(dataBase, desktop + "\\CopiaSeguridadSinClave.sqlite", true);
-
-            // No Password here, because the file is unencrypted at this point.
-            m_dbConnection = new SQLiteConnection("Data Source=" + dataBase + ";Version=3;");
-            m_dbConnection.Open();
-            m_dbConnection.ChangePassword("CLAVE_BD_PLACEHOLDER");
-            m_dbConnection.Close();
+            try
+            {
+                // Overwrites any earlier copy with the same name.
+                File.Copy(dataBase, desktop + "\\CopiaSeguridadSinClave.sqlite", true);
+            }
+            finally
+            {
+                // No Password here, because the file is unencrypted at this point.
+                m_dbConnection = new SQLiteConnection("Data Source=" + dataBase + ";Version=3;");
+                m_dbConnection.Open();
+                m_dbConnection.ChangePassword("CLAVE_BD_PLACEHOLDER");
+                m_dbConnection.Close();
+            }
 
 
 
@@ -141,12 +146,17 @@ namespace BaseDeDatos
 
             string desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
 
-            File.Copy(dataBase, desktop + "\\CopiaSeguridadSinClave.sqlite", true);
-
-            m_dbConnection = new SQLiteConnection("Data Source=" + dataBase + ";Version=3;");
-            m_dbConnection.Open();
-            m_dbConnection.ChangePassword("CLAVE_BD_PLACEHOLDER");
-            m_dbConnection.Close();
+            try
+            {
+                File.Copy(dataBase, desktop + "\\CopiaSeguridadSinClave.sqlite", true);
+            }
+            finally
+            {
+                m_dbConnection = new SQLiteConnection("Data Source=" + dataBase + ";Version=3;");
+                m_dbConnection.Open();
+                m_dbConnection.ChangePassword("CLAVE_BD_PLACEHOLDER");
+                m_dbConnection.Close();
+            }
 
 
         }
@@ -853,9 +863,9 @@ namespace BaseDeDatos
                 
 
                 // Ordinals follow the select * order: 0-6 are Dispositivos, 7-14 JaltaRia,
-                // so 13 is tiempoApertura and 14 claveUsuario. Adding a column to either table
-                // shifts them.
-                dispositivo = new JaltaRia(reader.GetInt32(0), reader["nombre"].ToString(), reader.GetInt32(2), reader.GetInt32(3), reader.GetInt32(4), reader["Nombre"].ToString(), reader.GetInt64(14), canales, reader.GetInt32(13), reader["modelodispositivo"].ToString());
+                // so 13 is tiempoApertura and 14 claveUsuario, and 16 is the access's Nombre. Adding
+                // a column to either table shifts them.
+                dispositivo = new JaltaRia(reader.GetInt32(0), reader["nombre"].ToString(), reader.GetInt32(2), reader.GetInt32(3), reader.GetInt32(4), reader[16].ToString(), reader.GetInt64(14), canales, reader.GetInt32(13), reader["modelodispositivo"].ToString());
 
 
 
@@ -879,8 +889,9 @@ namespace BaseDeDatos
 
 
                 // Ordinals 7-10 are NorrivanKard: 8 is claveLector, 9 tiempoApertura and 10
-                // claveUsuario. They shift if the Dispositivos or NorrivanKard columns change.
-                dispositivo = new NorrivanKard(reader.GetInt32(0), reader["nombre"].ToString(), reader.GetInt32(2), reader.GetInt32(3), reader.GetInt32(4), reader["Nombre"].ToString(), reader.GetInt64(10), reader.GetInt64(8), reader.GetInt32(9), reader["modelodispositivo"].ToString());
+                // claveUsuario; 12 is the access's Nombre. They shift if the Dispositivos or
+                // NorrivanKard columns change.
+                dispositivo = new NorrivanKard(reader.GetInt32(0), reader["nombre"].ToString(), reader.GetInt32(2), reader.GetInt32(3), reader.GetInt32(4), reader[12].ToString(), reader.GetInt64(10), reader.GetInt64(8), reader.GetInt32(9), reader["modelodispositivo"].ToString());
 
 
 
@@ -908,7 +919,7 @@ namespace BaseDeDatos
                 // non-hex leading characters, throws.
                 if (Convert.ToUInt32(reader["modelodispositivo"].ToString().Substring(0, 2), 16) == 0x22)
                 {
-                    dispositivo = new NorrivanKard(reader.GetInt32(0), reader["nombre"].ToString(), reader.GetInt32(2), reader.GetInt32(3), reader.GetInt32(4), reader["Nombre"].ToString(), reader.GetInt64(10), reader.GetInt64(8), reader.GetInt32(9), reader["modelodispositivo"].ToString());
+                    dispositivo = new NorrivanKard(reader.GetInt32(0), reader["nombre"].ToString(), reader.GetInt32(2), reader.GetInt32(3), reader.GetInt32(4), reader[12].ToString(), reader.GetInt64(10), reader.GetInt64(8), reader.GetInt32(9), reader["modelodispositivo"].ToString());
                 }
 
             }

@@ -342,6 +342,7 @@ namespace BrileTro
                     // that status is returned as-is.
                     if (respuesta.Substring(2, 4) == LEN_COMANDO_AUTENTICAR_ERROR)
                     {
+                        TorleZo.TorleZo.CerraUSB(handle);
                         return respuesta.Substring(8, 2);
                     }
                     else

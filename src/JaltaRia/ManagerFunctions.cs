@@ -24,20 +24,20 @@ namespace JaltaRia
             SerialPortComm.SendReceiver(SerialPort.serialPortManager, comando);
             String salidaComando = SerialPortComm.Receive(SerialPort.serialPortManager, 750);
 
-            // The reply needs at least 8 characters, because this Substring runs before the "[e"
-            // test. A shorter error reply throws here. The status byte after "03000E" gives 0, 1
-            // or 2, "[e" gives 3, and anything else gives -1.
-            if (salidaComando.Substring(2, 6) == "03000E" && salidaComando.Substring(8, 2) == "01")
+            // "[e" gives 3, whatever the length of the error reply. Otherwise the reply needs at
+            // least 8 characters: the status byte after "03000E" gives 0, 1 or 2, and anything
+            // else gives -1.
+            if (salidaComando.Substring(0, 2) == "[e")
+            {
+                return 3;
+            }
+            else if (salidaComando.Substring(2, 6) == "03000E" && salidaComando.Substring(8, 2) == "01")
             {
                 return 1;
             }
             else if (salidaComando.Substring(2, 6) == "03000E" && salidaComando.Substring(8, 2) == "02")
             {
                 return 2;
-            }
-            else if (salidaComando.Substring(0, 2) == "[e")
-            {
-                return 3;
             }
             else if (salidaComando.Substring(2, 6) == "03000E" && salidaComando.Substring(8, 2) == "00")
             {
@@ -56,17 +56,17 @@ namespace JaltaRia
         {
             SerialPortComm.SendReceiver(SerialPort.serialPortManager, comando);
             String salidaComando = SerialPortComm.Receive(SerialPort.serialPortManager, 750);
-            if (salidaComando.Substring(2, 6) == "03000C" && salidaComando.Substring(8, 2) == "01")
+            if (salidaComando.Substring(0, 2) == "[e")
+            {
+                return 3;
+            }
+            else if (salidaComando.Substring(2, 6) == "03000C" && salidaComando.Substring(8, 2) == "01")
             {
                 return 1;
             }
             else if (salidaComando.Substring(2, 6) == "03000C" && salidaComando.Substring(8, 2) == "02")
             {
                 return 2;
-            }
-            else if (salidaComando.Substring(0, 2) == "[e")
-            {
-                return 3;
             }
             else if (salidaComando.Substring(2, 6) == "03000C" && salidaComando.Substring(8, 2) == "00")
             {
@@ -200,6 +200,7 @@ namespace JaltaRia
                 {
                     tipo = Convert.ToInt32(salidaComando.Substring(8, 1));
                 }
+                SerialPortComm.CloseSerielPort(serialPort1);
             }
             else
             {
@@ -210,8 +211,10 @@ namespace JaltaRia
                 }
                 SerialPortComm.CloseSerielPort(serialPort1);
                 // The two hex bytes arrive low byte first and are swapped before parsing. For
-                // example, "34" at 10–11 and "12" at 12–13 give 0x1234 = 4660.
-                tipo = Convert.ToInt32(salidaComando.Substring(12, 2) + salidaComando.Substring(10, 2), 16);
+                // example, "34" at 10–11 and "12" at 12–13 give 0x1234 = 4660. A shorter reply
+                // leaves -1.
+                if (salidaComando.Length >= 14)
+                    tipo = Convert.ToInt32(salidaComando.Substring(12, 2) + salidaComando.Substring(10, 2), 16);
             }
 
             return tipo;
@@ -458,6 +461,7 @@ namespace JaltaRia
                 {
                     versionBL = Convert.ToInt32(salidaComando.Substring(9, 1),16);
                 }
+                SerialPortComm.CloseSerielPort(serialPort1);
             }
             else
             {

@@ -298,32 +298,41 @@ namespace JaltaRia
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
             
 
-            if (comprobarExcepciones(respuesta, COMANDO_AUTENTICAR)) 
+            try
             {
-                // Se respota é 00 jéseque non hai clave de usuario
-                if (respuesta.Substring(2, 4) == LEN_COMANDO_AUTENTICAR_ERROR)
+                if (comprobarExcepciones(respuesta, COMANDO_AUTENTICAR)) 
                 {
-                    // A "0300" reply carries no challenge. Its status is returned and the second
-                    // exchange is skipped.
-                    return obtenerRespuesta(respuesta);
+                    // Se respota é 00 jéseque non hai clave de usuario
+                    if (respuesta.Substring(2, 4) == LEN_COMANDO_AUTENTICAR_ERROR)
+                    {
+                        // A "0300" reply carries no challenge. Its status is returned and the second
+                        // exchange is skipped.
+                        return obtenerRespuesta(respuesta);
+                    }
+
+                    // Faise o que toca se respota é 0A, 09, 08
+
+                    string respostaReto = RespostaReto(respuesta.Substring(10, 8), clave);
+
+                    // The status of this second reply is the result of the whole authentication.
+                    string envioReto = xerarComando('R', COMANDO_RESPUESTA_RETO, respostaReto);
+
+                    SerialPortComm.SendReceiver(serialPort1, envioReto);
+                    respuesta = SerialPortComm.Receive(serialPort1, 6000);
+
+                    if (comprobarExcepciones(respuesta, COMANDO_RESPUESTA_RETO))
+                    {
+                        SerialPortComm.CloseSerielPort(serialPort1);
+                        // respota OK(está autenticado) 
+                        return obtenerRespuesta(respuesta);
+                    }
                 }
-
-                // Faise o que toca se respota é 0A, 09, 08
-
-                string respostaReto = RespostaReto(respuesta.Substring(10, 8), clave);
-
-                // The status of this second reply is the result of the whole authentication.
-                string envioReto = xerarComando('R', COMANDO_RESPUESTA_RETO, respostaReto);
-
-                SerialPortComm.SendReceiver(serialPort1, envioReto);
-                respuesta = SerialPortComm.Receive(serialPort1, 6000);
-
-                if (comprobarExcepciones(respuesta, COMANDO_RESPUESTA_RETO))
-                {
-                    SerialPortComm.CloseSerielPort(serialPort1);
-                    // respota OK(está autenticado) 
-                    return obtenerRespuesta(respuesta);
-                }
+            }
+            finally
+            {
+                // Also on the "0300" reply and when a reply or the key throws, so that the port is
+                // not left open.
+                SerialPortComm.CloseSerielPort(serialPort1);
             }
             SerialPortComm.CloseSerielPort(serialPort1);
             return "";
@@ -985,10 +994,9 @@ namespace JaltaRia
         public static List<string> ReadReceiverModelString(System.IO.Ports.SerialPort serialPort1)
         {
             List<string> info = ReadModel(serialPort1);
-            // The product byte is parsed as decimal, the model byte as hex. "00" and "01" read the
-            // same either way, but a product such as "0A" throws FormatException. Only entries 0
-            // and 1 are replaced; entries 2 and 3 keep the raw reply.
-            byte productID = Convert.ToByte(info[0]);
+            // The product and model bytes are parsed as hex, as they travel. Only entries 0 and 1
+            // are replaced; entries 2 and 3 keep the raw reply.
+            byte productID = Convert.ToByte(info[0], 16);
             switch (productID)
             {
                 case 0x00: //RxPlug
@@ -1090,7 +1098,7 @@ namespace JaltaRia
             List<string> info = new List<string>();
             info.Add("");
             info.Add("");
-            byte productID = Convert.ToByte(ProductID);
+            byte productID = Convert.ToByte(ProductID, 16);
             switch (productID)
             {
                 case 0x00: //RxPlug

@@ -210,11 +210,11 @@ namespace MIFARE1K
             catch (Exception)
             {
             }
-            HIDdllinterface.HIDdll.API_USBMF_Read(handler, Mifare1K.POSICION_LECTOR, MODO_RW_ALL_KEYA, bloqueEscribir, 1, key, value);
+            int leido = HIDdllinterface.HIDdll.API_USBMF_Read(handler, Mifare1K.POSICION_LECTOR, MODO_RW_ALL_KEYA, bloqueEscribir, 1, key, value);
             string modificado = BitConverter.ToString(value);
             modificado = modificado.Replace("-", "");
             modificado = modificado.Substring(0, 32);
-            if (modificado.Equals(newString))
+            if (leido == 0 && modificado.Equals(newString))
             {
                 return (0);
             }
@@ -243,11 +243,11 @@ namespace MIFARE1K
             catch (Exception)
             {
             }
-            HIDdllinterface.HIDdll.API_USBMF_Read(handler, Mifare1K.POSICION_LECTOR, MODO_RW_ALL_KEYA, bloqueEscribir, 1,key, value);
+            int leido = HIDdllinterface.HIDdll.API_USBMF_Read(handler, Mifare1K.POSICION_LECTOR, MODO_RW_ALL_KEYA, bloqueEscribir, 1,key, value);
             string modificado = BitConverter.ToString(value);
             modificado = modificado.Replace("-", "");
             modificado = modificado.Substring(0, 32);
-            if (modificado.Equals(newString))
+            if (leido == 0 && modificado.Equals(newString))
             {
                 return (0);
             }

@@ -117,7 +117,8 @@ namespace MULTI_UPDATE
                 longitudActual = Convert.ToInt32(hexFile[i].Substring(1, 2), 16);
             }
 
-            string[] codFin = new string[hexFile.Length];
+            // One entry per frame of 128 hex characters, and the closing entry.
+            string[] codFin = new string[codigoHex.Length / 128 + 1];
             int j = 0;
             //Divide whole code in frames of 128 hex characters
             do

@@ -120,7 +120,8 @@ namespace MULTI_UPDATE
                 longitudActual = Convert.ToInt32(hexFile[i].Substring(1, 2), 16);
             }
 
-            string[] codFin = new string[hexFile.Length];
+            // One entry per frame of 128 hex characters, and the closing entry.
+            string[] codFin = new string[codigoHex.Length / 128 + 1];
             int j = 0;
             //Divide o codigo completo nun array que detallara as tramas a seren distribuidas
             do
