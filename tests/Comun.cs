@@ -122,6 +122,14 @@ namespace Tests
         /// </summary>
         public static int responderDialogos(Action accion, string respuesta)
         {
+            return responderDialogos(accion, f => respuesta);
+        }
+
+        /// <summary>
+        /// The same, with the answer chosen for each dialog.
+        /// </summary>
+        public static int responderDialogos(Action accion, Func<Form, string> respuesta)
+        {
             int abiertos = 0;
             var respondidos = new System.Collections.Generic.HashSet<Form>();
             Timer timer = new Timer { Interval = 50 };
@@ -129,7 +137,7 @@ namespace Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
-                    Control boton = todos(f).FirstOrDefault(c => c.Text == respuesta);
+                    Control boton = todos(f).FirstOrDefault(c => c.Text == respuesta(f));
                     if (boton == null || !respondidos.Add(f))
                         continue;
                     abiertos++;

@@ -110,6 +110,29 @@ namespace Tests
         }
 
         [Fact]
+        public void UnAccesoSinPosicionesLibresNoSeAnadeALaTarjeta()
+        {
+            int instalacion = SQLClass.insertarInstalacion("Sin posiciones", "Calle 12", "");
+            int kard;
+            Llave llave = llaveTarjeta(instalacion, out kard);
+            ponerTarjetaNueva();
+            Assert.Equal(DialogResult.OK, programar(instalacion, llave));
+            // A second access, whose only position another key holds.
+            int usuario = SQLClass.getUsuarioLlave(llave.IdContenedor).IdUsuarios;
+            int lleno = SQLClass.insertarAcceso("Garaje", instalacion);
+            int otroKard = SQLClass.insertarNorrivanKard("Kard", 0x457, 2, "21000101", lleno, 0x123456789ABD, 1, 0x0011223344556678);
+            SQLClass.reservarPosicion(SQLClass.insertarPosicion(0x0000B1, otroKard), SQLClass.insertarLlave("Otra", TipoLlave.TARJETA, usuario));
+
+            ModificarLlave dialogo = new ModificarLlave(SQLClass.getLlave(llave.IdContenedor), instalacion, usuario);
+            dialogo.Show();
+            foreach (CheckBox acceso in Comun.todos(dialogo).OfType<CheckBox>())
+                acceso.Checked = true;
+            Assert.Equal(2, Comun.responderDialogos(() => Comun.pulsar(dialogo, Language.rm.GetString("Guardar")), Language.rm.GetString("Aceptar")));
+            Assert.Equal(new[] { "Entrada" }, SQLClass.getAccesosLlaves(llave.IdContenedor).Select(a => a.Nombre));
+            dialogo.Close();
+        }
+
+        [Fact]
         public void UnaEscrituraQueNoSeHaceNoSeDaPorBuena()
         {
             ponerTarjetaNueva();

@@ -18,9 +18,10 @@ namespace Tests
         public MandosTests() { Comun.BaseDeDatosAbierta(); }
 
         /// <summary>
-        /// An installation with a Kode receiver on one access and a remote key of tipo there.
+        /// An installation with a Kode receiver on one access and a remote key of tipo there, and
+        /// on as many more accesses, each with its own Kode, as accesos asks.
         /// </summary>
-        private static Llave llaveMando(string nombre, int tipo, out int manager)
+        private static Llave llaveMando(string nombre, int tipo, out int manager, int accesos = 1)
         {
             int instalacion = SQLClass.insertarInstalacion(nombre, "Calle 10", "");
             int acceso = SQLClass.insertarAcceso("Garaje", instalacion);
@@ -29,7 +30,27 @@ namespace Tests
             manager = SQLClass.insertarJaltaRia("Kode", 0xABCDEF, 2, "00210101", acceso, 9, 2, 4, 8, 1, 1, 0x0123456789ABCDEF);
             SQLClass.insertarPosicion(0x111111, manager);
             SQLClass.insertarPosicion(0x222222, manager);
-            return Comun.crearLlave(instalacion, tipo, "Mando de Juan");
+            Llave llave = Comun.crearLlave(instalacion, tipo, "Mando de Juan");
+            for (int i = 1; i < accesos; i++)
+            {
+                int otro = SQLClass.insertarAcceso("Puerta " + i, instalacion);
+                SQLClass.insertarPosicion(0x333330 + i, SQLClass.insertarJaltaRia("Kode", 0xABCDE0 + i, 1, "00210101", otro, 9, 2, 4, 8, 1, 1, 0x0123456789ABCDEF));
+                SQLClass.reservarPosicion(SQLClass.getPosicionVaciaAcceso(otro, 1), llave.IdContenedor);
+            }
+            return llave;
+        }
+
+        /// <summary>
+        /// Shows vista as a window and lets it run until it ends itself, answering its messages
+        /// with Aceptar; returns how many it showed.
+        /// </summary>
+        private static int hastaQueTermine(VistaProgramacionMando vista)
+        {
+            return Comun.responderDialogos(() =>
+            {
+                vista.Show();
+                Comun.esperar(() => vista.IsDisposed, 30);
+            }, Language.rm.GetString("Aceptar"));
         }
 
         /// <summary>
@@ -75,6 +96,61 @@ namespace Tests
                 Assert.Null(SQLClass.getLlave(llave.IdContenedor));
                 Assert.Equal(0, SQLClass.getPosicionesOcupadasDispositivo(manager));
                 Assert.DoesNotContain(true, ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager).Take(4));
+            }
+        }
+
+        [Fact]
+        public void UnMandoConMenosBotonesQueAccesosSeRechaza()
+        {
+            int manager;
+            Llave llave = llaveMando("Capacidad", TipoLlave.MULTI, out manager, 4);
+            using (new Sustituto("manager", "--mando multi2018 --serie 00ABC126"))
+                Assert.Equal(1, hastaQueTermine(new VistaProgramacionMando(SQLClass.getInstalacionLlave(llave.IdContenedor).IdInstalacion, llave)));
+            Assert.Equal("", SQLClass.getLlave(llave.IdContenedor).IdentificadorNorrivan);
+        }
+
+        [Fact]
+        public void UnMandoRepuestoSubeUnaVezSuReposicionYSinConfirmarLaUltimaNoSeReprograma()
+        {
+            int manager;
+            Llave llave = llaveMando("Reposición", TipoLlave.MULTI, out manager, 2);
+            int instalacion = SQLClass.getInstalacionLlave(llave.IdContenedor).IdInstalacion;
+            // As programmed before on buttons 0 and 1 of this remote.
+            SQLClass.actualizarLlavesProgramada(0xABC125, llave.IdContenedor, "MULTI");
+            var posiciones = SQLClass.getPosicionesLlave(llave.IdContenedor);
+            for (int i = 0; i < posiciones.Count; i++)
+                SQLClass.updatePosicionEspacioOcupado(posiciones[i].IdPosicion, i);
+            string aceptar = Language.rm.GetString("Aceptar");
+            using (new Sustituto("manager", "--mando multi --serie 00ABC125"))
+            {
+                DialogResult resultado = DialogResult.None;
+                Assert.Equal(2, Comun.responderDialogos(() => resultado = new VistaProgramacionMando(instalacion, SQLClass.getLlave(llave.IdContenedor), true).ShowDialog(), aceptar));
+                Assert.Equal(DialogResult.OK, resultado);
+                Assert.All(SQLClass.getPosicionesLlave(llave.IdContenedor), p => Assert.Equal(1, p.Reposicion));
+                Assert.Equal(new[] { true, true, false }, ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager).Take(3));
+
+                // The last reposición, refused: the remote is not programmed again.
+                foreach (Posicion posicion in posiciones)
+                    SQLClass.updateRepoPosicion(posicion.IdPosicion, 14);
+                string bloqueo = Language.rm.GetString("UltimaReposicionBloqueo");
+                Comun.responderDialogos(() => resultado = new VistaProgramacionMando(instalacion, SQLClass.getLlave(llave.IdContenedor), true).ShowDialog(),
+                    f => Comun.todos(f).Any(c => c.Text == bloqueo) ? Language.rm.GetString("Cancelar") : aceptar);
+                Assert.Equal(DialogResult.Cancel, resultado);
+            }
+        }
+
+        [Fact]
+        public void UnSimplyAlQueSoloSeLeQuitanAccesosSeBorraYLaVistaTermina()
+        {
+            int manager;
+            Llave llave = llaveMando("Quitar", TipoLlave.SIMPLY, out manager);
+            using (new Sustituto("manager", "--mando simply --serie 00DEF457 --firmware 5505"))
+            {
+                Assert.Equal(DialogResult.OK, programar(llave));
+                int instalacion = SQLClass.getInstalacionLlave(llave.IdContenedor).IdInstalacion;
+                Assert.Equal(1, hastaQueTermine(new VistaProgramacionMando(instalacion, SQLClass.getLlave(llave.IdContenedor), new System.Collections.Generic.List<Acceso>(), SQLClass.getAccesosLlaves(llave.IdContenedor))));
+                Assert.Equal(0, SQLClass.getPosicionesOcupadasDispositivo(manager));
+                Assert.DoesNotContain(true, ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager));
             }
         }
 

@@ -406,6 +406,9 @@ namespace BrileTro
                             if (leido.Length == 21)
                                 MessageBox.Show(Language.rm.GetString("ActualizacionCorrecta"), "INFO",
                                     MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            else
+                                MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
+                                    MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                         }
                         else if (leido.Length == 1)
@@ -491,7 +494,7 @@ namespace BrileTro
             if (mandoConectado == "SIMPLY")
             {
 
-                comandosFirmware = SIMPLY.getFirmwareCommandsFromFile(rutaArquivo, bootMulti);
+                comandosFirmware = SIMPLY.getFirmwareCommandsFromFile(rutaArquivo, bootSimply);
                 label1.Text = "";
                 progressBar1.Maximum = comandosFirmware.Count;
                 progressBar1.Value = 0;
@@ -533,12 +536,15 @@ namespace BrileTro
         }
 
         /// <summary>
-        /// Setting DialogResult closes the form when it was shown with ShowDialog. This happens
-        /// whatever the outcome of the update.
+        /// Setting DialogResult closes the form when it was shown with ShowDialog: OK once the
+        /// transfer has ended, Abort, after a message, when the worker threw.
         /// </summary>
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.DialogResult = DialogResult.OK;
+            if (e.Error != null)
+                MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+            this.DialogResult = e.Error == null ? DialogResult.OK : DialogResult.Abort;
         }
 
         /// <summary>
@@ -688,7 +694,10 @@ namespace BrileTro
 
         private void backgroundWorker2_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.DialogResult = DialogResult.OK;
+            if (e.Error != null)
+                MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+            this.DialogResult = e.Error == null ? DialogResult.OK : DialogResult.Abort;
         }
 
         /// <summary>
@@ -753,9 +762,10 @@ namespace BrileTro
                         SerialPortComm.SendReceiver(SerialPort.serialPortManager, "(S0000)");
                         string leido = SerialPortComm.Receive(SerialPort.serialPortManager, 2000);
                         // After "[s0000]", the remote is polled with "(S02000103)" until the reply
-                        // starts with "[s0300010002]".
+                        // starts with "[s0300010002]", at most 20 times as the 3B is.
                         if (leido == "[s0000]")
                         {
+                            int intentos = 0;
                             do
                             {
                                 Thread.Sleep(50);
@@ -763,7 +773,8 @@ namespace BrileTro
                                 leido = SerialPortComm.Receive(SerialPort.serialPortManager, 2000);
                                 if (leido.Length < 13)
                                     leido = "0000000000000000";
-                            } while (leido.Substring(0, 13) != "[s0300010002]");
+                                intentos++;
+                            } while (leido.Substring(0, 13) != "[s0300010002]" && intentos < 20);
                             if (leido.Substring(0, 13) == "[s0300010002]")
                             {
                                 // Configuration index 0 is read as hex, e.g. "1A2B" gives 6699. If
@@ -788,6 +799,9 @@ namespace BrileTro
                                 MessageBox.Show(Language.rm.GetString("ActualizacionCorrecta"), "INFO",
                                         MessageBoxButtons.OK, MessageBoxIcon.Information);
                             }
+                            else
+                                MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
+                                        MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                         else if (leido.Length == 1)
                         {
@@ -850,7 +864,10 @@ namespace BrileTro
 
         private void backgroundWorker3_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.DialogResult = DialogResult.OK;
+            if (e.Error != null)
+                MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+            this.DialogResult = e.Error == null ? DialogResult.OK : DialogResult.Abort;
         }
 
         private void buttonRectangle3_Click(object sender, EventArgs e)

@@ -286,6 +286,7 @@ namespace BrileTro
                             break;
 
                         case "NO MANAGER":
+                            llaves = new List<Llave>();
                             break;
                     }
 
@@ -532,6 +533,7 @@ namespace BrileTro
             else //No hay ninguna seleccionada
             {                
                 temporizadorOcultarPanelLlave.Interval = 50;
+                temporizadorOcultarPanelLlave.Tick -= new System.EventHandler(ocultarPanelLlave);
                 temporizadorOcultarPanelLlave.Tick += new System.EventHandler(ocultarPanelLlave);
                 temporizadorOcultarPanelLlave.Start();
             }
@@ -541,6 +543,7 @@ namespace BrileTro
         //Metodo para ocultar el panel de las llaves y agrandar la lista
         private void ocultarPanelLlave(object sender, EventArgs e)
         {
+            temporizadorOcultarPanelLlave.Stop();
             listViewLlaves.Height = this.Height - 200;
             panelLlave.Visible = false;
 

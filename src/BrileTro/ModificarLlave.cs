@@ -292,6 +292,15 @@ namespace BrileTro
                                             {
                                                 //3 reservar la posicion en la base de datos
                                                 int idPosicion = BaseDeDatos.SQLClass.getPosicionVaciaAcceso(itemAccesoParaEscribir.IdAcceso, 0);
+                                                // An access whose positions are all taken is not
+                                                // added, and the card is left as it is for it.
+                                                if (idPosicion == -1)
+                                                {
+                                                    DialogoPersonalizado sinPosiciones = new DialogoPersonalizado(1, Language.rm.GetString("ReceptorNoCapacidad"));
+                                                    sinPosiciones.ShowDialog();
+                                                    exito = false;
+                                                    continue;
+                                                }
                                                 BaseDeDatos.SQLClass.reservarPosicion(idPosicion, llave.IdContenedor);
 
 
@@ -443,14 +452,18 @@ namespace BrileTro
 
                                                 reinicializarClaveTarjeta();
                                                 int resultadoSerial = MIFARE1K.Mifare1K.SetSerial(handle, posicionEscribir, 0, claveParaUsar, (ushort)(primerBloque - 3));
-                                                BaseDeDatos.SQLClass.updatePosicionEspacioOcupado(p.IdPosicion, -1);
-                                                BaseDeDatos.SQLClass.reservarPosicion(p.IdPosicion, -1);
                                                 // The freed position is released in the database and
                                                 // its Reposicion is bumped. The next time it is
                                                 // issued, the first digit written to the card
-                                                // differs. These three updates run whether or not
-                                                // SetSerial succeeded; only exito records a failure.
-                                                BaseDeDatos.SQLClass.updateRepoPosicion(p.IdPosicion, p.Reposicion + 1);
+                                                // differs. These three updates run only once SetSerial
+                                                // cleared the card; else the card keeps the access and
+                                                // so does the database.
+                                                if (resultadoSerial == 0)
+                                                {
+                                                    BaseDeDatos.SQLClass.updatePosicionEspacioOcupado(p.IdPosicion, -1);
+                                                    BaseDeDatos.SQLClass.reservarPosicion(p.IdPosicion, -1);
+                                                    BaseDeDatos.SQLClass.updateRepoPosicion(p.IdPosicion, p.Reposicion + 1);
+                                                }
                                                 if (resultadoSerial != 0)
                                                 {
                                                     exito = false;
@@ -532,7 +545,15 @@ namespace BrileTro
                         {
                             // Remote controls only reserve database positions for new accesses
                             // here. Programming and removal are left to VistaProgramacionMando.
-                            BaseDeDatos.SQLClass.reservarPosicion(BaseDeDatos.SQLClass.getPosicionVaciaAcceso(itemAccesoParaEscribir.IdAcceso, 1), llave.IdContenedor);
+                            // An access whose positions are all taken is not added.
+                            int idPosicion = BaseDeDatos.SQLClass.getPosicionVaciaAcceso(itemAccesoParaEscribir.IdAcceso, 1);
+                            if (idPosicion == -1)
+                            {
+                                DialogoPersonalizado sinPosiciones = new DialogoPersonalizado(1, Language.rm.GetString("ReceptorNoCapacidad"));
+                                sinPosiciones.ShowDialog();
+                                continue;
+                            }
+                            BaseDeDatos.SQLClass.reservarPosicion(idPosicion, llave.IdContenedor);
                             accesosMandoAEscribir.Add(itemAccesoParaEscribir);
                         }
 

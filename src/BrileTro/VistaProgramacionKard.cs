@@ -340,9 +340,10 @@ namespace BrileTro
                                 if (SQLClass.updatePosicionEspacioOcupado(listaPosciones[i].IdPosicion, espacioOcupado))
                                 {
                                     // Clearing the slot stops getPosicionLibre from giving the
-                                    // same sector to the next position.
+                                    // same sector to the next position. programado stays false
+                                    // once an earlier position failed.
                                     estadoPosiciones[espacioOcupado] = 0;
-                                    programado = true;
+                                    programado = i == 0 || programado;
                                 }
                                 else
                                 {
@@ -413,7 +414,8 @@ namespace BrileTro
                                     if (SQLClass.updateRepoPosicion(listaPosciones[i].IdPosicion, reposicion))
                                     {
                                         estadoPosiciones[espacioOcupado] = 0;
-                                        programado = true;
+                                        // Stays false once an earlier position failed.
+                                        programado = i == 0 || programado;
                                     }
                                     else
                                     {
@@ -496,6 +498,12 @@ namespace BrileTro
                             else
                             {
                                 espacioOcupado = getPosicionLibre();
+                                // No free sector left on this card for the position.
+                                if (espacioOcupado == -1)
+                                {
+                                    programado = false;
+                                    break;
+                                }
                                 punteroPosicion = (ushort)(Mifare1K.PRIMER_BLOQUE + espacioOcupado * Mifare1K.NUM_BLOQUES_SECTOR);
                                 //Establece las claves en la tarjeta
                                 reinicializarClaveTarjeta();
@@ -519,7 +527,12 @@ namespace BrileTro
                                         if (SQLClass.updatePosicionEspacioOcupado(listaPosciones[i].IdPosicion, espacioOcupado))
                                         {
                                             estadoPosiciones[espacioOcupado] = 0;
-                                            programado = true;
+                                            // Stays false once an earlier position failed.
+                                            programado = i == 0 || programado;
+                                        }
+                                        else
+                                        {
+                                            programado = false;
                                         }
                                     }
                                     else
@@ -668,7 +681,8 @@ namespace BrileTro
         /// </summary>
         private void FinalizarBorrado(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool exito = (bool)e.Result;
+            // A worker that threw has no Result and counts as a failed erase.
+            bool exito = e.Error == null && (bool)e.Result;
             //Finaliza la conexion con el escritor
             HIDdll.API_USBCloseComm(handle);
             //Si se salio correctamente del programa

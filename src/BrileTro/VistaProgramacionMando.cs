@@ -49,6 +49,15 @@ namespace BrileTro
         private int accion; // 0--> Nuevo mando, 1--> Modificar, 2 --> Reposición
         private List<Acceso> programar;
         private List<Acceso> borrar;
+        /// <summary>
+        /// Set when the view is closed, which ends the detection still waiting.
+        /// </summary>
+        private volatile bool cerrado;
+        /// <summary>
+        /// The remote's button states as the combo boxes were disabled from them, kept so that
+        /// ActivarComboBox leaves the used buttons disabled.
+        /// </summary>
+        private bool[] estadosMando = new bool[8];
         #endregion
 
         #region Constructores
@@ -106,8 +115,8 @@ namespace BrileTro
 
         private void BuscarManager(object sender, DoWorkEventArgs e)
         {
-            // There is no cancellation: the loop ends only when a programmer is found.
-            while (!(ComprobarManagerConectadoTimer()))
+            // The loop ends when a programmer is found or the view is closed.
+            while (!cerrado && !(ComprobarManagerConectadoTimer()))
             {
                 Thread.Sleep(1000);
             }
@@ -148,6 +157,8 @@ namespace BrileTro
         private void ManagerEncontrado(object sender,
                                              RunWorkerCompletedEventArgs e)
         {
+            if (cerrado)
+                return;
             label1.Text = Language.rm.GetString("EsperandoMando");
             EsperarMando();
         }
@@ -166,7 +177,7 @@ namespace BrileTro
             // mandoConectado.
             try
             {
-                while (!(ComprobarMandoConectadoTimer()))
+                while (!cerrado && !(ComprobarMandoConectadoTimer()))
                 {
                     Thread.Sleep(1000);
                 }
@@ -198,6 +209,8 @@ namespace BrileTro
         private void MandoEncontrado(object sender,
                                                    RunWorkerCompletedEventArgs e)
         {
+            if (cerrado)
+                return;
             switch (accion)
             {
                 case 0:
@@ -214,6 +227,12 @@ namespace BrileTro
             }
         }
         #endregion
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            cerrado = true;
+            base.OnFormClosed(e);
+        }
 
         /// <summary>
         /// Accepts only the remote already registered to this key. It erases the removed accesses
@@ -250,10 +269,11 @@ namespace BrileTro
                                 }
                             }
                             // A true state means the button gets its combo box disabled, so the
-                            // count below is of buttons left selectable.
+                            // count below is of buttons left selectable: only the 4 (MULTI433) or
+                            // 3 buttons that have a combo box count.
                             estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
                             posOcupadas = 0;
-                            for (int i = 0; i < estados.Length; i++)
+                            for (int i = 0; i < (tipoMando == MULTI433 ? 4 : 3); i++)
                             {
                                 if (!estados[i])
                                 {
@@ -263,9 +283,9 @@ namespace BrileTro
                             // With nothing to add, the erase alone completes the modification.
                             if (programar.Count != 0)
                             {
-                                // MULTI needs strictly more selectable buttons than accesses: with
-                                // 3 free, at most 2 can be added.
-                                if (posOcupadas > programar.Count)
+                                // As for SIMPLY, equal counts are enough: 3 free buttons take 3
+                                // accesses.
+                                if (posOcupadas >= programar.Count)
                                 {
                                     DeshabilitarComboboxMULTI(estados);
                                     // MULTI433 gets the 4-button panel and MULTI2018_433 the
@@ -342,8 +362,15 @@ namespace BrileTro
                                     }
                                 }
                                 // For SIMPLY, equal counts are enough, so 2 free buttons take 2
-                                // accesses.
-                                if (accesos.Count <= posOcupadas)
+                                // accesses. With nothing to add, the erase alone completes the
+                                // modification, as for MULTI.
+                                if (accesos.Count == 0)
+                                {
+                                    DialogoPersonalizado dialogo = new DialogoPersonalizado(0, Language.rm.GetString("MandoProgramadoCorrectamente"));
+                                    dialogo.ShowDialog();
+                                    this.Close();
+                                }
+                                else if (accesos.Count <= posOcupadas)
                                 {
                                     DeshabilitarComboboxSIMPLY(estados);
                                     labelTitulo.Text = Language.rm.GetString("ElegirAccesoBoton");
@@ -400,27 +427,30 @@ namespace BrileTro
                                     // EspacioOcupado is the button stored for the position and
                                     // indexes accesosProgramados, so it must be 0 to 7.
                                     accesosProgramados[posicion.EspacioOcupado] = acceso.IdAcceso;
-                                    AumentarRepoLlave(llave);
-                                    // After the increment, a highest reposición of 14 warns that
-                                    // one more remains, and 15 asks for confirmation before
-                                    // programming.
-                                    if(maximaReposicion(llave) == 14) {
-                                        DialogoPersonalizado dialogo2 = new DialogoPersonalizado(2, Language.rm.GetString("UltimaReposicion"));
-                                        dialogo2.ShowDialog();
-                                    }
-                                    if (maximaReposicion(llave) == 15)
-                                    {
-                                        DialogoPersonalizado2botonesConfirmacion dialogo3 = new DialogoPersonalizado2botonesConfirmacion(2,Language.rm.GetString("UltimaReposicionBloqueo"));
-                                        dialogo3.ShowDialog();
-                                        if (dialogo3.DialogResult == DialogResult.OK) {
-                                            ProgramarMando();
-                                        }
-                                        else {
-                                            this.DialogResult = DialogResult.Cancel;
-                                        }
-                                    }
-                                    ProgramarMando();
                                 }
+                                // Once every button is filled, the key's reposición rises once
+                                // and the remote is programmed once.
+                                AumentarRepoLlave(llave);
+                                // After the increment, a highest reposición of 14 warns that
+                                // one more remains, and 15 asks for confirmation before
+                                // programming.
+                                if(maximaReposicion(llave) == 14) {
+                                    DialogoPersonalizado dialogo2 = new DialogoPersonalizado(2, Language.rm.GetString("UltimaReposicion"));
+                                    dialogo2.ShowDialog();
+                                }
+                                if (maximaReposicion(llave) == 15)
+                                {
+                                    DialogoPersonalizado2botonesConfirmacion dialogo3 = new DialogoPersonalizado2botonesConfirmacion(2,Language.rm.GetString("UltimaReposicionBloqueo"));
+                                    dialogo3.ShowDialog();
+                                    if (dialogo3.DialogResult == DialogResult.OK) {
+                                        ProgramarMando();
+                                    }
+                                    else {
+                                        this.DialogResult = DialogResult.Cancel;
+                                    }
+                                }
+                                else
+                                    ProgramarMando();
                             }
                             else
                             {
@@ -437,7 +467,8 @@ namespace BrileTro
                             programar = SQLClass.getAccesosLlaves(llave.IdContenedor);
                             bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
                             int posOcupadas = 0;
-                            for (int i = 0; i < estados.Length; i++)
+                            // Only the buttons that have a combo box count.
+                            for (int i = 0; i < (tipoMando == MULTI433 ? 4 : 3); i++)
                             {
                                 if (!estados[i])
                                 {
@@ -447,7 +478,7 @@ namespace BrileTro
 
                             if (programar.Count != 0)
                             {
-                                if (posOcupadas > programar.Count)
+                                if (posOcupadas >= programar.Count)
                                 {
                                     DeshabilitarComboboxMULTI(estados);
                                     // The counter is raised when the panel opens, before the
@@ -509,9 +540,9 @@ namespace BrileTro
                                     {
                                         Posicion posicion = SQLClass.getPosicionLlaveAcceso(llave.IdContenedor, acceso.IdAcceso);
                                         accesosProgramados[posicion.EspacioOcupado] = acceso.IdAcceso;
-                                        AumentarRepoLlave(llave);
-                                        ProgramarMando();
                                     }
+                                    AumentarRepoLlave(llave);
+                                    ProgramarMando();
                                 }
                                 else
                                 {
@@ -653,7 +684,8 @@ namespace BrileTro
                         int tipoMando = global::JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
                         bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
                         int posOcupadas = 0;
-                        for (int i = 0; i < estados.Length; i++)
+                        // Only the buttons that have a combo box count.
+                        for (int i = 0; i < (tipoMando == MULTI433 ? 4 : 3); i++)
                         {
                             if (!estados[i])
                             {
@@ -661,7 +693,7 @@ namespace BrileTro
                             }
                         }
                         // Capacity is checked before the serial number is read.
-                        if (posOcupadas > accesos.Count)
+                        if (posOcupadas >= accesos.Count)
                         {
                             DeshabilitarComboboxMULTI(estados);
                             Thread.Sleep(50);
@@ -826,6 +858,7 @@ namespace BrileTro
         /// </summary>
         private void DeshabilitarComboboxMULTI(bool[] estados)
         {
+            estados.CopyTo(estadosMando, 0);
             switch (estados[0])
             {
                 case true:
@@ -885,6 +918,7 @@ namespace BrileTro
         /// </summary>
         private void DeshabilitarComboboxSIMPLY(bool[] estados)
         {
+            estados.CopyTo(estadosMando, 0);
             switch (estados[0])
             {
                 case true:
@@ -1111,8 +1145,8 @@ namespace BrileTro
         }
 
         /// <summary>
-        /// Undoes DesactivarComboBoxVacios when the choice becomes incomplete: all combo boxes are
-        /// enabled and Programar is hidden.
+        /// Undoes DesactivarComboBoxVacios when the choice becomes incomplete: every combo box but
+        /// those of the buttons the remote already uses is enabled, and Programar is hidden.
         /// </summary>
         private void ActivarComboBox()
         {
@@ -1144,6 +1178,7 @@ namespace BrileTro
             {
                 comboBoxB4M4.Enabled = true;
             }
+            DeshabilitarComboboxMULTI(estadosMando);
             buttonRectangle1.Visible = false;
             buttonRectangle2.Visible = false;
         }
