@@ -309,6 +309,21 @@ namespace BrileTro
                             }
                         }
                     }
+                    else
+                    {
+                        DialogoPersonalizado2botones dialogo = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramarReceptorReintentar"));
+                        dialogo.ShowDialog();
+                        if (dialogo.DialogResult == DialogResult.Retry)
+                        {
+                            pasoConfiguracionManager = DETECTAR_RECEPTOR_MANAGER;
+                            configurarEquiposManager();
+                        }
+                        else
+                        {
+                            pasoConfiguracionManager = CONFIGURACION_FALLIDA_MANAGER;
+                            configurarEquiposManager();
+                        }
+                    }
                     break;
                 case CONFIGURAR_POSICIONES_MANAGER: //Se muestra el panel para crear las posiciones y escibirlas en los mandos
                     RellenarUsuariosManager();
@@ -407,10 +422,9 @@ namespace BrileTro
                         {
                             if (ComprobarReceptorManagerConectadoTimer())
                             {
-                                 // Here the user key passes through reordenarDato before
-                                 // authenticating. The configure step authenticates with the plain
-                                 // X16 string.
-                                 var respuestaAutenticar = ReceiverFunctions.Autenticar(ReceiverFunctions.reordenarDato(jaltaRia.ClaveUsuario.ToString("X16")), SerialPort.serialPort);
+                                 // The user key as it was written and authenticated in the
+                                 // configure step: the plain X16 string.
+                                 var respuestaAutenticar = ReceiverFunctions.Autenticar(jaltaRia.ClaveUsuario.ToString("X16"), SerialPort.serialPort);
                                 if (respuestaAutenticar == "00")
                                 {
                                     // The connection check has just closed this port, so it is
@@ -427,7 +441,11 @@ namespace BrileTro
                                     i--;
                                 }
                             }
-                           
+                            else
+                            {
+                                // No receiver: the same position is tried again, and asked for.
+                                i--;
+                            }
                         }
                         else
                         {
@@ -461,8 +479,8 @@ namespace BrileTro
         public void TrabajoCompletadoManager(object sender, RunWorkerCompletedEventArgs e)
         {
             // The result is false only when the user declined to retry after repeated write
-            // errors.
-            if ((bool)e.Result)
+            // errors; a worker that threw has none and fails too.
+            if (e.Error == null && (bool)e.Result)
             {
                 pasoConfiguracionManager = GUARDAR_BD_MANAGER;
                 configurarEquiposManager();
@@ -623,6 +641,21 @@ namespace BrileTro
                                 pasoConfiguracionKard = CONFIGURACION_FALLIDA;
                                 configurarEquiposKard();
                             }
+                        }
+                    }
+                    else
+                    {
+                        DialogoPersonalizado2botones dialogo = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramarReceptorReintentar"));
+                        dialogo.ShowDialog();
+                        if (dialogo.DialogResult == DialogResult.Retry)
+                        {
+                            pasoConfiguracionKard = DETECTAR_RECEPTOR;
+                            configurarEquiposKard();
+                        }
+                        else
+                        {
+                            pasoConfiguracionKard = CONFIGURACION_FALLIDA;
+                            configurarEquiposKard();
                         }
                     }
                     break;
@@ -911,9 +944,10 @@ namespace BrileTro
         //Metodo que configura el lector en segundo plano
         private void ConfigurarLectorBackground(object sender, DoWorkEventArgs e)
         {
-            // The reader key goes through reordenarDato before it is written. The progress loop
-            // after it is timed at about two seconds and is not tied to the hardware.
-            ReceiverFunctions.writeKeyLector(ReceiverFunctions.reordenarDato(norrivanKard.ClaveLector.ToString("X12")), SerialPort.serialPortRFID);
+            // The reader key goes through reordenarDato before it is written, and whether the
+            // reader took it is the result. The progress loop after it is timed at about two
+            // seconds and is not tied to the hardware.
+            e.Result = ReceiverFunctions.writeKeyLector(ReceiverFunctions.reordenarDato(norrivanKard.ClaveLector.ToString("X12")), SerialPort.serialPortRFID) == "00";
             for (int i = 0; i < 100; i++)
             {
                 ((BackgroundWorker)sender).ReportProgress(i);
@@ -934,8 +968,8 @@ namespace BrileTro
         //Funcion que se ejecuta cuando termina la configuracion del lector
         public void TrabajoCompletadoLector(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Always moves on to saving once the timed loop ends.
-            pasoConfiguracionKard = GUARDAR_BD;
+            // Moves on to saving once the reader took its key; else the configuration failed.
+            pasoConfiguracionKard = e.Error == null && (bool)e.Result ? GUARDAR_BD : CONFIGURACION_FALLIDA;
             configurarEquiposKard();
         }
 
@@ -991,9 +1025,9 @@ namespace BrileTro
                         {
                             if (ComprobarReceptorConectadoTimer())
                             {
-                                // As in the Manager fill, the key is passed through reordenarDato
-                                // before authenticating.
-                                var respuestaAutenticar = ReceiverFunctions.Autenticar(ReceiverFunctions.reordenarDato(norrivanKard.ClaveUsuario.ToString("X16")), SerialPort.serialPortRFID);
+                                // As in the Manager fill, the key is the plain X16 string it was
+                                // written with.
+                                var respuestaAutenticar = ReceiverFunctions.Autenticar(norrivanKard.ClaveUsuario.ToString("X16"), SerialPort.serialPortRFID);
                                 if (respuestaAutenticar == "00")
                                 {
                                     // The connection check closed the RFID port, so it is reopened
@@ -1007,7 +1041,10 @@ namespace BrileTro
                                     i--;
                                 }
                             }
-                            
+                            else
+                            {
+                                i--;
+                            }
                         }
                         else
                         {
@@ -1036,7 +1073,7 @@ namespace BrileTro
         //Funcion que se ejecuta cuando termina la transferencia de los usuarios
         public void TrabajoCompletado(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((bool)e.Result)
+            if (e.Error == null && (bool)e.Result)
             {
                 // 4 is DETECTAR_LECTOR, so the reader is detected after the users are written.
                 pasoConfiguracionKard = 4;

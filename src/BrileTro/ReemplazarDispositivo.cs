@@ -363,6 +363,21 @@ namespace BrileTro
                             }
                         }
                     }
+                    else
+                    {
+                        DialogoPersonalizado2botones d = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramandoReceptor"));
+                        d.ShowDialog();
+                        if (d.DialogResult == DialogResult.Retry)
+                        {
+                            pasoConfiguracionManager = 0;
+                            configurarEquiposManager();
+                        }
+                        else
+                        {
+                            pasoConfiguracionManager = CONFIGURACION_FALLIDA_MANAGER;
+                            configurarEquiposManager();
+                        }
+                    }
                     break;
                 case CONFIGURAR_POSICIONES_MANAGER:
 
@@ -463,7 +478,7 @@ namespace BrileTro
                         {
                             if (ComprobarReceptorManagerConectadoTimer())
                             {
-                                if (global::JaltaRia.ReceiverFunctions.Autenticar(global::JaltaRia.ReceiverFunctions.reordenarDato(jaltaRia.ClaveUsuario.ToString("X16")), global::JaltaRia.SerialPort.serialPort) == "00")
+                                if (global::JaltaRia.ReceiverFunctions.Autenticar(jaltaRia.ClaveUsuario.ToString("X16"), global::JaltaRia.SerialPort.serialPort) == "00")
                                 {
                                     // After a successful re-authentication the port is reopened
                                     // and the slot is retried with a fresh failure count.
@@ -477,6 +492,11 @@ namespace BrileTro
                                     // failure on this slot asks the user again at once.
                                     i--;
                                 }
+                            }
+                            else
+                            {
+                                // No receiver: the slot is tried again, and asked for.
+                                i--;
                             }
                         }
                         else
@@ -513,12 +533,13 @@ namespace BrileTro
         }
 
         /// <summary>
-        /// Runs on the UI thread. True goes on to save the record; false ends in the failure step.
+        /// Runs on the UI thread. True goes on to save the record; false, or a worker that threw,
+        /// ends in the failure step.
         /// </summary>
         public void TrabajoCompletadoManager(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
 
-            if ((bool)e.Result)
+            if (e.Error == null && (bool)e.Result)
             {
                 pasoConfiguracionManager = GUARDAR_BD_MANAGER;
                 configurarEquiposManager();
@@ -716,6 +737,21 @@ namespace BrileTro
                             }
                         }
                     }
+                    else
+                    {
+                        DialogoPersonalizado2botones d = new DialogoPersonalizado2botones(1, Language.rm.GetString("ErrorProgramandoReceptor"));
+                        d.ShowDialog();
+                        if (d.DialogResult == DialogResult.Retry)
+                        {
+                            pasoConfiguracionKard = 0;
+                            configurarEquiposKard();
+                        }
+                        else
+                        {
+                            pasoConfiguracionKard = CONFIGURACION_FALLIDA;
+                            configurarEquiposKard();
+                        }
+                    }
                     break;
                 case CONFIGURAR_POSICIONES:
 
@@ -745,8 +781,10 @@ namespace BrileTro
 
                 case GUARDAR_BD:
                     // When only the reader is programmed, no receiver step runs first, so
-                    // modeloReceptorConectado and serial are never set before this save.
-                    BaseDeDatos.SQLClass.updateDispositvoReemplazar(idDispositivo, modeloReceptorConectado, Convert.ToInt32(serial, 16));
+                    // modeloReceptorConectado and serial are never set, and the stored receiver
+                    // is left as it is.
+                    if (serial != null)
+                        BaseDeDatos.SQLClass.updateDispositvoReemplazar(idDispositivo, modeloReceptorConectado, Convert.ToInt32(serial, 16));
                     pasoConfiguracionKard = CONFIGURACION_CON_EXITO;
                     configurarEquiposKard();
                     break;
@@ -1020,9 +1058,9 @@ namespace BrileTro
         private void ConfigurarLectorBackground(object sender, DoWorkEventArgs e)
         {
 
-            // The key is sent as twelve hex digits after reordenarDato. The call's result is not
-            // examined.
-            global::JaltaRia.ReceiverFunctions.writeKeyLector(global::JaltaRia.ReceiverFunctions.reordenarDato(this.norrivanKard.ClaveLector.ToString("X12")), global::JaltaRia.SerialPort.serialPortRFID);
+            // The key is sent as twelve hex digits after reordenarDato, and whether the reader took
+            // it is the result.
+            e.Result = global::JaltaRia.ReceiverFunctions.writeKeyLector(global::JaltaRia.ReceiverFunctions.reordenarDato(this.norrivanKard.ClaveLector.ToString("X12")), global::JaltaRia.SerialPort.serialPortRFID) == "00";
             // The progress is timed, not tied to the write: 100 steps of 20 ms, about two seconds.
             // The last value reported is 99.
             for (int i = 0; i < 100; i++)
@@ -1042,11 +1080,12 @@ namespace BrileTro
         }
 
         /// <summary>
-        /// Runs on the UI thread and goes to GUARDAR_BD however the key write turned out.
+        /// Runs on the UI thread and goes to GUARDAR_BD once the reader took its key, else to the
+        /// failure step.
         /// </summary>
         public void TrabajoCompletadoLector(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.pasoConfiguracionKard = GUARDAR_BD;
+            this.pasoConfiguracionKard = e.Error == null && (bool)e.Result ? GUARDAR_BD : CONFIGURACION_FALLIDA;
             configurarEquiposKard();
         }
         /// <summary>
@@ -1105,7 +1144,7 @@ namespace BrileTro
                         {
                             if (ComprobarReceptorConectadoTimer())
                             {
-                                if (global::JaltaRia.ReceiverFunctions.Autenticar(global::JaltaRia.ReceiverFunctions.reordenarDato(norrivanKard.ClaveUsuario.ToString("X16")), global::JaltaRia.SerialPort.serialPortRFID) == "00")
+                                if (global::JaltaRia.ReceiverFunctions.Autenticar(norrivanKard.ClaveUsuario.ToString("X16"), global::JaltaRia.SerialPort.serialPortRFID) == "00")
                                 {
                                     global::JaltaRia.SerialPortComm.OpenSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
                                     i--;
@@ -1115,6 +1154,10 @@ namespace BrileTro
                                 {
                                     i--;
                                 }
+                            }
+                            else
+                            {
+                                i--;
                             }
                         }
                         else
@@ -1150,12 +1193,12 @@ namespace BrileTro
 
         /// <summary>
         /// After the receiver slots, mode 3 goes on to detect and key the reader. Other modes save
-        /// at once. A declined retry ends in the failure step.
+        /// at once. A declined retry, or a worker that threw, ends in the failure step.
         /// </summary>
         public void TrabajoCompletado(object sender, RunWorkerCompletedEventArgs e)
         {
 
-            if((bool)e.Result)
+            if(e.Error == null && (bool)e.Result)
             {
                 if(tipoProgramacion == 3)
                 {

@@ -113,6 +113,9 @@ namespace BrileTro.FormConfigurarDispositivo
             }
             catch (Exception)
             {
+                // A read that threw leaves the port open; it is closed so the next probe can
+                // configure it again.
+                CloseSerielPort(serialPortRFID);
                 return false;
             }
             return false;

@@ -122,6 +122,12 @@ namespace BrileTro.FormConfigurarDispositivo
             if (!cancelarBusqueda)
             {
                 cancelarBusqueda = true;
+                // A search that threw found no reader, and deviceNumber is not one.
+                if (e.Error != null)
+                {
+                    mostrarFormularioError(ERRORES_CONFIGURACION.DISPOSITIVO_DESCONOCIDO);
+                    return;
+                }
                 List<String> isModel = MicroKardFunctions.ReadModel(MicroKardFunctions.deviceNumber);
                 config = MicroKardFunctions.ReadConfiguration(MicroKardFunctions.deviceNumber);
                 String serialNumber = MicroKardFunctions.ReadSN(MicroKardFunctions.deviceNumber);

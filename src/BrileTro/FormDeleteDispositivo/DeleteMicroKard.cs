@@ -128,6 +128,12 @@ namespace BrileTro.FormDeleteDispositivo
             if (!cancelarBusqueda)
             {
                 cancelarBusqueda = true;
+                // A search that threw found no reader, and deviceNumber is not one.
+                if (e.Error != null)
+                {
+                    mostrarFormularioError(ERRORES_CONFIGURACION.DISPOSITIVO_DESCONOCIDO);
+                    return;
+                }
                 List<string> mInfo = MicroKardFunctions.ReadModel(MicroKardFunctions.deviceNumber);
                 config = MicroKardFunctions.ReadConfiguration(MicroKardFunctions.deviceNumber);
                 string Sn = MicroKardFunctions.ReadSN(MicroKardFunctions.deviceNumber);
@@ -224,6 +230,10 @@ namespace BrileTro.FormDeleteDispositivo
                     this.panelConfiguracion.Controls.Clear();
                     this.panelConfiguracion.Controls.Add(frm);
                     frm.Show();
+                }
+                else
+                {
+                    mostrarFormularioError(ERRORES_CONFIGURACION.DISPOSITIVO_DESCONOCIDO);
                 }
             }
             else
