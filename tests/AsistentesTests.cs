@@ -117,6 +117,46 @@ namespace Tests
         }
 
         [Fact]
+        public void UnReceptorKardSinLectorSeCancelaEnLaBusquedaDelLector()
+        {
+            using (new Sustituto("kard", "--serie 00000458 --usuarios 10"))
+            {
+                int acceso = SQLClass.insertarAcceso("Acceso", SQLClass.insertarInstalacion("Sin lector", "Calle 13", ""));
+                Form asistente = abrir(new FormAltaDispositivo(acceso));
+                Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().ElementAt(1));
+                pulsarCuandoSalga(asistente, "ConfigurarDispositivo");
+                Comun.esperar(() => Comun.todos(asistente).Any(c => c.Visible && c.Text == Language.rm.GetString("DescripcionConectarLector")));
+                pulsarCuandoSalga(asistente, "Cancelar");
+                pulsarCuandoSalga(asistente, "Salir");
+                Assert.Equal(DialogResult.OK, asistente.DialogResult);
+                Assert.Empty(SQLClass.getDispositvosAcceso(acceso));
+            }
+        }
+
+        [Fact]
+        public void UnMicroKardDeOtraInstalacionSePuedeReintentarAntesDeCancelar()
+        {
+            using (new Sustituto("microkard", "--serie 00000791"))
+            {
+                SQLClass.eliminarDispositivo(anadir(2, "Calle 14").IdDispositivo);
+                int acceso = SQLClass.insertarAcceso("Acceso", SQLClass.insertarInstalacion("Otra", "Calle 15", ""));
+                Form asistente = abrir(new FormAltaDispositivo(acceso));
+                Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().ElementAt(2));
+                // The reader is configured and no stored device has it: Reintentar searches
+                // again and asks again; Cancelar ends the wizard.
+                var preguntas = new List<Form>();
+                Assert.Equal(2, Comun.responderDialogos(() => pulsarCuandoSalga(asistente, "Salir"), f =>
+                {
+                    if (preguntas.Count == 0)
+                        preguntas.Add(f);
+                    return Language.rm.GetString(preguntas[0] == f ? "Reintentar" : "Cancelar");
+                }));
+                Assert.Empty(SQLClass.getDispositvosAcceso(acceso));
+                asistente.Close();
+            }
+        }
+
+        [Fact]
         public void SinReceptorLaBusquedaSeCancelaSinGuardarNada()
         {
             int acceso = SQLClass.insertarAcceso("Acceso", SQLClass.insertarInstalacion("Sin receptor", "Calle 11", ""));

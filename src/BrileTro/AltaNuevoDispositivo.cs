@@ -420,6 +420,8 @@ namespace BrileTro
                         dialogo.ShowDialog();
                         if (dialogo.DialogResult == DialogResult.Retry)
                         {
+                            // The loop's port is closed so that the probe can configure it.
+                            SerialPortComm.CloseSerielPort(SerialPort.serialPort);
                             if (ComprobarReceptorManagerConectadoTimer())
                             {
                                  // The user key as it was written and authenticated in the
@@ -1023,6 +1025,8 @@ namespace BrileTro
                         dialogo.ShowDialog();
                         if (dialogo.DialogResult == DialogResult.Retry)
                         {
+                            // The loop's port is closed so that the probe can configure it.
+                            SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
                             if (ComprobarReceptorConectadoTimer())
                             {
                                 // As in the Manager fill, the key is the plain X16 string it was

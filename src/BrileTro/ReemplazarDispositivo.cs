@@ -476,6 +476,8 @@ namespace BrileTro
                         d.ShowDialog();
                         if (d.DialogResult == DialogResult.Retry)
                         {
+                            // The loop's port is closed so that the probe can configure it.
+                            global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPort);
                             if (ComprobarReceptorManagerConectadoTimer())
                             {
                                 if (global::JaltaRia.ReceiverFunctions.Autenticar(jaltaRia.ClaveUsuario.ToString("X16"), global::JaltaRia.SerialPort.serialPort) == "00")
@@ -1142,6 +1144,8 @@ namespace BrileTro
                         d.ShowDialog();
                         if (d.DialogResult == DialogResult.Retry)
                         {
+                            // The loop's port is closed so that the probe can configure it.
+                            global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPortRFID);
                             if (ComprobarReceptorConectadoTimer())
                             {
                                 if (global::JaltaRia.ReceiverFunctions.Autenticar(norrivanKard.ClaveUsuario.ToString("X16"), global::JaltaRia.SerialPort.serialPortRFID) == "00")

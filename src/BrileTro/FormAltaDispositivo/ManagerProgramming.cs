@@ -102,6 +102,9 @@ namespace BrileTro.FormAltaDispositivo
             }
             catch
             {
+                // A read that threw leaves the port open; it is closed so the next probe can
+                // configure it again.
+                SerialPortComm.CloseSerielPort(SerialPort.serialPort);
                 return false;
             }
             return false;
@@ -338,10 +341,13 @@ namespace BrileTro.FormAltaDispositivo
                                 dialogoPreguntarProgramacion.ShowDialog();
                                 if (dialogoPreguntarProgramacion.DialogResult == DialogResult.Retry)
                                 {
+                                    // The loop's port is closed so that the probe can configure it.
+                                    SerialPortComm.CloseSerielPort(SerialPort.serialPort);
                                     if (ComprobarReceptorManagerConectadoTimer())
                                     {
-                                        // se autentifica de nuevo y se continúa con el proceso
-                                        if (ReceiverFunctions.Autenticar(ReceiverFunctions.reordenarDato(jaltaRia.ClaveUsuario.ToString("X16")), SerialPort.serialPort) == "00")
+                                        // se autentifica de nuevo y se continúa con el proceso, con la
+                                        // clave tal como se escribió
+                                        if (ReceiverFunctions.Autenticar(jaltaRia.ClaveUsuario.ToString("X16"), SerialPort.serialPort) == "00")
                                         {
                                             // ComprobarReceptorManagerConectadoTimer closes the
                                             // port after probing, so it is opened again before
@@ -357,6 +363,11 @@ namespace BrileTro.FormAltaDispositivo
                                             // next failure goes straight back to the dialog.
                                             usuario--;
                                         }
+                                    }
+                                    else
+                                    {
+                                        // No receiver: the same position is repeated, and asked for.
+                                        usuario--;
                                     }
                                 }
                                 else
@@ -406,8 +417,12 @@ namespace BrileTro.FormAltaDispositivo
 
         private void bgwConfigReceiverWorkerCompletd(object sender, RunWorkerCompletedEventArgs e)
         {
-            // The cast expects DoWork to have returned a RespuestaConfiguracion. If DoWork threw,
-            // reading e.Result rethrows that exception.
+            // A worker that threw has no result: the load is shown as failed.
+            if (e.Error != null)
+            {
+                mostrarPantallaError(ERRORES_JALTARIA.ERROR_CARGA_USUARIOS);
+                return;
+            }
             RespuestaConfiguracion respuestaConfiguracion = (RespuestaConfiguracion)e.Result;
             if (respuestaConfiguracion.finalizacionCorrecta)
             {

@@ -88,6 +88,8 @@ namespace BrileTro.FormAltaDispositivo
         }
         public void iniciarBusquedaDispositivo()
         {
+            // A retry searches again after a reader was found, which set the flag.
+            this.cancelarBusquedareceptor = false;
             this.backgroundWorkerSearchDevice.RunWorkerAsync();
         }
         private void BuscarMicroKard(object sender, DoWorkEventArgs e)
@@ -370,6 +372,8 @@ namespace BrileTro.FormAltaDispositivo
                                 respuesta.finalizacionCorrecta = false;
                                 respuesta.descripcionError = ERRORES_NORRIVAN_KARD.PROCESO_CANCELADO;
                                 TorleZo.TorleZo.CerraUSB(dispositivo);
+                                // Already closed: the close after the loop is then a no-op.
+                                dispositivo = IntPtr.Zero;
                                 break;
                             }
                             String resultadoWritePosition;
@@ -406,9 +410,12 @@ namespace BrileTro.FormAltaDispositivo
                                         if (ComprobarMicroKardConectadoTimer())
                                         {
                                             
-                                            if (MicroKardFunctions.Autenticar(ReceiverFunctions.reordenarDato(norrivanKard.ClaveUsuario.ToString("X16")), MicroKardFunctions.deviceNumber) == "00")
+                                            if (MicroKardFunctions.Autenticar(norrivanKard.ClaveUsuario.ToString("X16"), MicroKardFunctions.deviceNumber) == "00")
                                             {
-                                                SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
+                                                // The loop's handle is opened again on the reader
+                                                // found, which may be a reconnected one.
+                                                TorleZo.TorleZo.CerraUSB(dispositivo);
+                                                TorleZo.TorleZo.IniciarUSBDevice(ref dispositivo, MicroKardFunctions.deviceNumber);
                                                 // When re-authentication succeeds, the failed
                                                 // position is retried with a fresh error count. When
                                                 // it fails, only i is moved back, so the next
@@ -421,6 +428,11 @@ namespace BrileTro.FormAltaDispositivo
                                             {
                                                 i--;
                                             }
+                                        }
+                                        else
+                                        {
+                                            // No reader: the same position is repeated, and asked for.
+                                            i--;
                                         }
                                     }
                                     else
@@ -463,6 +475,12 @@ namespace BrileTro.FormAltaDispositivo
         }
         private void bgwConfigWorkerCompletd(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            // A worker that threw has no result: the load is shown as failed.
+            if (e.Error != null)
+            {
+                mostrarPantallaError(ERRORES_NORRIVAN_KARD.ERROR_CARGA_USUARIOS);
+                return;
+            }
             RespuestaConfiguracion resultado = (RespuestaConfiguracion)e.Result;
             if (resultado.finalizacionCorrecta)
             {

@@ -398,9 +398,12 @@ namespace BrileTro.FormAltaDispositivo
                                 d.ShowDialog();
                                 if (d.DialogResult == DialogResult.Retry)
                                 {
+                                    // The loop's port is closed so that the probe can configure it.
+                                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
                                     if (ComprobarReceptorConectadoTimer())
                                     {
-                                        string authkey = ReceiverFunctions.reordenarDato(norrivanKard.ClaveUsuario.ToString("X16"));
+                                        // The key as it was written and first authenticated.
+                                        string authkey = norrivanKard.ClaveUsuario.ToString("X16");
                                         if (ReceiverFunctions.Autenticar(authkey, SerialPort.serialPortRFID) == "00")
                                         {
                                             SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
@@ -416,6 +419,11 @@ namespace BrileTro.FormAltaDispositivo
                                             // brings the dialog straight back.
                                             i--;
                                         }
+                                    }
+                                    else
+                                    {
+                                        // No receiver: the same slot is repeated, and asked for.
+                                        i--;
                                     }
                                 }
                                 else
@@ -463,6 +471,12 @@ namespace BrileTro.FormAltaDispositivo
         }
         private void bgwConfigReceiverWorkerCompletd(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A worker that threw has no result: the load is shown as failed.
+            if (e.Error != null)
+            {
+                mostrarPantallaError(ERRORES_NORRIVAN_KARD.ERROR_CARGA_USUARIOS);
+                return;
+            }
             RespuestaConfiguracion respuesta = (RespuestaConfiguracion)e.Result;
 
             if (respuesta.finalizacionCorrecta)
@@ -484,6 +498,7 @@ namespace BrileTro.FormAltaDispositivo
             formSearchDispositive.TopLevel = false;
             formSearchDispositive.ImagenDispositivo.Image = Resources.norrivanKard;
             formSearchDispositive.BotonCancelar.Text = Language.rm.GetString("Cancelar");
+            formSearchDispositive.BotonCancelar.Click += cancelarDetectarLector;
             formSearchDispositive.TextoDescripcion.Text = Language.rm.GetString("DescripcionConectarLector");
 
             panelContainer.Controls.Clear();
@@ -495,6 +510,15 @@ namespace BrileTro.FormAltaDispositivo
             backgroundWorkerSearchReader.RunWorkerCompleted += (s, ev) => LectorKardEncontrado(s, ev);
 
             iniciarBusquedaLectorKard();
+        }
+        /// <summary>
+        /// As for the receiver: the error screen is shown at once, and the search worker ends at
+        /// its next check.
+        /// </summary>
+        private void cancelarDetectarLector(object sender, EventArgs e)
+        {
+            cancelarBusquedaLector = true;
+            mostrarPantallaError(ERRORES_NORRIVAN_KARD.PROCESO_CANCELADO);
         }
         public void iniciarBusquedaLectorKard()
         {
@@ -549,8 +573,9 @@ namespace BrileTro.FormAltaDispositivo
         }
         private void LectorKardEncontrado(object sender, RunWorkerCompletedEventArgs e)
         {
-
-
+            // A cancelled search already shows its error screen.
+            if (cancelarBusquedaLector)
+                return;
 
             List<string> labelModelo = ReceiverFunctions.ReadModelReader(SerialPort.serialPortRFID);
             string serial = ReceiverFunctions.ReadSerialReader(SerialPort.serialPortRFID);
@@ -599,8 +624,8 @@ namespace BrileTro.FormAltaDispositivo
         }
         private void bgwConfigReaderDoWork(object sender, DoWorkEventArgs e)
         {
-
-            ReceiverFunctions.writeKeyLector(ReceiverFunctions.reordenarDato(norrivanKard.ClaveLector.ToString("X12")), SerialPort.serialPortRFID);
+            // Whether the reader took its key is the result.
+            e.Result = ReceiverFunctions.writeKeyLector(ReceiverFunctions.reordenarDato(norrivanKard.ClaveLector.ToString("X12")), SerialPort.serialPortRFID) == "00";
 
             // This progress is timed rather than driven by device replies: 100 steps of 20 ms plus
             // one second, about three seconds in all.
@@ -620,6 +645,12 @@ namespace BrileTro.FormAltaDispositivo
         }
         private void bgwConfigReaderWorkerCompletd(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A reader that did not take its key leaves the device unsaved.
+            if (e.Error != null || !(bool)e.Result)
+            {
+                mostrarPantallaError(ERRORES_NORRIVAN_KARD.ERROR_CARGA_USUARIOS);
+                return;
+            }
             // The device row is inserted first so that its id can key the slot rows.
             int idActual = SQLClass.insertarNorrivanKard(norrivanKard.Nombre, norrivanKard.NumeroSerie, norrivanKard.NumeroUsuarios, norrivanKard.Modelo, padre.acceso, norrivanKard.ClaveLector, 1, norrivanKard.ClaveUsuario);
 

@@ -317,7 +317,9 @@ namespace BrileTro.FormAltaDispositivo
 
         private void LectorKardEncontrado(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            // After a cancel, cancelarDetectarReceptor has already shown the error screen.
+            if (cancelarBusqueda)
+                return;
             List<string> modeloReceptor = ReceiverFunctions.ReadModelReader(SerialPort.serialPortRFID);
             string serial = ReceiverFunctions.ReadSerialReader(SerialPort.serialPortRFID);
 
@@ -364,8 +366,9 @@ namespace BrileTro.FormAltaDispositivo
         {
             this.norrivanKard = SQLClass.getDispositivoKard(this.dispositivo.IdDispositivo);
             // The reader path never loaded norrivanKard before this point, so it is read here on
-            // the worker thread. X12 pads the key to 12 hex digits before reordenarDato.
-            ReceiverFunctions.writeKeyLector(ReceiverFunctions.reordenarDato(norrivanKard.ClaveLector.ToString("X12")), SerialPort.serialPortRFID);
+            // the worker thread. X12 pads the key to 12 hex digits before reordenarDato. Whether
+            // the reader took it is the result.
+            e.Result = ReceiverFunctions.writeKeyLector(ReceiverFunctions.reordenarDato(norrivanKard.ClaveLector.ToString("X12")), SerialPort.serialPortRFID) == "00";
 
             // These progress steps are timed and not tied to the device: 100 steps of 20 ms plus a
             // 1-second pause, about 3 seconds. Progress stops at 99 before the completion screen.
@@ -388,6 +391,12 @@ namespace BrileTro.FormAltaDispositivo
 
         private void bgwConfigReaderWorkerCompletd(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A worker that threw, or a reader that did not take its key, is not configured.
+            if (e.Error != null || !(bool)e.Result)
+            {
+                mostrarPantallaError(ERRORES_NORRIVAN_KARD.ERROR_CARGA_USUARIOS);
+                return;
+            }
             labelTitle.Text = Language.rm.GetString("ConfiguracionFinalizada");
             panelTitulo.BackColor = System.Drawing.Color.FromArgb(168, 168, 168);
 
@@ -525,17 +534,19 @@ namespace BrileTro.FormAltaDispositivo
 
                                         if (alertaPersonalizada.DialogResult == DialogResult.Retry)
                                         {
-                                            // Retry probes the device again. The probe closes the
-                                            // port, which is why the port is reopened below after
-                                            // re-authentication. The counter is reset only when
-                                            // both the probe and the re-authentication succeed.
+                                            // Retry probes the device again, once the loop's port
+                                            // is closed so that the probe can configure it. The
+                                            // probe closes the port, which is why the port is
+                                            // reopened below after re-authentication. The counter
+                                            // is reset only when both the probe and the
+                                            // re-authentication succeed.
+                                            SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
                                             if (ComprobarReceptorConectadoTimer())
                                             {
 #pragma warning disable CS0612 // El tipo o el miembro están haciéndose obsoletos
-                                        // This re-authentication passes the key through
-                                        // reordenarDato, while the first authentication sends the
-                                        // plain X16 string.
-                                        if (ReceiverFunctions.Autenticar(ReceiverFunctions.reordenarDato(norrivanKard.ClaveUsuario.ToString("X16")), SerialPort.serialPortRFID) == "00")
+                                        // The re-authentication sends the plain X16 string, as
+                                        // the first authentication does.
+                                        if (ReceiverFunctions.Autenticar(norrivanKard.ClaveUsuario.ToString("X16"), SerialPort.serialPortRFID) == "00")
 #pragma warning restore CS0612 // El tipo o el miembro están haciéndose obsoletos
                                                 {
                                                     SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
@@ -549,7 +560,11 @@ namespace BrileTro.FormAltaDispositivo
                                                     i = i - 1;
                                                 }
                                             }
-                                           
+                                            else
+                                            {
+                                                // No receiver: the slot is written again, and asked for.
+                                                i = i - 1;
+                                            }
                                         }
                                         else
                                         {
@@ -601,6 +616,12 @@ namespace BrileTro.FormAltaDispositivo
 
         private void bgwConfigReceiverWorkerCompletd(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A worker that threw has no result: the load is shown as failed.
+            if (e.Error != null)
+            {
+                mostrarPantallaError(ERRORES_NORRIVAN_KARD.ERROR_CARGA_USUARIOS);
+                return;
+            }
             RespuestaConfiguracion resultado = (RespuestaConfiguracion)e.Result;
 
             if (resultado.finalizacionCorrecta)

@@ -126,6 +126,9 @@ namespace BrileTro.FormAltaDispositivo
             }
             catch
             {
+                // A read that threw leaves the port open; it is closed so the next probe can
+                // configure it again.
+                SerialPortComm.CloseSerielPort(SerialPort.serialPort);
                 return false;
             }
             return false;
@@ -335,9 +338,12 @@ namespace BrileTro.FormAltaDispositivo
                                         dialog.ShowDialog();
                                         if (dialog.DialogResult == DialogResult.Retry)
                                         {
+                                            // The loop's port is closed so that the probe can
+                                            // configure it.
+                                            SerialPortComm.CloseSerielPort(SerialPort.serialPort);
                                             if (ComprobarReceptorManagerConectadoTimer())
                                             {
-                                                String autenticarResult2 = ReceiverFunctions.Autenticar(ReceiverFunctions.reordenarDato(jaltaRia.ClaveUsuario.ToString("X16")), SerialPort.serialPort);
+                                                String autenticarResult2 = ReceiverFunctions.Autenticar(jaltaRia.ClaveUsuario.ToString("X16"), SerialPort.serialPort);
                                                 // If authentication fails, the counter stays at its
                                                 // limit, so the next failed write shows the dialog
                                                 // again.
@@ -353,6 +359,12 @@ namespace BrileTro.FormAltaDispositivo
                                                     i--;
                                                 }
 
+                                            }
+                                            else
+                                            {
+                                                // No receiver: the same position is written again,
+                                                // and asked for.
+                                                i--;
                                             }
                                         }
                                         else
@@ -399,8 +411,12 @@ namespace BrileTro.FormAltaDispositivo
 
         private void bgwConfigReceiverWorkerCompletd(object sender, RunWorkerCompletedEventArgs e)
         {
-            // If the worker threw, reading e.Result throws the stored exception instead of
-            // returning a result.
+            // A worker that threw has no result: the load is shown as failed.
+            if (e.Error != null)
+            {
+                mostrarPantallaError(ERRORES_JALTARIA.ERROR_CARGA_USUARIOS);
+                return;
+            }
             RespuestaConfiguracion respuesta = (RespuestaConfiguracion)e.Result;
             if (respuesta.finalizacionCorrecta)
             {

@@ -281,6 +281,8 @@ namespace BrileTro.FormAltaDispositivo
                                 respuesta.finalizacionCorrecta = false;
                                 respuesta.descripcionError = ERRORES_NORRIVAN_KARD.PROCESO_CANCELADO;
                                 TorleZo.TorleZo.CerraUSB(hDevice);
+                                // Already closed: the close after the loop is then a no-op.
+                                hDevice = IntPtr.Zero;
                                 break;
                             }
                             else
@@ -323,10 +325,13 @@ namespace BrileTro.FormAltaDispositivo
                                             // deviceNumber if the reader was reconnected.
                                             if (ComprobarMicroKardConectadoTimer())
                                             {
-                                                String autenticarResult2 = MicroKardFunctions.Autenticar(ReceiverFunctions.reordenarDato(norrivanKard.ClaveUsuario.ToString("X16")), MicroKardFunctions.deviceNumber);
+                                                String autenticarResult2 = MicroKardFunctions.Autenticar(norrivanKard.ClaveUsuario.ToString("X16"), MicroKardFunctions.deviceNumber);
                                                 if (autenticarResult2 == "00")
                                                 {
-                                                    SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
+                                                    // The loop's handle is opened again on the
+                                                    // reader found.
+                                                    TorleZo.TorleZo.CerraUSB(hDevice);
+                                                    TorleZo.TorleZo.IniciarUSBDevice(ref hDevice, MicroKardFunctions.deviceNumber);
                                                     i--;
                                                     intentos = 0;
                                                 }
@@ -334,6 +339,12 @@ namespace BrileTro.FormAltaDispositivo
                                                 {
                                                     i--;
                                                 }
+                                            }
+                                            else
+                                            {
+                                                // No reader: the same position is written again,
+                                                // and asked for.
+                                                i--;
                                             }
                                         }
                                         else
@@ -379,7 +390,12 @@ namespace BrileTro.FormAltaDispositivo
 
         private void bgwConfigWorkerCompletd(object sender, RunWorkerCompletedEventArgs e)
         {
-            // If the worker threw, reading e.Result throws the stored exception instead.
+            // A worker that threw has no result: the load is shown as failed.
+            if (e.Error != null)
+            {
+                mostrarPantallaError(ERRORES_NORRIVAN_KARD.ERROR_CARGA_USUARIOS);
+                return;
+            }
             RespuestaConfiguracion respuesta = (RespuestaConfiguracion)e.Result;
             if (respuesta.finalizacionCorrecta)
             {
