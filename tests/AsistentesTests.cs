@@ -85,11 +85,22 @@ namespace Tests
                 Assert.Equal(0x456, receptor.NumeroSerie);
                 Assert.Equal(10, SQLClass.getNumerosSeriePosicion(receptor.IdDispositivo).Count);
 
-                FormDeleteDispositivo asistente = new FormDeleteDispositivo(receptor.IdDispositivo);
-                abrir(asistente);
-                pulsarCuandoSalga(asistente, "EliminarDispositivo");
-                pulsarCuandoSalga(asistente, "Salir");
-                Assert.Equal(DialogResult.OK, asistente.DialogResult);
+                // Deleted from the installation's Equipos tab, whose tile goes with it.
+                PantallaInstalacion pantalla = new PantallaInstalacion(SQLClass.getInstalaciones().Single(i => i.Direccion == "Calle 6"), false);
+                pantalla.Show();
+                Comun.pulsar(pantalla, Language.rm.GetString("Equipos"));
+                CuadroDispositivo cuadro = Comun.todos(pantalla).OfType<CuadroDispositivo>().Single(c => c.Visible);
+                DialogResult borrado = DialogResult.None;
+                Comun.cuandoSeAbra<FormDeleteDispositivo>(asistente =>
+                {
+                    pulsarCuandoSalga(asistente, "EliminarDispositivo");
+                    pulsarCuandoSalga(asistente, "Salir");
+                    borrado = asistente.DialogResult;
+                });
+                Comun.clic(cuadro.BotonEliminar);
+                Assert.Equal(DialogResult.OK, borrado);
+                Assert.DoesNotContain(Comun.todos(pantalla).OfType<CuadroDispositivo>(), c => c.Visible);
+                pantalla.Close();
                 Assert.Null(SQLClass.getDispositivoId(receptor.IdDispositivo));
                 Assert.Equal("00", ReceiverFunctions.ReadConfiguration(SerialPort.serialPortRFID)[2]);
             }

@@ -44,6 +44,7 @@ namespace BrileTro
             {
                 this.DialogResult = DialogResult.Cancel;
             }
+            usuario.Dispose();
 
         }
 
@@ -66,6 +67,7 @@ namespace BrileTro
             {
                 this.DialogResult = DialogResult.Cancel;
             }
+            elegir.Dispose();
         }
 
 

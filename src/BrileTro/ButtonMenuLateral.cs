@@ -81,13 +81,17 @@ namespace BrileTro
         public void changeState(bool activate)
         {
             this.active = activate;
+            // The background follows the state, and the text is drawn again in its brush.
+            BackColor = activate ? Colors.colorGrisMenuLateralSelected : Colors.colorGrisMenuLateral;
+            Invalidate();
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             this.BackColor = Colors.colorGrisMenuLateralSelected;
-            // Pressing marks the item active, and only changeState clears it again.
+            // Pressing marks the item active, and only changeState clears it again, with its
+            // background.
             active = true;
         }
     }

@@ -54,8 +54,8 @@ namespace BrileTro
 
 		private void ModificarNombreLlave_Load(object sender, EventArgs e)
 		{
-			this.Text = Language.rm.GetString("IntroducirNombreAcceso");
-			this.label1.Text = Language.rm.GetString("ModificarNombreLlave");
+			this.Text = Language.rm.GetString("ModificarNombreLlave");
+			this.label1.Text = Language.rm.GetString("Nombre");
 			this.buttonRectangle1.Text = Language.rm.GetString("Guardar");
 			this.buttonRectangle2.Text = Language.rm.GetString("Cancelar");
 		}

@@ -571,7 +571,9 @@ namespace BrileTro
                 f.ShowDialog();
                 if (f.DialogResult == DialogResult.OK)
                 {
+                    // The tile is in the access view and in the Equipos tab; both are redrawn.
                     mostrarAcceso((ButtonMenuLateral)flowLayoutAccesos.Controls[buttonPulsado]);
+                    actualizarEquipos();
                 }
             }
             else
@@ -1068,13 +1070,13 @@ namespace BrileTro
             {
                 this.buttonProgramarLlave.Text = Language.rm.GetString("Sustituir");
             }
-            // At 14 the button offers blocking. Any other value, including 15, resets it to
-            // Programar.
+            // At 14 the button offers blocking. Any other value, including 15, leaves Sustituir on a
+            // programmed key and Programar on one not programmed yet.
             if(maximaReposicion(llaves[llaveElegida]) == 14)
             {
                 this.buttonProgramarLlave.Text = Language.rm.GetString("Bloquear");
             }
-            else
+            else if (llaves[llaveElegida].IdentificadorNorrivan == "")
             {
                 this.buttonProgramarLlave.Text = Language.rm.GetString("Programar");
             }
@@ -1334,7 +1336,7 @@ namespace BrileTro
                         }
                         else
                         {
-                            this.panelPresentacionAcceso.Visible = true;
+                            this.panelPresentacionAccesos.Visible = true;
                             this.panelAcceso.Visible = false;
                         }
 
