@@ -33,6 +33,17 @@ namespace Tests
         }
 
         /// <summary>
+        /// Cancels the search on screen and leaves the wizard, which stores no device.
+        /// </summary>
+        private static void cancelarSinGuardar(Form asistente, int acceso)
+        {
+            pulsarCuandoSalga(asistente, "Cancelar");
+            pulsarCuandoSalga(asistente, "Salir");
+            Assert.Equal(DialogResult.OK, asistente.DialogResult);
+            Assert.Empty(SQLClass.getDispositvosAcceso(acceso));
+        }
+
+        /// <summary>
         /// Adds the stand-in that is plugged in through FormAltaDispositivo's kind button boton
         /// (0 Kode, 1 Kard, 2 MicroKard), as a user does, and returns the stored device.
         /// </summary>
@@ -137,10 +148,7 @@ namespace Tests
                 Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().ElementAt(1));
                 pulsarCuandoSalga(asistente, "ConfigurarDispositivo");
                 Comun.esperar(() => Comun.todos(asistente).Any(c => c.Visible && c.Text == Language.rm.GetString("DescripcionConectarLector")));
-                pulsarCuandoSalga(asistente, "Cancelar");
-                pulsarCuandoSalga(asistente, "Salir");
-                Assert.Equal(DialogResult.OK, asistente.DialogResult);
-                Assert.Empty(SQLClass.getDispositvosAcceso(acceso));
+                cancelarSinGuardar(asistente, acceso);
             }
         }
 
@@ -173,10 +181,7 @@ namespace Tests
             int acceso = SQLClass.insertarAcceso("Acceso", SQLClass.insertarInstalacion("Sin receptor", "Calle 11", ""));
             Form asistente = abrir(new FormAltaDispositivo(acceso));
             Comun.clic(Comun.todos(asistente).OfType<ButtonTipoDispositivo>().First());
-            pulsarCuandoSalga(asistente, "Cancelar");
-            pulsarCuandoSalga(asistente, "Salir");
-            Assert.Equal(DialogResult.OK, asistente.DialogResult);
-            Assert.Empty(SQLClass.getDispositvosAcceso(acceso));
+            cancelarSinGuardar(asistente, acceso);
         }
 
         [Fact]

@@ -46,15 +46,23 @@ namespace Tests
             return resultado;
         }
 
+        /// <summary>
+        /// A new installation with its card key programmed on a new card.
+        /// </summary>
+        private Llave llaveTarjetaProgramada(string nombre, string calle, out int instalacion, out int kard)
+        {
+            instalacion = SQLClass.insertarInstalacion(nombre, calle, "");
+            Llave llave = llaveTarjeta(instalacion, out kard);
+            ponerTarjetaNueva();
+            Assert.Equal(DialogResult.OK, programar(instalacion, llave));
+            return llave;
+        }
+
         [Fact]
         public void UnaTarjetaSeProgramaSeIdentificaYSeBorra()
         {
-            int instalacion = SQLClass.insertarInstalacion("Tarjetas", "Calle 8", "");
-            int kard;
-            Llave llave = llaveTarjeta(instalacion, out kard);
-            ponerTarjetaNueva();
-
-            Assert.Equal(DialogResult.OK, programar(instalacion, llave));
+            int instalacion, kard;
+            Llave llave = llaveTarjetaProgramada("Tarjetas", "Calle 8", out instalacion, out kard);
             Assert.NotEqual("", SQLClass.getLlave(llave.IdContenedor).IdentificadorNorrivan);
             Assert.Equal(1, SQLClass.getPosicionesOcupadasDispositivo(kard));
 
@@ -72,11 +80,8 @@ namespace Tests
         [Fact]
         public void UnaTarjetaModificadaConUnUsuarioNuevoPasaAEseUsuario()
         {
-            int instalacion = SQLClass.insertarInstalacion("Modificar", "Calle 11", "");
-            int kard;
-            Llave llave = llaveTarjeta(instalacion, out kard);
-            ponerTarjetaNueva();
-            Assert.Equal(DialogResult.OK, programar(instalacion, llave));
+            int instalacion, kard;
+            Llave llave = llaveTarjetaProgramada("Modificar", "Calle 11", out instalacion, out kard);
 
             // As the keys tab opens it for this key, then its Modificar button.
             PantallaInstalacion pantalla = new PantallaInstalacion(SQLClass.getInstalacion(instalacion), false, SQLClass.getLlave(llave.IdContenedor));
@@ -112,11 +117,8 @@ namespace Tests
         [Fact]
         public void UnAccesoSinPosicionesLibresNoSeAnadeALaTarjeta()
         {
-            int instalacion = SQLClass.insertarInstalacion("Sin posiciones", "Calle 12", "");
-            int kard;
-            Llave llave = llaveTarjeta(instalacion, out kard);
-            ponerTarjetaNueva();
-            Assert.Equal(DialogResult.OK, programar(instalacion, llave));
+            int instalacion, kard;
+            Llave llave = llaveTarjetaProgramada("Sin posiciones", "Calle 12", out instalacion, out kard);
             // A second access, whose only position another key holds.
             int usuario = SQLClass.getUsuarioLlave(llave.IdContenedor).IdUsuarios;
             int lleno = SQLClass.insertarAcceso("Garaje", instalacion);
