@@ -137,7 +137,8 @@ namespace Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
-                    Control boton = todos(f).FirstOrDefault(c => c.Text == respuesta(f));
+                    string texto = respuesta(f);
+                    Control boton = todos(f).FirstOrDefault(c => c.Text == texto);
                     if (boton == null || !respondidos.Add(f))
                         continue;
                     abiertos++;
