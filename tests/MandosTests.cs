@@ -171,6 +171,40 @@ namespace Tests
             pantalla.Close();
         }
 
+        /// <summary>
+        /// Shows ActualizarMandos as the remote view does and, once it has read the remote, runs
+        /// antes and presses Actualizar, accepting its one message; returns how the update ended.
+        /// </summary>
+        private static DialogResult actualizar(Action antes)
+        {
+            ActualizarMandos actualizar = new ActualizarMandos();
+            actualizar.Show();
+            Control boton = Comun.todos(actualizar).First(c => c.Text == Language.rm.GetString("Actualizar"));
+            Comun.esperar(() => boton.Visible);
+            antes();
+            Assert.Equal(1, Comun.responderDialogos(() =>
+            {
+                Comun.clic(boton);
+                Comun.esperar(() => actualizar.DialogResult != DialogResult.None, 120);
+            }, "OK"));
+            DialogResult resultado = actualizar.DialogResult;
+            actualizar.Close();
+            return resultado;
+        }
+
+        [Fact]
+        public void UnMulti4BSeActualizaYSinElManagerLaActualizacionNoTerminaConOK()
+        {
+            using (Sustituto manager = new Sustituto("manager", "--mando multi --serie 00ABC127 --firmware 0003"))
+            {
+                Assert.Equal(DialogResult.OK, actualizar(() => { }));
+                Assert.Equal(0x1B, ManagerFunctions.getVersionFirmwareMULTI(SerialPort.serialPortManager));
+                // The Manager unplugged before Actualizar: an error, and the remote view is not
+                // told OK.
+                Assert.NotEqual(DialogResult.OK, actualizar(manager.Dispose));
+            }
+        }
+
         [Fact]
         public void UnFicheroConUnSaltoDeDireccionDaUnaTramaPorCada64Bytes()
         {

@@ -403,6 +403,7 @@ namespace BrileTro
                                 SerialPortComm.SendReceiver(SerialPort.serialPortManager, "(A02000103)");
                                 leido = SerialPortComm.Receive(SerialPort.serialPortManager, 1000);
                             } while (leido == "[v0000]");
+                            e.Result = leido.Length == 21;
                             if (leido.Length == 21)
                                 MessageBox.Show(Language.rm.GetString("ActualizacionCorrecta"), "INFO",
                                     MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -537,14 +538,14 @@ namespace BrileTro
 
         /// <summary>
         /// Setting DialogResult closes the form when it was shown with ShowDialog: OK once the
-        /// transfer has ended, Abort, after a message, when the worker threw.
+        /// remote answered as updated, Abort when the update failed or the worker threw.
         /// </summary>
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (e.Error != null)
                 MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
-            this.DialogResult = e.Error == null ? DialogResult.OK : DialogResult.Abort;
+            this.DialogResult = e.Error == null && e.Result is true ? DialogResult.OK : DialogResult.Abort;
         }
 
         /// <summary>
@@ -628,6 +629,7 @@ namespace BrileTro
                                     leido = "0000000000000000";
                                 intentos++;
                             } while (leido.Substring(0, 13) != "[a03000E000D]"&& intentos < 20);
+                            e.Result = leido.Substring(0, 13) == "[a03000E000D]";
                             if (leido.Substring(0, 13) == "[a03000E000D]")
                                 MessageBox.Show(Language.rm.GetString("ActualizacionCorrecta"), "INFO",
                                         MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -697,7 +699,7 @@ namespace BrileTro
             if (e.Error != null)
                 MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
-            this.DialogResult = e.Error == null ? DialogResult.OK : DialogResult.Abort;
+            this.DialogResult = e.Error == null && e.Result is true ? DialogResult.OK : DialogResult.Abort;
         }
 
         /// <summary>
@@ -775,6 +777,7 @@ namespace BrileTro
                                     leido = "0000000000000000";
                                 intentos++;
                             } while (leido.Substring(0, 13) != "[s0300010002]" && intentos < 20);
+                            e.Result = leido.Substring(0, 13) == "[s0300010002]";
                             if (leido.Substring(0, 13) == "[s0300010002]")
                             {
                                 // Configuration index 0 is read as hex, e.g. "1A2B" gives 6699. If
@@ -867,7 +870,7 @@ namespace BrileTro
             if (e.Error != null)
                 MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "ERROR",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
-            this.DialogResult = e.Error == null ? DialogResult.OK : DialogResult.Abort;
+            this.DialogResult = e.Error == null && e.Result is true ? DialogResult.OK : DialogResult.Abort;
         }
 
         private void buttonRectangle3_Click(object sender, EventArgs e)
