@@ -27,6 +27,9 @@ namespace Tests
 
         public void Dispose()
         {
+            // Unplugged already, as a test may do before its end: its number may be another's now.
+            if (proceso.HasExited)
+                return;
             Process.Start("kill", proceso.Id.ToString()).WaitForExit();
             proceso.WaitForExit();
             Thread.Sleep(100);
