@@ -75,7 +75,7 @@ namespace Tests
                 System.IO.Ports.SerialPort puerto = SerialPort.serialPort;
                 SerialPortComm.OpenSerialPort(puerto);
                 Assert.Equal(ReceiverFunctions.reordenarDato(series[19]), ReceiverFunctions.ReadPosition(19, puerto)[1]);
-                SerialPortComm.CloseSerielPort(puerto);
+                SerialPortComm.CloseSerialPort(puerto);
 
                 Form asistente = abrir(new FormConfigurarDispositivo(receptor.IdDispositivo));
                 Comun.esperar(() => Comun.todos(asistente).OfType<UserControlConfiguration>().Any());

@@ -245,7 +245,7 @@ namespace Tests
                 Assert.Equal("00", ManagerFunctions.SIMPLYmodoBootloader(puerto));
                 SerialPortComm.OpenSerialPort(puerto);
                 Assert.All(comandos, c => Assert.Equal(0, ManagerFunctions.EnviarComandoActualizacion2018(puerto, c)));
-                SerialPortComm.CloseSerielPort(puerto);
+                SerialPortComm.CloseSerialPort(puerto);
                 string[] configuracion = ManagerFunctions.getConfiguracionSimply(puerto);
                 Assert.Equal(new[] { "55", "05" }, new[] { configuracion[3], configuracion[4] });
 

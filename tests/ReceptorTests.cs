@@ -28,7 +28,7 @@ namespace Tests
                 SerialPortComm.OpenSerialPort(puerto);
                 Assert.Equal("00", ReceiverFunctions.WritePosition(7, "A1B2C3", 0, 0, "02", "00", "00", "00", puerto));
                 List<string> posicion = ReceiverFunctions.ReadPosition(7, puerto);
-                SerialPortComm.CloseSerielPort(puerto);
+                SerialPortComm.CloseSerialPort(puerto);
                 Assert.Equal(ReceiverFunctions.reordenarDato("A1B2C3"), posicion[1]);
             }
         }

@@ -435,14 +435,14 @@ namespace BrileTro
                                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                     // The port is closed on every path out of this method.
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
                 }
                 else
                 {
 
                     MessageBox.Show(Language.rm.GetString("MandoNoResponde"), "INFO",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
                 }
             }
             else
@@ -450,7 +450,7 @@ namespace BrileTro
 
                 MessageBox.Show(Language.rm.GetString("MandoNoResponde"), "INFO",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
-                SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
             }
         }
 
@@ -657,14 +657,14 @@ namespace BrileTro
                         MessageBox.Show(Language.rm.GetString("ActualizacionIncorrecta"), "INFO",
                                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
                 }
                 else
                 {
 
                     MessageBox.Show(Language.rm.GetString("MandoNoResponde"), "INFO",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
                 }
             }
             else
@@ -672,7 +672,7 @@ namespace BrileTro
 
                 MessageBox.Show(Language.rm.GetString("MandoNoResponde"), "INFO",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
-                SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
             }
         }
 
@@ -828,14 +828,14 @@ namespace BrileTro
                         MessageBox.Show(Language.rm.GetString("MandoNoResponde"), "ERROR",
                                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
                 }
                 else
                 {
 
                     MessageBox.Show(Language.rm.GetString("MandoNoResponde"), "INFO",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
                 }
             }
             else
@@ -843,7 +843,7 @@ namespace BrileTro
 
                 MessageBox.Show(Language.rm.GetString("MandoNoResponde"), "INFO",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
-                SerialPortComm.CloseSerielPort(SerialPort.serialPortManager);
+                SerialPortComm.CloseSerialPort(SerialPort.serialPortManager);
             }
         }
 

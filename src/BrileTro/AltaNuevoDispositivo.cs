@@ -421,7 +421,7 @@ namespace BrileTro
                         if (dialogo.DialogResult == DialogResult.Retry)
                         {
                             // The loop's port is closed so that the probe can configure it.
-                            SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                            SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                             if (ComprobarReceptorManagerConectadoTimer())
                             {
                                  // The user key as it was written and authenticated in the
@@ -457,7 +457,7 @@ namespace BrileTro
                     }
                 }
             }
-            SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+            SerialPortComm.CloseSerialPort(SerialPort.serialPort);
             // Holds the worker for one second before RunWorkerCompleted moves on to the next step.
             Thread.Sleep(1000);
         }
@@ -830,7 +830,7 @@ namespace BrileTro
                     // find it closed.
                     SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
                     var respuestaModeloReader = ReceiverFunctions.ReadModel(SerialPort.serialPortRFID);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     // The card receiver and the reader are found through the same RFID port
                     // detection. They are told apart only by the model answer: 0x21/0x00 here,
@@ -873,7 +873,7 @@ namespace BrileTro
                     SerialPortComm.ConfigurePort(SerialPort.serialPortRFID, port);
                     SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
                     var respuestaModeloReader = ReceiverFunctions.ReadModelReader(SerialPort.serialPortRFID);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     if (respuestaModeloReader[0] == ((byte)0x20).ToString("X2"))
                     {
@@ -911,7 +911,7 @@ namespace BrileTro
                     SerialPortComm.ConfigurePort(SerialPort.serialPort, port);
                     SerialPortComm.OpenSerialPort(SerialPort.serialPort);
                     var respuestaModeloReceiverManager = ReceiverFunctions.ReadModel(SerialPort.serialPort);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                     if(respuestaModeloReceiverManager.Count != 0) //Si no hay conexion el metodo devuelve el tamaño 0 de la lista
                     {
                         return true;
@@ -1026,7 +1026,7 @@ namespace BrileTro
                         if (dialogo.DialogResult == DialogResult.Retry)
                         {
                             // The loop's port is closed so that the probe can configure it.
-                            SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                            SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
                             if (ComprobarReceptorConectadoTimer())
                             {
                                 // As in the Manager fill, the key is the plain X16 string it was
@@ -1058,7 +1058,7 @@ namespace BrileTro
                     }
                 }
             }
-            SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+            SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
             Thread.Sleep(1000);
         }
 

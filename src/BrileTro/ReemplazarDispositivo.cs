@@ -477,7 +477,7 @@ namespace BrileTro
                         if (d.DialogResult == DialogResult.Retry)
                         {
                             // The loop's port is closed so that the probe can configure it.
-                            global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPort);
+                            global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPort);
                             if (ComprobarReceptorManagerConectadoTimer())
                             {
                                 if (global::JaltaRia.ReceiverFunctions.Autenticar(jaltaRia.ClaveUsuario.ToString("X16"), global::JaltaRia.SerialPort.serialPort) == "00")
@@ -511,7 +511,7 @@ namespace BrileTro
 
 
             }
-            global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPort);
+            global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPort);
             // A one-second pause after closing the port, before the completion handler moves the
             // flow on.
             Thread.Sleep(1000);
@@ -947,7 +947,7 @@ namespace BrileTro
                     global::JaltaRia.SerialPortComm.ConfigurePort(global::JaltaRia.SerialPort.serialPortRFID, puerto);
                     global::JaltaRia.SerialPortComm.OpenSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
                     List<string> resultado = global::JaltaRia.ReceiverFunctions.ReadModel(global::JaltaRia.SerialPort.serialPortRFID);
-                    global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPortRFID);
+                    global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
 
                     // The receiver expects "21" then "00", while the reader check expects "20"
                     // then "00". Both devices share one port, so this is what tells them apart.
@@ -985,7 +985,7 @@ namespace BrileTro
                     global::JaltaRia.SerialPortComm.ConfigurePort(global::JaltaRia.SerialPort.serialPortRFID, puerto);
                     global::JaltaRia.SerialPortComm.OpenSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
                     List<string> resultado = global::JaltaRia.ReceiverFunctions.ReadModelReader(global::JaltaRia.SerialPort.serialPortRFID);
-                    global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPortRFID);
+                    global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
 
                     if (resultado[0] == ((byte)0x20).ToString("X2"))
                     {
@@ -1022,7 +1022,7 @@ namespace BrileTro
                     global::JaltaRia.SerialPortComm.ConfigurePort(global::JaltaRia.SerialPort.serialPort, puerto);
                     global::JaltaRia.SerialPortComm.OpenSerialPort(global::JaltaRia.SerialPort.serialPort);
                     List<string> resultado = global::JaltaRia.ReceiverFunctions.ReadModel(global::JaltaRia.SerialPort.serialPort);
-                    global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPort);
+                    global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPort);
 
 
                     if (resultado.Count != 0)
@@ -1145,7 +1145,7 @@ namespace BrileTro
                         if (d.DialogResult == DialogResult.Retry)
                         {
                             // The loop's port is closed so that the probe can configure it.
-                            global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPortRFID);
+                            global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
                             if (ComprobarReceptorConectadoTimer())
                             {
                                 if (global::JaltaRia.ReceiverFunctions.Autenticar(norrivanKard.ClaveUsuario.ToString("X16"), global::JaltaRia.SerialPort.serialPortRFID) == "00")
@@ -1174,7 +1174,7 @@ namespace BrileTro
 
 
             }
-            global::JaltaRia.SerialPortComm.CloseSerielPort(global::JaltaRia.SerialPort.serialPortRFID);
+            global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
             Thread.Sleep(1000);
 
         }

@@ -11,7 +11,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(R02001012)");
             String modelo = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             // Expects at least 24 characters. The 14 characters from index 10 are returned
             // unparsed.
             return modelo.Substring(10, 14);
@@ -86,7 +86,7 @@ namespace JaltaRia
                 SerialPortComm.OpenSerialPort(serialPort1);
                 SerialPortComm.SendReceiver(serialPort1, "(V0000)");
                 String comparar = SerialPortComm.Receive(serialPort1, 6000);
-                SerialPortComm.CloseSerielPort(serialPort1);
+                SerialPortComm.CloseSerialPort(serialPort1);
                 
                 // Replies must match exactly. Any other text, even with extra characters, yields
                 // "VACIO".
@@ -113,7 +113,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(M02000D0F)");
             String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             // This exact reply maps straight to "00". Otherwise characters 8–9 are the status, and
             // a reply under 10 characters throws.
             if (salidaComando == "[m0300000300]")
@@ -133,7 +133,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(S02000D0F)");
             String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             // Same rule as the Multi version, with the "[s" reply.
             if (salidaComando == "[s0300000300]")
             {
@@ -152,7 +152,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(A0300210022)");
             String comparar = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             // Only characters 8–9 are returned, and a reply under 10 characters throws.
             return comparar.Substring(8, 2);
@@ -174,7 +174,7 @@ namespace JaltaRia
                 salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
 
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             // Short replies map to "01" instead of making Substring throw.
             if (salidaComando.Length < 10)
@@ -200,7 +200,7 @@ namespace JaltaRia
                 {
                     tipo = Convert.ToInt32(salidaComando.Substring(8, 1));
                 }
-                SerialPortComm.CloseSerielPort(serialPort1);
+                SerialPortComm.CloseSerialPort(serialPort1);
             }
             else
             {
@@ -209,7 +209,7 @@ namespace JaltaRia
                     SerialPortComm.SendReceiver(serialPort1, "(W02000103)");
                     salidaComando = SerialPortComm.Receive(serialPort1, 6000);
                 }
-                SerialPortComm.CloseSerielPort(serialPort1);
+                SerialPortComm.CloseSerialPort(serialPort1);
                 // The two hex bytes arrive low byte first and are swapped before parsing. For
                 // example, "34" at 10–11 and "12" at 12–13 give 0x1234 = 4660. A shorter reply
                 // leaves -1.
@@ -225,21 +225,21 @@ namespace JaltaRia
             String nSerie;
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(W02000507)");
-            String miWaco = SerialPortComm.Receive(serialPort1, 6000);
+            String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             // On "[v0000]" the request is repeated once, after a 50 ms pause.
-            if (miWaco == "[v0000]")
+            if (salidaComando == "[v0000]")
             {
                 System.Threading.Thread.Sleep(50);
                 SerialPortComm.SendReceiver(serialPort1, "(W02000507)");
-                miWaco = SerialPortComm.Receive(serialPort1, 6000);
+                salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
 
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             // More than 18 characters are needed to take the eight at 10–17. Otherwise "" is
             // returned.
-            if (miWaco.Length > 18)
+            if (salidaComando.Length > 18)
             {
-                nSerie = ReceiverFunctions.reordenarDato(miWaco.Substring(10, 8));
+                nSerie = ReceiverFunctions.reordenarDato(salidaComando.Substring(10, 8));
                 return nSerie;
             }
             return "";
@@ -249,22 +249,22 @@ namespace JaltaRia
         {
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(W02000200)");
-            String miWaco = SerialPortComm.Receive(serialPort1, 6000);
-            if (miWaco == "[v0000]")
+            String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
+            if (salidaComando == "[v0000]")
             {
                 System.Threading.Thread.Sleep(50);
                 SerialPortComm.SendReceiver(serialPort1, "(W02000200)");
-                miWaco = SerialPortComm.Receive(serialPort1, 6000);
+                salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             bool[] estado = new bool[8];
             int aux = 0;
             // Pairs are read from index 11 up to Length - 3. A 29-character reply yields exactly
             // eight pairs, starting at 11 through 25. A longer reply overruns the eight-entry
             // array, and a shorter one leaves the trailing flags false.
-            for (int i = 11; i < miWaco.Length - 3; i = i + 2)
+            for (int i = 11; i < salidaComando.Length - 3; i = i + 2)
             {
-                if (miWaco.Substring(i, 2) == "00")
+                if (salidaComando.Substring(i, 2) == "00")
                 {
                     estado[aux] = false;
                 }
@@ -283,37 +283,37 @@ namespace JaltaRia
             String[] estado = new String[7];
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(S02000200)");
-            String miWaco = SerialPortComm.Receive(serialPort1, 6000);
-            if (miWaco == "[s0300000300]")
+            String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
+            if (salidaComando == "[s0300000300]")
             {
                 SerialPortComm.SendReceiver(serialPort1, "(S02000B09)");
-                miWaco = SerialPortComm.Receive(serialPort1, 6000);
+                salidaComando = SerialPortComm.Receive(serialPort1, 6000);
                 // On this path, position 9 goes to entry 5 and position 8 to entry 6. This is the
                 // reverse of the 36/37 order used below.
-                if (miWaco.Substring(0, 8) == "[s03000B" && miWaco.Length == 13)
+                if (salidaComando.Substring(0, 8) == "[s03000B" && salidaComando.Length == 13)
                 {
-                    estado[5] = miWaco.Substring(9, 1);
-                    estado[6] = miWaco.Substring(8, 1);
+                    estado[5] = salidaComando.Substring(9, 1);
+                    estado[6] = salidaComando.Substring(8, 1);
                 }
             }
-            if (miWaco == "[s0000]")
+            if (salidaComando == "[s0000]")
             {
                 SerialPortComm.SendReceiver(serialPort1, "(S02000200)");
-                miWaco = SerialPortComm.Receive(serialPort1, 6000);
+                salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
 
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             // At least 39 characters are needed. In that case all seven entries are overwritten,
             // including 5 and 6 from the path above.
-            if (miWaco.Length > 38)
+            if (salidaComando.Length > 38)
             {
-                estado[0] = ReceiverFunctions.reordenarDato(miWaco.Substring(10, 8));
-                estado[1] = ReceiverFunctions.reordenarDato(miWaco.Substring(18, 8));
-                estado[2] = ReceiverFunctions.reordenarDato(miWaco.Substring(26, 6));
-                estado[3] = miWaco.Substring(32, 2);
-                estado[4] = miWaco.Substring(34, 2);
-                estado[5] = miWaco.Substring(36, 1);
-                estado[6] = miWaco.Substring(37, 1);
+                estado[0] = ReceiverFunctions.reordenarDato(salidaComando.Substring(10, 8));
+                estado[1] = ReceiverFunctions.reordenarDato(salidaComando.Substring(18, 8));
+                estado[2] = ReceiverFunctions.reordenarDato(salidaComando.Substring(26, 6));
+                estado[3] = salidaComando.Substring(32, 2);
+                estado[4] = salidaComando.Substring(34, 2);
+                estado[5] = salidaComando.Substring(36, 1);
+                estado[6] = salidaComando.Substring(37, 1);
             }
             return estado;
 
@@ -323,17 +323,17 @@ namespace JaltaRia
         {
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(A02000406)");
-            String miWaco = SerialPortComm.Receive(serialPort1, 6000);
-            if (miWaco == "[s0000]")
+            String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
+            if (salidaComando == "[s0000]")
             {
                 SerialPortComm.SendReceiver(serialPort1, "(A02000406)");
-                miWaco = SerialPortComm.Receive(serialPort1, 6000);
+                salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             bool[] estado = new bool[3];
             // Needs at least 16 characters. Each pair at 10, 12 and 14 is true unless it reads
             // "00".
-            if (miWaco.Substring(10, 2) == "00")
+            if (salidaComando.Substring(10, 2) == "00")
             {
                 estado[0] = false;
             }
@@ -341,7 +341,7 @@ namespace JaltaRia
             {
                 estado[0] = true;
             }
-            if (miWaco.Substring(12, 2) == "00")
+            if (salidaComando.Substring(12, 2) == "00")
             {
                 estado[1] = false;
             }
@@ -349,7 +349,7 @@ namespace JaltaRia
             {
                 estado[1] = true;
             }
-            if (miWaco.Substring(14, 2) == "00")
+            if (salidaComando.Substring(14, 2) == "00")
             {
                 estado[2] = false;
             }
@@ -404,7 +404,7 @@ namespace JaltaRia
                 salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
             
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             
             // Always true, because the reply is read but never checked.
             return true;
@@ -412,33 +412,33 @@ namespace JaltaRia
 
         public static bool borrarPosicionSimply(System.IO.Ports.SerialPort serialPort1, int posicion)
         {
-            String coamndo = "";
+            String comando = "";
             // Same XOR trailer: 29 ^ 00 ^ 55 = 7C, and the 01 byte for position 1 makes it 7D.
             // Only positions 0–2 have a command.
             switch (posicion)
             {
                 case 0:
-                    coamndo = "(H2900550000000000000000000000000000000000000000000000000000000000000000000000000000007C)";
+                    comando = "(H2900550000000000000000000000000000000000000000000000000000000000000000000000000000007C)";
                     break;
                 case 1:
-                    coamndo = "(H2900550000000000000000000000000000000000000000000000000000000000000100000000000000007D)";
+                    comando = "(H2900550000000000000000000000000000000000000000000000000000000000000100000000000000007D)";
                     break;
                 case 2:
-                    coamndo = "(H2900550000000000000000000000000000000000000000000000000000000000000200000000000000007E)";
+                    comando = "(H2900550000000000000000000000000000000000000000000000000000000000000200000000000000007E)";
                     break;
             }
 
             SerialPortComm.OpenSerialPort(serialPort1);
-            SerialPortComm.SendReceiver(serialPort1, coamndo);
+            SerialPortComm.SendReceiver(serialPort1, comando);
             String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
 
             if (salidaComando == "[s0000]")
             {
-                SerialPortComm.SendReceiver(serialPort1, coamndo);
+                SerialPortComm.SendReceiver(serialPort1, comando);
                 salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
 
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             // Always true, because the reply is read but never checked.
             return true;
@@ -461,7 +461,7 @@ namespace JaltaRia
                 {
                     versionBL = Convert.ToInt32(salidaComando.Substring(9, 1),16);
                 }
-                SerialPortComm.CloseSerielPort(serialPort1);
+                SerialPortComm.CloseSerialPort(serialPort1);
             }
             else
             {
@@ -470,7 +470,7 @@ namespace JaltaRia
                     SerialPortComm.SendReceiver(serialPort1, "(M0200FEFC)");
                     salidaComando = SerialPortComm.Receive(serialPort1, 6000);
                 }
-                SerialPortComm.CloseSerielPort(serialPort1);
+                SerialPortComm.CloseSerialPort(serialPort1);
                 if (salidaComando.Length == 17)
                 {
                     versionBL = Convert.ToInt32(salidaComando.Substring(12, 2) + salidaComando.Substring(10, 2), 16);
@@ -493,7 +493,7 @@ namespace JaltaRia
                 salidaComando = SerialPortComm.Receive(serialPort1, 6000);
             }
 
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             // Only a 21-character reply is parsed, with its bytes swapped. For example, "02" at
             // 14–15 and "01" at 16–17 read as 0x0102 = 258.
             if (salidaComando.Length == 21)
@@ -510,7 +510,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(M02001113)");
             String salidaComando = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             // The reply needs at least 10 characters, and at least 14 when the status is "00". The
             // code is returned as a hex string with its two bytes swapped, not as a number.
             if (salidaComando.Substring(8, 2) == "00")

@@ -103,7 +103,7 @@ namespace JaltaRia
             // CRC 02^00^35 = 37. Changing COMANDO_GET_CONFIG means rebuilding this literal.
             SerialPortComm.SendReceiver(serialPort1, "(A02003537)");
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             List<string> datos = new List<string>();
 
@@ -147,7 +147,7 @@ namespace JaltaRia
             // fixed requests in this class follow the same rule.
             SerialPortComm.SendReceiver(serialPort1, "(R02003133)");
             string respuesta = SerialPortComm.Receive(serialPort1, 200);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             List<string> datos = new List<string>();
 
@@ -173,7 +173,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(R02004143)");
             string respuesta = SerialPortComm.Receive(serialPort1, 100);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             List<string> datos = new List<string>();
 
@@ -195,7 +195,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(R02003230)");
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             // A well-formed reply with a status other than "00" gives "00000000", which the
             // reversal leaves unchanged.
@@ -221,7 +221,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, comando);
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_READ_SERIAL_READER) && obtenerRespuesta(respuesta) == RESPUESTA_CORRECTA)
             {
@@ -243,7 +243,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, aux);
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_WRITE_SERIAL))
             {
@@ -262,7 +262,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, aux);
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_WRITE_USER_KEY))
             {
@@ -279,7 +279,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, aux);
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_WRITE_MASTER_KEY))
             {
@@ -322,7 +322,7 @@ namespace JaltaRia
 
                     if (comprobarExcepciones(respuesta, COMANDO_RESPUESTA_RETO))
                     {
-                        SerialPortComm.CloseSerielPort(serialPort1);
+                        SerialPortComm.CloseSerialPort(serialPort1);
                         // respota OK(está autenticado) 
                         return obtenerRespuesta(respuesta);
                     }
@@ -332,9 +332,9 @@ namespace JaltaRia
             {
                 // Also on the "0300" reply and when a reply or the key throws, so that the port is
                 // not left open.
-                SerialPortComm.CloseSerielPort(serialPort1);
+                SerialPortComm.CloseSerialPort(serialPort1);
             }
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
             return "";
         }
 
@@ -379,7 +379,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, envioConfig);
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_WRITE_CONFIG))
             {
@@ -465,7 +465,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(R02000604)");
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_GET_NUM_USERS))
             {
@@ -488,7 +488,7 @@ namespace JaltaRia
             SerialPortComm.SendReceiver(serialPort1, "(R02002A28)");
             string respuesta2 = SerialPortComm.Receive(serialPort1, 6000);
 
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             // Lese o serial
             string serial = ReadSerial(serialPort1);
@@ -509,7 +509,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, envioRespuesta);
             string respostaRecuperar = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             // This reply does not pass through comprobarExcepciones, so the frame, CRC and command
             // code are not checked. A length of "0B00" returns 16 characters from index 8 (the
@@ -530,7 +530,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, "(R0200B5B7)");
             string respuesta = SerialPortComm.Receive(serialPort1, 10000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_RESET_RECEIVER))
             {
@@ -547,7 +547,7 @@ namespace JaltaRia
             SerialPortComm.OpenSerialPort(serialPort1);
             SerialPortComm.SendReceiver(serialPort1, aux);
             string respuesta = SerialPortComm.Receive(serialPort1, 6000);
-            SerialPortComm.CloseSerielPort(serialPort1);
+            SerialPortComm.CloseSerialPort(serialPort1);
 
             if (comprobarExcepciones(respuesta, COMANDO_WRITE_READER_KEY))
             {

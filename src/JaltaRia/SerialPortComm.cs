@@ -47,7 +47,7 @@ namespace JaltaRia
             catch { }
         }
 
-        public static void CloseSerielPort(System.IO.Ports.SerialPort serialPort1)
+        public static void CloseSerialPort(System.IO.Ports.SerialPort serialPort1)
         {
             serialPort1.Close();
         }

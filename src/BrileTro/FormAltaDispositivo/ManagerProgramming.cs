@@ -91,7 +91,7 @@ namespace BrileTro.FormAltaDispositivo
                     SerialPortComm.ConfigurePort(SerialPort.serialPort, porto);
                     SerialPortComm.OpenSerialPort(SerialPort.serialPort);
                     List<string> receiverModelID = ReceiverFunctions.ReadModel(SerialPort.serialPort);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                     // A receiver counts as detected only if it returns a non-empty model list.
                     if (receiverModelID.Count != 0)
                     {
@@ -104,7 +104,7 @@ namespace BrileTro.FormAltaDispositivo
             {
                 // A read that threw leaves the port open; it is closed so the next probe can
                 // configure it again.
-                SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                 return false;
             }
             return false;
@@ -308,7 +308,7 @@ namespace BrileTro.FormAltaDispositivo
                             {
                                 respuestaConfiguracion.finalizacionCorrecta = false;
                                 respuestaConfiguracion.descripcionError = ERRORES_JALTARIA.PROCESO_CANCELADO;
-                                SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                                SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                                 ReceiverFunctions.ResetReceiver(SerialPort.serialPort);
                                 break;
 
@@ -342,7 +342,7 @@ namespace BrileTro.FormAltaDispositivo
                                 if (dialogoPreguntarProgramacion.DialogResult == DialogResult.Retry)
                                 {
                                     // The loop's port is closed so that the probe can configure it.
-                                    SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                                    SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                                     if (ComprobarReceptorManagerConectadoTimer())
                                     {
                                         // se autentifica de nuevo y se continúa con el proceso, con la
@@ -378,7 +378,7 @@ namespace BrileTro.FormAltaDispositivo
                                 }
                             }
                         }
-                        SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                        SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                     }
                     else
                     {

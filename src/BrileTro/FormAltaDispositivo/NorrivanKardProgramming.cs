@@ -130,7 +130,7 @@ namespace BrileTro.FormAltaDispositivo
                     SerialPortComm.ConfigurePort(SerialPort.serialPortRFID, portName);
                     SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
                     List<string> norrivanData = ReceiverFunctions.ReadModel(SerialPort.serialPortRFID);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     // ToString("X2") gives two uppercase hex digits, matching the string form of
                     // the reply fields.
@@ -362,7 +362,7 @@ namespace BrileTro.FormAltaDispositivo
                             {
                                 respuesta.finalizacionCorrecta = false;
                                 respuesta.descripcionError = ERRORES_NORRIVAN_KARD.PROCESO_CANCELADO;
-                                SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                                SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
                                 ReceiverFunctions.ResetReceiver(SerialPort.serialPortRFID);
                                 break;
                             }
@@ -399,7 +399,7 @@ namespace BrileTro.FormAltaDispositivo
                                 if (d.DialogResult == DialogResult.Retry)
                                 {
                                     // The loop's port is closed so that the probe can configure it.
-                                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
                                     if (ComprobarReceptorConectadoTimer())
                                     {
                                         // The key as it was written and first authenticated.
@@ -438,7 +438,7 @@ namespace BrileTro.FormAltaDispositivo
                         }
 
                         // The port is closed on every exit from the loop.
-                        SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                        SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     }
                     else
@@ -543,7 +543,7 @@ namespace BrileTro.FormAltaDispositivo
                     SerialPortComm.ConfigurePort(SerialPort.serialPortRFID, portName);
                     SerialPortComm.OpenSerialPort(SerialPort.serialPortRFID);
                     List<string> norrivanData = ReceiverFunctions.ReadModelReader(SerialPort.serialPortRFID);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     // The reader probe expects "20" where the receiver probe expects "21".
                     if (norrivanData[0] == 0x20.ToString("X2"))

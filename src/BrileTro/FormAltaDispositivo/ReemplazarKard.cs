@@ -104,7 +104,7 @@ namespace BrileTro.FormAltaDispositivo
                     //Lectura de datos
                     List<String> resultadosModelo = ReceiverFunctions.ReadModel(SerialPort.serialPortRFID);
                     // The port is closed after every probe, whatever the answer.
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     // Fields are compared as two-digit uppercase hex strings. The receiver must
                     // answer 21 then 00, and the reader probe expects 20 then 00.
@@ -288,7 +288,7 @@ namespace BrileTro.FormAltaDispositivo
 
                     //Lectura de datos
                     List<String> resultadosModelo = ReceiverFunctions.ReadModelReader(SerialPort.serialPortRFID);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     if (resultadosModelo[0] == ((byte)0x20).ToString("X2"))
                     {
@@ -488,7 +488,7 @@ namespace BrileTro.FormAltaDispositivo
 
                                 // The port is closed before the reset call, matching the open made
                                 // before the loop.
-                                SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                                SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
                                 ReceiverFunctions.ResetReceiver(SerialPort.serialPortRFID);
                                 break;
 
@@ -540,7 +540,7 @@ namespace BrileTro.FormAltaDispositivo
                                             // reopened below after re-authentication. The counter
                                             // is reset only when both the probe and the
                                             // re-authentication succeed.
-                                            SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                                            SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
                                             if (ComprobarReceptorConectadoTimer())
                                             {
 #pragma warning disable CS0612 // El tipo o el miembro están haciéndose obsoletos
@@ -583,7 +583,7 @@ namespace BrileTro.FormAltaDispositivo
 
                         }
 
-                        SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                        SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
                     }
                     else
                     {

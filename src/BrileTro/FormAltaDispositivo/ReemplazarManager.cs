@@ -113,7 +113,7 @@ namespace BrileTro.FormAltaDispositivo
                     SerialPortComm.ConfigurePort(SerialPort.serialPort, portName);
                     SerialPortComm.OpenSerialPort(SerialPort.serialPort);
                     List<String> existeReceptor = ReceiverFunctions.ReadModel(SerialPort.serialPort);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                     if (existeReceptor.Count != 0)
                     {
                         return true;
@@ -128,7 +128,7 @@ namespace BrileTro.FormAltaDispositivo
             {
                 // A read that threw leaves the port open; it is closed so the next probe can
                 // configure it again.
-                SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                 return false;
             }
             return false;
@@ -296,7 +296,7 @@ namespace BrileTro.FormAltaDispositivo
                             {
                                 respuesta.finalizacionCorrecta = false;
                                 respuesta.descripcionError = ERRORES_JALTARIA.PROCESO_CANCELADO;
-                                SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                                SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                                 ReceiverFunctions.ResetReceiver(SerialPort.serialPort);
                                 break;
                             }
@@ -340,7 +340,7 @@ namespace BrileTro.FormAltaDispositivo
                                         {
                                             // The loop's port is closed so that the probe can
                                             // configure it.
-                                            SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                                            SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                                             if (ComprobarReceptorManagerConectadoTimer())
                                             {
                                                 String autenticarResult2 = ReceiverFunctions.Autenticar(jaltaRia.ClaveUsuario.ToString("X16"), SerialPort.serialPort);
@@ -377,7 +377,7 @@ namespace BrileTro.FormAltaDispositivo
                                 }
                             }
                         }
-                        SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                        SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                     }
                     else
                     {

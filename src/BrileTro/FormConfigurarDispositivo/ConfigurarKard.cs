@@ -101,7 +101,7 @@ namespace BrileTro.FormConfigurarDispositivo
 
                     List<String> result = ReadModel(serialPortRFID);
 
-                    CloseSerielPort(serialPortRFID);
+                    CloseSerialPort(serialPortRFID);
 
                     // Compared as two-digit uppercase hex strings, the form the reply list holds.
                     if (result[0] == ((byte)0x21).ToString("X2") && result[1] == ((byte)0x00).ToString("X2"))
@@ -115,7 +115,7 @@ namespace BrileTro.FormConfigurarDispositivo
             {
                 // A read that threw leaves the port open; it is closed so the next probe can
                 // configure it again.
-                CloseSerielPort(serialPortRFID);
+                CloseSerialPort(serialPortRFID);
                 return false;
             }
             return false;

@@ -102,7 +102,7 @@ namespace BrileTro.FormConfigurarDispositivo
 
                     List<String> result = ReadModel(serialPort);
 
-                    CloseSerielPort(serialPort);
+                    CloseSerialPort(serialPort);
 
                     if (result.Count != 0)
                     {
@@ -116,7 +116,7 @@ namespace BrileTro.FormConfigurarDispositivo
             {
                 // A read that threw leaves the port open; it is closed so the next probe can
                 // configure it again.
-                CloseSerielPort(serialPort);
+                CloseSerialPort(serialPort);
                 return false;
             }
             return false;

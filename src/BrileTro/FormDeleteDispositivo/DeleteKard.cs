@@ -82,7 +82,7 @@ namespace BrileTro.FormDeleteDispositivo
 
                     List<string> modelo = ReceiverFunctions.ReadModel(SerialPort.serialPortRFID);
 
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPortRFID);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
                     // Both bytes are compared as two-digit uppercase hex strings, so the reply has
                     // to match that exact format.

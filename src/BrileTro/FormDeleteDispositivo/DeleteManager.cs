@@ -86,7 +86,7 @@ namespace BrileTro.FormDeleteDispositivo
                     SerialPortComm.ConfigurePort(SerialPort.serialPort, nombrePuerto);
                     SerialPortComm.OpenSerialPort(SerialPort.serialPort);
                     List<String> modelo = ReceiverFunctions.ReadModel(SerialPort.serialPort);
-                    SerialPortComm.CloseSerielPort(SerialPort.serialPort);
+                    SerialPortComm.CloseSerialPort(SerialPort.serialPort);
                     if (modelo.Count != 0)
                         return true;
                     return false;
