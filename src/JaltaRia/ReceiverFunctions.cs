@@ -863,10 +863,10 @@ namespace JaltaRia
                     // reply with d data bytes is 13 + 2d characters long and declares d + 3. So
                     // "0700" (7) means 4 data bytes and 21 characters; 22 characters would also
                     // pass, because halving drops the odd one.
-                    int meditamanho50 = subs.Length / 2;
+                    int tamanhoMedido = subs.Length / 2;
                     // The length field is low byte first: "0700" is read as "00" + "07" = 0x0007.
                     int recebido = Convert.ToInt32(comando.Substring(4, 2) + comando.Substring(2, 2), 16);
-                    if (meditamanho50 == recebido)
+                    if (tamanhoMedido == recebido)
                     {
                         //Comprobación do CRC
                         buffer[0] = comando[indice - 2];
@@ -922,27 +922,25 @@ namespace JaltaRia
    
             crc = 0;
             string subs = "";
-            string datosMandar = "";
 
             char[] buffer = new char[2];
-            int basura = 0;
+            int valor = 0;
 
             // Odd-length or non-hex data makes the loop throw. Any failure then returns "0"
             // instead of a frame.
             try
             {
                 subs = "(" + letra;
-                datosMandar = datos;
 
                 // The length field counts the data bytes plus 2, so empty data sends 2. It is
                 // written low byte first: 2 becomes "0002", then "02" + "00".
-                basura = (datosMandar.Length / 2) + 2;
-                String hex = basura.ToString("X4");
+                valor = (datos.Length / 2) + 2;
+                String hex = valor.ToString("X4");
 
-                String HI = hex[2].ToString() + hex[3].ToString();
-                String LO = hex[0].ToString() + hex[1].ToString();
+                String LO = hex[2].ToString() + hex[3].ToString();
+                String HI = hex[0].ToString() + hex[1].ToString();
 
-                subs = subs + HI + LO + comandoexec + datosMandar;// +CRC 
+                subs = subs + LO + HI + comandoexec + datos;// +CRC 
 
                 // The CRC is the XOR of the length, command and data bytes. Starting at index 2
                 // skips "(" and the letter. Example: R, command "31", no data gives "(R0200" +
@@ -953,8 +951,8 @@ namespace JaltaRia
                     buffer[0] = subs[m];
                     buffer[1] = subs[m + 1];
 
-                    basura = Convert.ToInt32(new string(buffer), 16);
-                    crc = crc ^ basura;
+                    valor = Convert.ToInt32(new string(buffer), 16);
+                    crc = crc ^ valor;
                 }
 
                 return (subs + crc.ToString("X2") + ")");
@@ -999,7 +997,7 @@ namespace JaltaRia
             byte productID = Convert.ToByte(info[0], 16);
             switch (productID)
             {
-                case 0x00: //RxPlug
+                case Constantes.NORRIVAN_RXPLUG_PRODUCT_ID:
                     info[0] = "Norrivan RxPlug";
                     // As the cases show, the model's high nibble picks the code type (0 HCS
                     // evolutivo, 1 FIX, 2 KODE) and the low nibble the variant.
@@ -1037,7 +1035,7 @@ namespace JaltaRia
                             break;
                     }
                     break;
-                case 0x01://Smart2
+                case Constantes.NORRIVAN_SMART2_PRODUCT_ID:
                     info[0] = "Norrivan Smart 2";
                     switch (Convert.ToByte(info[1], 16))
                     {
@@ -1101,7 +1099,7 @@ namespace JaltaRia
             byte productID = Convert.ToByte(ProductID, 16);
             switch (productID)
             {
-                case 0x00: //RxPlug
+                case Constantes.NORRIVAN_RXPLUG_PRODUCT_ID:
                     info[0] = "Norrivan RxPlug";
                     switch (Convert.ToByte(modelID, 16))
                     {
@@ -1137,7 +1135,7 @@ namespace JaltaRia
                             break;
                     }
                     break;
-                case 0x01://Smart2
+                case Constantes.NORRIVAN_SMART2_PRODUCT_ID:
                     info[0] = "Norrivan Smart 2";
                     switch (Convert.ToByte(modelID, 16))
                     {
@@ -1197,7 +1195,7 @@ namespace JaltaRia
             string code = "";
 
             //RXPLUG
-            if (productID == 0x00) 
+            if (productID == Constantes.NORRIVAN_RXPLUG_PRODUCT_ID)
             {
                 switch (modelID)
                 {
@@ -1223,7 +1221,7 @@ namespace JaltaRia
             } 
 
             //SMART2
-            if (productID == 0x01)
+            if (productID == Constantes.NORRIVAN_SMART2_PRODUCT_ID)
             {
                 switch (modelID)
                 {

@@ -37,7 +37,7 @@ namespace JaltaRia
         /// </summary>
         public static string DetectarPortoReceptorNorrivan()
         {
-            string portoSecure = "";
+            string portoDetectado = "";
             int conta = 0;
 
             List<string> listaPuertos = SerialPortComm.ComPortNames("04D8", "F0E2");
@@ -49,11 +49,11 @@ namespace JaltaRia
                     if (listaPuertos.Contains(s))
                     {
                         conta++;
-                        portoSecure = s;
+                        portoDetectado = s;
                     }
                 }
             }
-            return portoSecure;
+            return portoDetectado;
         }
 
         #endregion Porto Receptor
@@ -65,7 +65,7 @@ namespace JaltaRia
         /// </summary>
         public static string DetectarPortoManagerNorrivan()
         {
-            string portoSecure = "";
+            string portoDetectado = "";
             int conta = 0;
             List<string> listaPuertos = SerialPortComm.ComPortNames("04D8", "F15F");
 
@@ -73,14 +73,14 @@ namespace JaltaRia
             {
                 foreach (string s in System.IO.Ports.SerialPort.GetPortNames())
                 {
-                    if (listaPuertos.Contains(s.ToString()))
+                    if (listaPuertos.Contains(s))
                     {
                         conta++;
-                        portoSecure = s.ToString();
+                        portoDetectado = s;
                     }
                 }
             }
-            return portoSecure;
+            return portoDetectado;
         }
 
         #endregion Porto Manager
@@ -92,7 +92,7 @@ namespace JaltaRia
         /// </summary>
         public static string DetectarPortoRFIDNorrivan()
         {
-            string portoSecure = "";
+            string portoDetectado = "";
             int conta = 0;
             List<string> listaPuertos = SerialPortComm.ComPortNames("04D8", "F09D");
 
@@ -100,14 +100,14 @@ namespace JaltaRia
             {
                 foreach (string s in System.IO.Ports.SerialPort.GetPortNames())
                 {
-                    if (listaPuertos.Contains(s.ToString()))
+                    if (listaPuertos.Contains(s))
                     {
                         conta++;
-                        portoSecure = s.ToString();
+                        portoDetectado = s;
                     }
                 }
             }
-            return portoSecure;
+            return portoDetectado;
         }
 
         #endregion Porto RFID
@@ -127,7 +127,7 @@ namespace JaltaRia
             {
                 foreach (string s in System.IO.Ports.SerialPort.GetPortNames())
                 {
-                    if (portos.Contains(s.ToString()))
+                    if (portos.Contains(s))
                     {
                         conta++;
                     }

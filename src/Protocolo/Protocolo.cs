@@ -15,20 +15,18 @@ namespace Protocolo
             char[] aux = new char[2];
             int suma = 0;
             int j;
-            string dataAux = "";
             string str = "";
             try
             {
                 comando = "(" + letra.ToString();
-                dataAux = datos;
                 //calculo do lonxitude dos datos
-                int longitude = dataAux.Length / 2 + 2;
+                int longitude = datos.Length / 2 + 2;
                 string longituden = longitude.ToString("X4");
                 //reordeno da lonxitude
                 string lonxitudeS = longituden[2].ToString() + longituden[3].ToString();
                 string lonxitudeG = longituden[0].ToString() + longituden[1].ToString();
 
-                comando = comando + lonxitudeS + lonxitudeG + comandoexec + dataAux;
+                comando = comando + lonxitudeS + lonxitudeG + comandoexec + datos;
 
                 // The checksum is the XOR of every byte pair after "(" and the letter, covering
                 // length, command and data.
