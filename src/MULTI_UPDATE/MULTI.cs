@@ -13,11 +13,10 @@ namespace MULTI_UPDATE
         /// </summary>
         public static List<string> getFirmwareCommandsFromFile (string archivo, int bootloaderVer)
         {
-            string ruta = archivo;
-            if (!File.Exists(ruta))
+            if (!File.Exists(archivo))
                 return null;
 
-            string[] arrayCargar = File.ReadAllLines(ruta);
+            string[] arrayCargar = File.ReadAllLines(archivo);
             string[] arrayNovoHex = xerarCodigosHex(arrayCargar, bootloaderVer);
             int j = 0;
             string[] comandosActualizacion = new string[arrayNovoHex.Length];
@@ -45,18 +44,18 @@ namespace MULTI_UPDATE
         {
             int[] distribucion = { 3, 9, 7, 4, 19, 1, 12, 0, 5, 15, 6, 17, 13, 11, 2, 18, 16, 14, 10, 8 };
             int j = 0;
-            int direccion, direccionAnterior;
+            int direccion, indice;
             //Comproba se faltan codigos entre consecutivos
             int longitudVacios = 0;
             int dirAnterior = 0;
             // The first pass reserves four extra slots for each address jump found at an index not
             // divisible by four. Slots left unused stay null and are skipped later.
-            for (direccionAnterior = 0; direccionAnterior < hexFile.Length; direccionAnterior++)
+            for (indice = 0; indice < hexFile.Length; indice++)
             {
-                direccion = Convert.ToInt32(hexFile[direccionAnterior].Substring(3, 4), 16);
-                if (direccionAnterior > 0 && (direccion - dirAnterior) != 16)
+                direccion = Convert.ToInt32(hexFile[indice].Substring(3, 4), 16);
+                if (indice > 0 && (direccion - dirAnterior) != 16)
                 {
-                    if((direccionAnterior % 4) != 0)
+                    if((indice % 4) != 0)
                         longitudVacios++;
                 }
                 dirAnterior = direccion;
@@ -64,13 +63,13 @@ namespace MULTI_UPDATE
             //Engade almacen no conxunto para gardar a distribucion necesaria de hex
             string[] arrayNovoHexSen = new string[hexFile.Length + (4 * longitudVacios)];
 
-            direccionAnterior = 0;
+            indice = 0;
             //Contador de hex
             int l = 0;
             dirAnterior = 0;
-            for (direccionAnterior = 0; direccionAnterior < hexFile.Length; direccionAnterior++)
+            for (indice = 0; indice < hexFile.Length; indice++)
             {
-                direccion = Convert.ToInt32(hexFile[direccionAnterior].Substring(3, 4), 16);
+                direccion = Convert.ToInt32(hexFile[indice].Substring(3, 4), 16);
                 // On a jump in the middle of a group, FF-filled records at the following addresses
                 // are inserted until the group of four is full, so the next real record starts a
                 // new group.
@@ -85,18 +84,18 @@ namespace MULTI_UPDATE
                                 dirAnterior = dirAnterior + 16;
                                 l++;
                             } while ((l % 4) != 0);
-                            arrayNovoHexSen[l] = hexFile[direccionAnterior];
+                            arrayNovoHexSen[l] = hexFile[indice];
                             l++;
                     }
                     else
                     {
-                        arrayNovoHexSen[l] = hexFile[direccionAnterior];
+                        arrayNovoHexSen[l] = hexFile[indice];
                         l++;
                     }
                 }
                 else
                 {
-                    arrayNovoHexSen[l] = hexFile[direccionAnterior];
+                    arrayNovoHexSen[l] = hexFile[indice];
                     l++;
                 }
                 // The end record, type 01, gets count 00 and the address after the last record.
@@ -109,27 +108,27 @@ namespace MULTI_UPDATE
             string[] arrayNovoHex = new string[arrayNovoHexSen.Length];
             if (bootVer < 4)
             {
-                for (direccionAnterior = 0; direccionAnterior < arrayNovoHex.Length; direccionAnterior++)
+                for (indice = 0; indice < arrayNovoHex.Length; indice++)
                 {
-                    if (arrayNovoHexSen[direccionAnterior] != null)
+                    if (arrayNovoHexSen[indice] != null)
                     {
                         // Drops the checksum and pads with FF to 41 characters: ":" plus 20 bytes,
                         // which are the count, two address bytes, the type and 16 data bytes. The
                         // count is then forced to 10.
-                        arrayNovoHexSen[direccionAnterior] = arrayNovoHexSen[direccionAnterior].Substring(0, arrayNovoHexSen[direccionAnterior].Length - 2);
+                        arrayNovoHexSen[indice] = arrayNovoHexSen[indice].Substring(0, arrayNovoHexSen[indice].Length - 2);
                         arrayNovoHex[j] = "";
                         do
                         {
-                            if (arrayNovoHexSen[direccionAnterior].Length < 41)
-                                arrayNovoHexSen[direccionAnterior] = arrayNovoHexSen[direccionAnterior] + "FF";
-                        } while (arrayNovoHexSen[direccionAnterior].Length < 41);
-                        arrayNovoHexSen[direccionAnterior] = ":10" + arrayNovoHexSen[direccionAnterior].Substring(3, (arrayNovoHexSen[direccionAnterior].Length - 3));
+                            if (arrayNovoHexSen[indice].Length < 41)
+                                arrayNovoHexSen[indice] = arrayNovoHexSen[indice] + "FF";
+                        } while (arrayNovoHexSen[indice].Length < 41);
+                        arrayNovoHexSen[indice] = ":10" + arrayNovoHexSen[indice].Substring(3, (arrayNovoHexSen[indice].Length - 3));
                         int i = 0;
                         do
                         {
                             // distribucion lists each of the 20 byte positions exactly once. Byte
                             // d of the record is read from characters 1+2d.
-                            arrayNovoHex[j] = arrayNovoHex[j] + arrayNovoHexSen[direccionAnterior].Substring(1 + 2 * distribucion[i], 2);
+                            arrayNovoHex[j] = arrayNovoHex[j] + arrayNovoHexSen[indice].Substring(1 + 2 * distribucion[i], 2);
                             i++;
                         } while (i < 20);
                         // j counts only non-null records, so the output is compacted and any nulls
@@ -140,60 +139,60 @@ namespace MULTI_UPDATE
             }
             else if (bootVer >= 4 && bootVer <= 5)
             {
-                for (direccionAnterior = 0; direccionAnterior < arrayNovoHex.Length; direccionAnterior++)
+                for (indice = 0; indice < arrayNovoHex.Length; indice++)
                 {
-                    if (arrayNovoHexSen[direccionAnterior] != null)
+                    if (arrayNovoHexSen[indice] != null)
                     {
-                        arrayNovoHexSen[direccionAnterior] = arrayNovoHexSen[direccionAnterior].Substring(0, arrayNovoHexSen[direccionAnterior].Length - 2);
+                        arrayNovoHexSen[indice] = arrayNovoHexSen[indice].Substring(0, arrayNovoHexSen[indice].Length - 2);
                         arrayNovoHex[j] = "";
                         do
                         {
-                            if (arrayNovoHexSen[direccionAnterior].Length < 41)
-                                arrayNovoHexSen[direccionAnterior] = arrayNovoHexSen[direccionAnterior] + "FF";
-                        } while (arrayNovoHexSen[direccionAnterior].Length < 41);
-                        arrayNovoHexSen[direccionAnterior] = ":10" + arrayNovoHexSen[direccionAnterior].Substring(3, (arrayNovoHexSen[direccionAnterior].Length - 3));
+                            if (arrayNovoHexSen[indice].Length < 41)
+                                arrayNovoHexSen[indice] = arrayNovoHexSen[indice] + "FF";
+                        } while (arrayNovoHexSen[indice].Length < 41);
+                        arrayNovoHexSen[indice] = ":10" + arrayNovoHexSen[indice].Substring(3, (arrayNovoHexSen[indice].Length - 3));
                         // Only the first record of each group is reordered. The other three keep
                         // their byte order and lose only the colon.
-                        if ((direccionAnterior % 4) == 0)
+                        if ((indice % 4) == 0)
                         {
                             int i = 0;
                             do
                             {
-                                arrayNovoHex[direccionAnterior] = arrayNovoHex[direccionAnterior] + arrayNovoHexSen[direccionAnterior].Substring(1 + 2 * distribucion[i], 2);
+                                arrayNovoHex[indice] = arrayNovoHex[indice] + arrayNovoHexSen[indice].Substring(1 + 2 * distribucion[i], 2);
                                 i++;
                             } while (i < 20);
                         }
                         else
                         {
-                            arrayNovoHex[direccionAnterior] = arrayNovoHexSen[direccionAnterior].Substring(1, arrayNovoHexSen[direccionAnterior].Length - 1);
+                            arrayNovoHex[indice] = arrayNovoHexSen[indice].Substring(1, arrayNovoHexSen[indice].Length - 1);
                         }
                         j++;
                     }
                 }
-                direccionAnterior = 0;
+                indice = 0;
                 do
                 {
                     // In a reordered entry the first pair is byte 3, the record type, so 01 here
                     // marks an end record that starts a group.
-                    if (arrayNovoHex[direccionAnterior].Substring(0, 2) != "01")
+                    if (arrayNovoHex[indice].Substring(0, 2) != "01")
                     {
-                        if ((direccionAnterior % 4) == 0)
-                            arrayNovoHex[direccionAnterior / 4] = arrayNovoHex[direccionAnterior] + arrayNovoHex[direccionAnterior + 1].Substring(8, 32) + arrayNovoHex[direccionAnterior + 2].Substring(8, 32) + arrayNovoHex[direccionAnterior + 3].Substring(8, 32);
+                        if ((indice % 4) == 0)
+                            arrayNovoHex[indice / 4] = arrayNovoHex[indice] + arrayNovoHex[indice + 1].Substring(8, 32) + arrayNovoHex[indice + 2].Substring(8, 32) + arrayNovoHex[indice + 3].Substring(8, 32);
                     }
                     else
                     {
-                        arrayNovoHex[direccionAnterior / 4] = arrayNovoHex[direccionAnterior];
-                        for (int i = 1; arrayNovoHex[direccionAnterior] != null; i++)
+                        arrayNovoHex[indice / 4] = arrayNovoHex[indice];
+                        for (int i = 1; arrayNovoHex[indice] != null; i++)
                         {
-                            arrayNovoHex[(direccionAnterior / 4) + i] = null;
+                            arrayNovoHex[(indice / 4) + i] = null;
                             break;
                         }
-                        arrayNovoHex[direccionAnterior] = null;
+                        arrayNovoHex[indice] = null;
                     }
-                    if (arrayNovoHex[direccionAnterior] == null)
+                    if (arrayNovoHex[indice] == null)
                         break;
-                    direccionAnterior++;
-                } while (arrayNovoHex[direccionAnterior] != null);
+                    indice++;
+                } while (arrayNovoHex[indice] != null);
             }
             return arrayNovoHex;
         }
@@ -205,16 +204,16 @@ namespace MULTI_UPDATE
         {
             int[] distribucion = { 3, 9, 7, 4, 19, 1, 12, 0, 5, 15, 6, 17, 13, 11, 2, 18, 16, 14, 10, 8 };
             int j = 0;
-            int direccion, direccionAnterior;
+            int direccion, indice;
             //Comproba se faltan codigos entre consecutivos
             int longitudVacios = 0;
             int dirAnterior = 0;
-            for (direccionAnterior = 0; direccionAnterior < hexFile.Length; direccionAnterior++)
+            for (indice = 0; indice < hexFile.Length; indice++)
             {
-                direccion = Convert.ToInt32(hexFile[direccionAnterior].Substring(3, 4), 16);
-                if (direccionAnterior > 0 && (direccion - dirAnterior) != 16)
+                direccion = Convert.ToInt32(hexFile[indice].Substring(3, 4), 16);
+                if (indice > 0 && (direccion - dirAnterior) != 16)
                 {
-                    if((direccionAnterior % 4) != 0)
+                    if((indice % 4) != 0)
                         longitudVacios++;
                 }
                 dirAnterior = direccion;
@@ -222,13 +221,13 @@ namespace MULTI_UPDATE
             //Engade almacen no conxunto para gardar a distribucion necesaria de hex
             string[] arrayNovoHexSen = new string[hexFile.Length + (4 * longitudVacios)];
 
-            direccionAnterior = 0;
+            indice = 0;
             //Contador de hex
             int l = 0;
             dirAnterior = 0;
-            for (direccionAnterior = 0; direccionAnterior < hexFile.Length; direccionAnterior++)
+            for (indice = 0; indice < hexFile.Length; indice++)
             {
-                direccion = Convert.ToInt32(hexFile[direccionAnterior].Substring(3, 4), 16);
+                direccion = Convert.ToInt32(hexFile[indice].Substring(3, 4), 16);
                 if ((direccion - dirAnterior) != 16)
                 {
                     if ((l % 4) != 0)
@@ -240,18 +239,18 @@ namespace MULTI_UPDATE
                             dirAnterior = dirAnterior + 16;
                             l++;
                         } while ((l % 4) != 0);
-                        arrayNovoHexSen[l] = hexFile[direccionAnterior];
+                        arrayNovoHexSen[l] = hexFile[indice];
                         l++;
                     }
                     else
                     {
-                        arrayNovoHexSen[l] = hexFile[direccionAnterior];
+                        arrayNovoHexSen[l] = hexFile[indice];
                         l++;
                     }
                 }
                 else
                 {
-                    arrayNovoHexSen[l] = hexFile[direccionAnterior];
+                    arrayNovoHexSen[l] = hexFile[indice];
                     l++;
                 }
                 //Problema xa que marcaba a orde do ultimo codigo hex como 1 e nao 0
@@ -262,22 +261,22 @@ namespace MULTI_UPDATE
 
             string[] arrayNovoHex = new string[arrayNovoHexSen.Length];
 
-            for (direccionAnterior = 0; direccionAnterior < arrayNovoHex.Length; direccionAnterior++)
+            for (indice = 0; indice < arrayNovoHex.Length; indice++)
             {
-                if (arrayNovoHexSen[direccionAnterior] != null)
+                if (arrayNovoHexSen[indice] != null)
                 {
-                    arrayNovoHexSen[direccionAnterior] = arrayNovoHexSen[direccionAnterior].Substring(0, arrayNovoHexSen[direccionAnterior].Length - 2);
+                    arrayNovoHexSen[indice] = arrayNovoHexSen[indice].Substring(0, arrayNovoHexSen[indice].Length - 2);
                     arrayNovoHex[j] = "";
                     do
                     {
-                        if (arrayNovoHexSen[direccionAnterior].Length < 41)
-                            arrayNovoHexSen[direccionAnterior] = arrayNovoHexSen[direccionAnterior] + "FF";
-                    } while (arrayNovoHexSen[direccionAnterior].Length < 41);
-                    arrayNovoHexSen[direccionAnterior] = ":10" + arrayNovoHexSen[direccionAnterior].Substring(3, (arrayNovoHexSen[direccionAnterior].Length - 3));
+                        if (arrayNovoHexSen[indice].Length < 41)
+                            arrayNovoHexSen[indice] = arrayNovoHexSen[indice] + "FF";
+                    } while (arrayNovoHexSen[indice].Length < 41);
+                    arrayNovoHexSen[indice] = ":10" + arrayNovoHexSen[indice].Substring(3, (arrayNovoHexSen[indice].Length - 3));
                     int i = 0;
                     do
                     {
-                        arrayNovoHex[j] = arrayNovoHex[j] + arrayNovoHexSen[direccionAnterior].Substring(1 + 2 * distribucion[i], 2);
+                        arrayNovoHex[j] = arrayNovoHex[j] + arrayNovoHexSen[indice].Substring(1 + 2 * distribucion[i], 2);
                         i++;
                     } while (i < 20);
                     j++;

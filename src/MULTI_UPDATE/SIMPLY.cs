@@ -14,34 +14,33 @@ namespace MULTI_UPDATE
         /// </summary>
         public static List<string> getFirmwareCommandsFromFile(string archivo, int bootloaderVer)
         {
-            string ruta = archivo;
-            char mod = (char)32;
+            char letra = (char)32;
 
-            if (!File.Exists(ruta))
+            if (!File.Exists(archivo))
                 return null;
 
-            string[] arrayCargar = File.ReadAllLines(ruta);
+            string[] arrayCargar = File.ReadAllLines(archivo);
             string[] arrayNovoHex = xerarCodigosHex(arrayCargar, bootloaderVer);
             int j;
-            string[] original = new string[arrayNovoHex.Length];
-            string[] ofuscado = new string[original.Length];
+            string[] ofuscado = new string[arrayNovoHex.Length];
+            string[] comandosActualizacion = new string[ofuscado.Length];
             j = 0;
             foreach (string s in arrayNovoHex)
             {
                 if (s != null)
                 {
-                    mod = xerarLetraAleatoria();
-                    original[j] = ofuscarLinea(mod, s);
-                    ofuscado[j] = Protocolo.Protocolo.xerarComando(mod, "0C", original[j]);
+                    letra = xerarLetraAleatoria();
+                    ofuscado[j] = ofuscarLinea(letra, s);
+                    comandosActualizacion[j] = Protocolo.Protocolo.xerarComando(letra, "0C", ofuscado[j]);
                 }
                 j++;
             }
             List<string> comandos = new List<string>();
-            for (int i = 0; i < ofuscado.Length; i++)
+            for (int i = 0; i < comandosActualizacion.Length; i++)
             {
-                if (ofuscado[i] == null)
+                if (comandosActualizacion[i] == null)
                     break;
-                comandos.Add(ofuscado[i]);
+                comandos.Add(comandosActualizacion[i]);
             }
 
             return comandos;
@@ -77,7 +76,7 @@ namespace MULTI_UPDATE
 
         private static string[] xerarCodigosHex(string[] hexFile, int bootVer)
         {
-            int i, b, direccionActual;
+            int i, direccion, direccionActual;
             int longitudActual = 0;
             string codigoHex = "";
             int dirInicial = 0;
@@ -85,23 +84,23 @@ namespace MULTI_UPDATE
             direccionActual = 0;
             for (i = 0; i < hexFile.Length; i++)
             {
-                b = Convert.ToInt32(hexFile[i].Substring(3, 4), 16);
+                direccion = Convert.ToInt32(hexFile[i].Substring(3, 4), 16);
                 tipo = Convert.ToInt32(hexFile[i].Substring(7, 2), 16);
                 if (i == 0)
                 {
                     //Extrae o codigo HEX sin dir nin check
                     codigoHex = hexFile[0].Substring(9, hexFile[0].Length - 11);
                     //Converte a direccion para engadir aos comandos
-                    dirInicial = b / 2;
+                    dirInicial = direccion / 2;
                 }
                 else if (tipo == 0)
                 {
                     //Se hai saltos entre codigos hex
-                    if ((b - direccionActual) != longitudActual)
+                    if ((direccion - direccionActual) != longitudActual)
                     {
                         // Fills a gap with one FF per missing byte. For example, a record at 0100
                         // with 16 bytes followed by one at 0120 adds 16 FF bytes.
-                        for (int x = direccionActual + longitudActual; x < b; x++)
+                        for (int x = direccionActual + longitudActual; x < direccion; x++)
                         {
                             codigoHex = codigoHex + "FF";
                         }
@@ -116,7 +115,7 @@ namespace MULTI_UPDATE
                         codigoHex = codigoHex + "FF";
                 }
 
-                direccionActual = b;
+                direccionActual = direccion;
                 longitudActual = Convert.ToInt32(hexFile[i].Substring(1, 2), 16);
             }
 
