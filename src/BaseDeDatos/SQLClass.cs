@@ -92,8 +92,6 @@ namespace BaseDeDatos
             string folderBD = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
          
             string dataBase = folderBD + Path.DirectorySeparatorChar + "Norrivan Access Control" + Path.DirectorySeparatorChar + "BaseDeDatos.sqlite";
-            string dataBaseTmp = folderBD + Path.DirectorySeparatorChar + "Norrivan Access Control" + Path.DirectorySeparatorChar + "BaseDeDatos.sqlite.tmp";
-            string folder = folderBD + Path.DirectorySeparatorChar + "Norrivan Access Control";
 
             m_dbConnection = new SQLiteConnection("Data Source=" + dataBase + ";Version=3;Password=CLAVE_BD_PLACEHOLDER");
             m_dbConnection.Open();
@@ -135,8 +133,6 @@ namespace BaseDeDatos
             string folderBD = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
             string dataBase = folderBD + Path.DirectorySeparatorChar + "Norrivan Access Control" + Path.DirectorySeparatorChar + "BaseDeDatos.sqlite";
-            string dataBaseTmp = folderBD + Path.DirectorySeparatorChar + "Norrivan Access Control" + Path.DirectorySeparatorChar + "BaseDeDatos.sqlite.tmp";
-            string folder = folderBD + Path.DirectorySeparatorChar + "Norrivan Access Control";
 
             m_dbConnection = new SQLiteConnection("Data Source=" + dataBase + ";Version=3;Password=CLAVE_BD_PLACEHOLDER");
             m_dbConnection.Open();
@@ -472,13 +468,13 @@ namespace BaseDeDatos
             switch(tipoLlave)
             {
                 case "SIMPLY":
-                    intTipo = 2;
+                    intTipo = TipoLlave.SIMPLY;
                     break;
                 case "MULTI":
-                    intTipo = 1;
+                    intTipo = TipoLlave.MULTI;
                     break;
                 case "TARJETA":
-                    intTipo = 0;
+                    intTipo = TipoLlave.TARJETA;
                     break;
 
             }
@@ -917,7 +913,7 @@ namespace BaseDeDatos
                 // Keeps rows whose model begins with the hex digits 22. A model shorter than two
                 // characters, such as the empty string stored for a null model, or one with
                 // non-hex leading characters, throws.
-                if (Convert.ToUInt32(reader["modelodispositivo"].ToString().Substring(0, 2), 16) == 0x22)
+                if (Convert.ToUInt32(reader["modelodispositivo"].ToString().Substring(0, 2), 16) == global::JaltaRia.Constantes.NORRIVAN_MICRO_KARD_PRODUCT_ID)
                 {
                     dispositivo = new NorrivanKard(reader.GetInt32(0), reader["nombre"].ToString(), reader.GetInt32(2), reader.GetInt32(3), reader.GetInt32(4), reader[12].ToString(), reader.GetInt64(10), reader.GetInt64(8), reader.GetInt32(9), reader["modelodispositivo"].ToString());
                 }
@@ -991,17 +987,17 @@ namespace BaseDeDatos
         public static int getPosicionesOcupadasDispositivo(int idDispostivo)
         {
 
-            int intIntento = -1;
+            int numeroPosiciones = -1;
             SQLiteDataReader reader = new SQLiteCommand("select count(*) from Posicion where Dispositivos_idDispositivos=" + idDispostivo.ToString() + " AND Llaves_idContenedor IS NOT NULL;", m_dbConnection).ExecuteReader();
 
             if (reader.HasRows )
             {
                 reader.Read();
 
-                intIntento = reader.GetInt32(0);
+                numeroPosiciones = reader.GetInt32(0);
             }
 
-            return intIntento;
+            return numeroPosiciones;
         }
 
 
@@ -1013,17 +1009,17 @@ namespace BaseDeDatos
         public static int getPosicionesDispositivo(int idDispostivo)
         {
             
-                int intIntento = 0;
+                int numeroPosiciones = 0;
                 SQLiteDataReader reader = new SQLiteCommand("select count(*) from Posicion where Dispositivos_idDispositivos=" + idDispostivo.ToString(), m_dbConnection).ExecuteReader();
 
                 if (reader.HasRows)
                 {
                 reader.Read();
                 
-                    intIntento = reader.GetInt32(0);
+                    numeroPosiciones = reader.GetInt32(0);
                 }
 
-            return intIntento;
+            return numeroPosiciones;
         }
 
 

@@ -82,14 +82,14 @@ namespace BrileTro
         {
             IntPtr handle = new System.IntPtr(0);
             String respuesta;
-            String plantillaModelo;
+            String comando;
 
             // the try block is to close any handle that there might be opened if an unexpected exception arises
             try
             {
                 TorleZo.TorleZo.IniciarUSBDevice(ref handle, deviceNumber);
-                plantillaModelo = "(R0200" + COMANDO_ERASE_DEV + "ED)";
-                respuesta = TorleZo.TorleZo.SendAndReceive(handle, plantillaModelo);
+                comando = "(R0200" + COMANDO_ERASE_DEV + "ED)";
+                respuesta = TorleZo.TorleZo.SendAndReceive(handle, comando);
                 TorleZo.TorleZo.CerraUSB(handle);
 
 
@@ -151,14 +151,14 @@ namespace BrileTro
         {
             IntPtr handle = new System.IntPtr(0);
             String respuesta;
-            String plantillaModelo;
+            String comando;
 
             // the try block is to close any handle that there might be opened if an unexpected exception arises
             try
             {
                 TorleZo.TorleZo.IniciarUSBDevice(ref handle, deviceNumber);
-                plantillaModelo = "(R0200" + COMANDO_GET_SERIAL + "40)";
-                respuesta = TorleZo.TorleZo.SendAndReceive(handle, plantillaModelo);
+                comando = "(R0200" + COMANDO_GET_SERIAL + "40)";
+                respuesta = TorleZo.TorleZo.SendAndReceive(handle, comando);
                 TorleZo.TorleZo.CerraUSB(handle);
 
                 if (comprobarExcepciones(respuesta, COMANDO_GET_SERIAL))
@@ -185,15 +185,15 @@ namespace BrileTro
         {
             IntPtr handle = new System.IntPtr(0);
             String respuesta;
-            String plantillaModelo;
+            String comando;
             List<String> reader = new List<string>();
 
             // the try block is to close any handle that there might be opened if an unexpected exception arises
             try
             {
                 TorleZo.TorleZo.IniciarUSBDevice(ref handle, deviceNumber);
-                plantillaModelo = "(A0200" + COMANDO_GET_CONFIG + "37)";
-                respuesta = TorleZo.TorleZo.SendAndReceive(handle, plantillaModelo);
+                comando = "(A0200" + COMANDO_GET_CONFIG + "37)";
+                respuesta = TorleZo.TorleZo.SendAndReceive(handle, comando);
                 TorleZo.TorleZo.CerraUSB(handle);
 
                 if (comprobarExcepciones(respuesta, COMANDO_GET_CONFIG))
@@ -612,7 +612,7 @@ namespace BrileTro
         {
             int i = 0;
             int dato = 0;
-            int comandoEsperado = 0x00;
+            int crcCalculado = 0x00;
             char[] temporal = new char[2];
             if (comando[0] == '[')
             {
@@ -630,7 +630,7 @@ namespace BrileTro
                     {
                         temporal[0] = comando[fin - 2];
                         temporal[1] = comando[fin - 1];
-                        string comandoRec = new string(temporal);
+                        string crcRecibido = new string(temporal);
                         // The checksum is the XOR of every hex byte from index 2 up to, but not
                         // including, the checksum pair and ']'. This covers the length, the
                         // command, the status and the data.
@@ -640,11 +640,11 @@ namespace BrileTro
                             temporal[0] = datos[i];
                             temporal[1] = datos[i + 1];
                             dato = System.Convert.ToInt32(new string(temporal), 16);
-                            comandoEsperado = comandoEsperado ^ dato;
+                            crcCalculado = crcCalculado ^ dato;
                         }
                         // The comparison is textual, so the reply must carry the checksum as two
                         // uppercase hex digits.
-                        if (comandoEsperado.ToString("X2") == comandoRec)
+                        if (crcCalculado.ToString("X2") == crcRecibido)
                             return true;
                         else
                             return false;
@@ -685,32 +685,32 @@ namespace BrileTro
             string description = "UNKNOWN";
             
             
-            if (Convert.ToUInt32(modelo[0], 16) == 0x22)
+            if (Convert.ToUInt32(modelo[0], 16) == Constantes.NORRIVAN_MICRO_KARD_PRODUCT_ID)
             {
                 switch (Convert.ToUInt32(modelo[1], 16))
                 {
-                    case 1:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_500:
                         description = "µKard 500";
                         break;
-                    case 2:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_1000:
                         description = "µKard 1000";
                         break;
-                    case 3:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_2000:
                         description = "µKard 2000";
                         break;
-                    case 4:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_4000:
                         description = "µKard 4000";
                         break;
-                    case 5:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_500_S:
                         description = "µKard 500 Secure";
                         break;
-                    case 6:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_1000_S:
                         description = "µKard 1000 Secure";
                         break;
-                    case 7:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_2000_S:
                         description = "µKard 2000 Secure";
                         break;
-                    case 8:
+                    case Constantes.NORRIVAN_MICRO_KARD_MODEL_4000_S:
                         description = "µKard 4000 Secure";
                         break;
                 }

@@ -61,7 +61,7 @@ namespace MIFARE1K
                 snInt &= 0x0000FFFF;
                 salida |= snInt;
                 byte[] userKey=stringToByteArray(salida.ToString("X12"));
-                if ((HIDdllinterface.HIDdll.API_USBMF_Read(handle, Mifare1K.POSICION_LECTOR, Mifare1K.MODO_RW_ALL_KEYA, 1, 1, userKey, bufferSalida) == 0))
+                if ((HIDdllinterface.HIDdll.API_USBMF_Read(handle, Mifare1K.POSICION_LECTOR, Mifare1K.MODO_RW_ALL_KEYA, Mifare1K.SECCION_NORRIVAN, 1, userKey, bufferSalida) == 0))
                 {
                     return TARJETA_NORRIVAN;
                 }
@@ -189,13 +189,13 @@ namespace MIFARE1K
                 return "No se reconoce";
             }
         }
-        internal static int borraPosicionTarjeta(IntPtr handle, int tag, string v)
+        internal static int borraPosicionTarjeta(IntPtr handle, int sector, string claveInstalacion)
         {
-            ushort bloque = (ushort)(PRIMER_BLOQUE + (tag * NUM_BLOQUES_SECTOR));
-            byte[] clave= Mifare1K.getClaveTarjetaNorrivan(handle);
-            byte[] claveInstalacion = Mifare1K.stringToByteArray(v);
+            ushort bloque = (ushort)(PRIMER_BLOQUE + (sector * NUM_BLOQUES_SECTOR));
+            byte[] claveNorrivan = Mifare1K.getClaveTarjetaNorrivan(handle);
+            byte[] claveActual = Mifare1K.stringToByteArray(claveInstalacion);
 
-            return Mifare1K.SetKey(handle, claveInstalacion,clave, 0, bloque);
+            return Mifare1K.SetKey(handle, claveActual, claveNorrivan, 0, bloque);
        
         }
         public static int SetSerial(IntPtr handler, string serial, int idInstalacion, byte[] key,ushort bloqueEscribir )
@@ -230,8 +230,8 @@ namespace MIFARE1K
 
             ulong clientKey = Convert.ToUInt64(userKey, 16);
             ulong cifradoKey = keeloq.keeloq.NormalKeyGen(Convert.ToUInt32(serial, 16), clientKey);
-            uint cifradodo = keeloq.keeloq.KeeLoq_Encrypt(clientSeed, cifradoKey);
-            newString = Mifare1K.reordenarDato(cifradodo.ToString("X8"));
+            uint cifrado = keeloq.keeloq.KeeLoq_Encrypt(clientSeed, cifradoKey);
+            newString = Mifare1K.reordenarDato(cifrado.ToString("X8"));
             newString = newString + "000000000000000000000000";
 
             byte[] value = Mifare1K.stringToByteArray(newString);
