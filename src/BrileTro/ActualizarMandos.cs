@@ -187,25 +187,25 @@ namespace BrileTro
                     switch (tipoMulti)
                     {
 
-                        case 1:
+                        case Mandos.MULTI433:
 
                             pictureBoxMando.Image = Properties.Resources.mandoMulti4botones;
                             labelModelo.Text = "MULTI 433 (model 4B)";
                             break;
 
-                        case 2:
+                        case Mandos.MULTI868:
 
                             pictureBoxMando.Image = Properties.Resources.mandoMulti4botones;
                             labelModelo.Text = "MULTI 868 (model 4B)";
                             break;
 
-                        case 3:
+                        case Mandos.MULTI2018_433:
 
                             pictureBoxMando.Image = Properties.Resources.mandoMulti3botonesVolteado;
                             labelModelo.Text = "MULTI II 433 (model 3B)";
                             break;
 
-                        case 4:
+                        case Mandos.MULTI2018_868:
 
                             pictureBoxMando.Image = Properties.Resources.mandoMulti3botonesVolteado;
                             labelModelo.Text = "MULTI II 868 (model 3B)";
@@ -222,7 +222,7 @@ namespace BrileTro
 
                     // Models 1-2 use the 4B folder and 3-4 the 3B folder. Only the first .hex file
                     // returned is used. An empty folder throws at rutas[0].
-                    if (tipoMulti == 1 || tipoMulti == 2)
+                    if (tipoMulti == Mandos.MULTI433 || tipoMulti == Mandos.MULTI868)
                     {
                         string[] rutas = Directory.GetFiles(Path.Combine(Application.StartupPath, @"FIRMWARES\MULTI\4B"), "*.hex", SearchOption.TopDirectoryOnly);
                         string[] separado = rutas[0].Split('\\');
@@ -233,7 +233,7 @@ namespace BrileTro
                         labelFirmwareDisponible.Text = separado[separado.Length - 1].Substring(6, separado[separado.Length - 1].Length - 10);
                         rutaArquivo = rutas[0];
                     }
-                    else if (tipoMulti == 3 || tipoMulti == 4)
+                    else if (tipoMulti == Mandos.MULTI2018_433 || tipoMulti == Mandos.MULTI2018_868)
                     {
                         string[] rutas = Directory.GetFiles(Path.Combine(Application.StartupPath, @"FIRMWARES\MULTI\3B"), "*.hex", SearchOption.TopDirectoryOnly);
                         string[] separado = rutas[0].Split('\\');
@@ -249,7 +249,7 @@ namespace BrileTro
                     string[] vectoConfiguracionSimply = ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
                     // Index 6 of the SIMPLY configuration must parse to 3 for the remote to be
                     // handled. Text that is not a number throws FormatException.
-                    if (int.Parse(vectoConfiguracionSimply[6]) == 3)
+                    if (int.Parse(vectoConfiguracionSimply[6]) == Mandos.SIMPLY2018_433)
                     {
                         // Parsed as decimal here but shown in hex below, e.g. 258 becomes
                         // "BOOT_V0102".
@@ -306,7 +306,7 @@ namespace BrileTro
             // The second argument is the ratio total / (done + 1), not a percentage. (ratio - 1) *
             // elapsed is the remaining time. For example, 400 commands with 99 done gives a ratio
             // of 400/100 = 4. After 30 s that is (4 - 1) * 30 = 90 s left.
-            return Convert.ToInt32((porcentajeProcesado - 1) * Convert.ToDouble(tempo.Elapsed.TotalSeconds));
+            return Convert.ToInt32((porcentajeProcesado - 1) * tempo.Elapsed.TotalSeconds);
         }
 
         /// <summary>
@@ -468,8 +468,8 @@ namespace BrileTro
             {
                 switch (tipoMulti)
                 {
-                    case 1:
-                    case 2:
+                    case Mandos.MULTI433:
+                    case Mandos.MULTI868:
                         comandosFirmware = MULTI.getFirmwareCommandsFromFile(rutaArquivo, bootMulti);
                         label1.Text = "";
                         // The maximum is set to the command count before the worker starts, so
@@ -479,8 +479,8 @@ namespace BrileTro
                         progressBar1.Visible = true;
                         backgroundWorker1.RunWorkerAsync();
                         break;
-                    case 3:
-                    case 4:
+                    case Mandos.MULTI2018_433:
+                    case Mandos.MULTI2018_868:
 
                         comandosFirmware = MULTI2018.getFirmwareCommandsFromFile(rutaArquivo, bootMulti);
                         label1.Text = "";

@@ -107,7 +107,7 @@ namespace BrileTro
 
 
                 // A Tipo of 0 is listed as a card. Any other value is listed as a remote.
-                if (llaves[i].Tipo == 0)
+                if (llaves[i].Tipo == TipoLlave.TARJETA)
                 {
                     tipoLlave = Language.rm.GetString("Tarjeta");
                 }
@@ -199,14 +199,14 @@ namespace BrileTro
                 sf.Alignment = StringAlignment.Center;
 
                 //Create a font for the text
-                using (Font fbold = new Font("Source Sans Pro", (float)12, FontStyle.Regular))
+                using (Font fuente = new Font("Source Sans Pro", 12, FontStyle.Regular))
                 {
-                    SolidBrush cyanBrush = new SolidBrush(Color.FromArgb(60,60,60));
-                    e.Graphics.FillRectangle(cyanBrush, e.Bounds);
+                    SolidBrush fondoBrush = new SolidBrush(Color.FromArgb(60,60,60));
+                    e.Graphics.FillRectangle(fondoBrush, e.Bounds);
 
                     e.Graphics.DrawRectangle(Pens.Black, e.Bounds);
 
-                    e.Graphics.DrawString(e.Header.Text, fbold, Brushes.White, e.Bounds, sf);
+                    e.Graphics.DrawString(e.Header.Text, fuente, Brushes.White, e.Bounds, sf);
                 }
             }
 
@@ -222,8 +222,8 @@ namespace BrileTro
                 
                 if (e.ItemIndex % 2 == 0)
                 {
-                    SolidBrush cyanBrush = new SolidBrush(Color.FromArgb(220,220,220));
-                    e.Graphics.FillRectangle(cyanBrush, e.Bounds);
+                    SolidBrush fondoBrush = new SolidBrush(Color.FromArgb(220,220,220));
+                    e.Graphics.FillRectangle(fondoBrush, e.Bounds);
                     e.Graphics.DrawRectangle(Pens.Black, e.Bounds);
 
                     e.DrawText();
@@ -242,8 +242,8 @@ namespace BrileTro
             }
             else
             {
-                SolidBrush cyanBrush = new SolidBrush(Color.FromArgb(163, 192, 41));
-                e.Graphics.FillRectangle(cyanBrush, e.Bounds);
+                SolidBrush fondoBrush = new SolidBrush(Color.FromArgb(163, 192, 41));
+                e.Graphics.FillRectangle(fondoBrush, e.Bounds);
                 e.Graphics.DrawRectangle(Pens.Black, e.Bounds);
 
                 e.DrawText();
@@ -274,7 +274,7 @@ namespace BrileTro
                             numeroSerieNorrivan = ManagerFunctions.GetNumeroSerieMULTI(SerialPort.serialPortManager);
 
                             //Comprobar en las bases de datos.
-                            llaves = SQLClass.getLlavesIdNorrivan(Convert.ToInt32(numeroSerieNorrivan, 16), 1);
+                            llaves = SQLClass.getLlavesIdNorrivan(Convert.ToInt32(numeroSerieNorrivan, 16), TipoLlave.MULTI);
                             break;
 
                         case "SIMPLY":
@@ -282,7 +282,7 @@ namespace BrileTro
                             string configurationSimply = ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager)[0];
 
                             //Comprobar en las bases de datos.
-                            llaves = SQLClass.getLlavesIdNorrivan(Convert.ToInt32(configurationSimply, 16), 2);
+                            llaves = SQLClass.getLlavesIdNorrivan(Convert.ToInt32(configurationSimply, 16), TipoLlave.SIMPLY);
                             break;
 
                         case "NO MANAGER":
@@ -405,7 +405,7 @@ namespace BrileTro
                         // rearranges before they are parsed as a hexadecimal Int32.
                         string norrivanId = ReceiverFunctions.reordenarDato(Mifare1K.GetInformacionNorrivan(handle, claveParaUsar).Substring(0, 8));
                         norrivanIntId = Convert.ToInt32(norrivanId, 16);
-                        llaves = SQLClass.getLlavesIdNorrivan(norrivanIntId, 0);
+                        llaves = SQLClass.getLlavesIdNorrivan(norrivanIntId, TipoLlave.TARJETA);
 
                         //Comprobamos si existe esa instalación para la tarjeta.
                         if (llaves.Count != 0)
@@ -502,7 +502,7 @@ namespace BrileTro
 
 
                 //Mostramos si es mando o no
-                if (llaves[itemListaSelected].Tipo == 0) //norriVan
+                if (llaves[itemListaSelected].Tipo == TipoLlave.TARJETA) //norriVan
                 {
                     pictureBoxLlave.Image = Resources.norrivanKardTag;
                 }

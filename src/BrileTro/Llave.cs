@@ -117,13 +117,13 @@ namespace BrileTro
             string resultado = "";
             switch (Tipo)
             {
-                case 1:
+                case TipoLlave.MULTI:
                     resultado = "MULTI";
                     break;
-                case 2:
+                case TipoLlave.SIMPLY:
                     resultado = "SIMPLY";
                     break;
-                case 0:
+                case TipoLlave.TARJETA:
                     resultado = "TARJETA";
                     break;
             }

@@ -72,7 +72,7 @@ namespace BrileTro
             usuarioElegido = idUsuario;
             textBoxUsuario.Text = usuarioActual.Nombre + " " + usuarioActual.Apellidos;
 
-            if (llave.Tipo == 0)
+            if (llave.Tipo == TipoLlave.TARJETA)
             {
                 listaAccesos = BaseDeDatos.SQLClass.getAccesosKard(idInstalacion);
             }
@@ -189,7 +189,7 @@ namespace BrileTro
                 BaseDeDatos.SQLClass.modificarLlave(llave.IdContenedor, llave.Nombre, usuarioElegido);
                 bool exito = true;
                 //PROGRAMAR TARJETA ESCRITORA KARD
-                if (llave.Tipo == 0)
+                if (llave.Tipo == TipoLlave.TARJETA)
                 {
                     //Comprobamos la tarjeta Kard escritora
                     if (HIDdllinterface.HIDdll.API_USBGetConnectedDeviceNum() > 0)
