@@ -224,9 +224,9 @@ namespace BrileTro
                     // negative, for example "FFFFFFFF" gives -1.
                     norrivanIntId = Convert.ToInt32(identificadorNorrivanChar, 16);
                     //Lo comprueba en la bd
-                    int comprobarTarjetaNorrivan = SQLClass.getIdLlaveIdNorrivan(norrivanIntId, idInstalacion);
+                    int idLlaveTarjeta = SQLClass.getIdLlaveIdNorrivan(norrivanIntId, idInstalacion);
                     //Si no existe en la instalacion
-                    if (comprobarTarjetaNorrivan == -1)
+                    if (idLlaveTarjeta == -1)
                     {
                         //Si la llave no ha sido programada pasa a programar
                         if (SQLClass.getidentificadorNorrivanTarjeta(llave.IdContenedor) == -1)
@@ -246,7 +246,7 @@ namespace BrileTro
                     else
                     {
                         //Si la tarjeta es la correcta hasta aqui
-                        if (comprobarTarjetaNorrivan == llave.IdContenedor)
+                        if (idLlaveTarjeta == llave.IdContenedor)
                         {
                             //Reprograma la tarjeta para la misma llave
                             pasoProgramacionTarjeta = REPOSICION_MISMA_TARJETA;

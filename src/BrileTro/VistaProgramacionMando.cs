@@ -124,7 +124,6 @@ namespace BrileTro
 
         private bool ComprobarManagerConectadoTimer()
         {
-            bool result;
             try
             {
                 // The port is reconfigured on every poll. Any exception, including a model reply
@@ -135,22 +134,18 @@ namespace BrileTro
                     global::JaltaRia.SerialPortComm.ConfigurePort(SerialPort.serialPortManager, comPortoManager);
                     if (global::JaltaRia.ManagerFunctions.LeerModelo(SerialPort.serialPortManager).Substring(8, 2) == MULTI)
                     {
-                        result = true;
-                        return result;
+                        return true;
                     }
-                    result = false;
-                    return result;
+                    return false;
                 }
                 else
                 {
-                    result = false;
-                    return result;
+                    return false;
                 }
             }
             catch
             {
-                result = false;
-                return result;
+                return false;
             }
         }
 
@@ -194,16 +189,13 @@ namespace BrileTro
         /// </summary>
         private bool ComprobarMandoConectadoTimer()
         {
-            bool result;
-            string receber = global::JaltaRia.ManagerFunctions.ComprobarMULTI(SerialPort.serialPortManager);
-            if (receber == "MULTI" || receber == "SIMPLY" || receber == "NO MANAGER")
+            string tipoMando = global::JaltaRia.ManagerFunctions.ComprobarMULTI(SerialPort.serialPortManager);
+            if (tipoMando == "MULTI" || tipoMando == "SIMPLY" || tipoMando == "NO MANAGER")
             {
-                mandoConectado = receber;
-                result = true;
-                return result;
+                mandoConectado = tipoMando;
+                return true;
             }
-            result = false;
-            return result;
+            return false;
         }
 
         private void MandoEncontrado(object sender,
@@ -256,7 +248,7 @@ namespace BrileTro
                         if (Convert.ToInt32(llave.IdentificadorNorrivan) == Convert.ToInt32(numeroSerieMando, 16))
                         {
                             bool[] estados;
-                            int posOcupadas;
+                            int posLibres;
                             // Erasing comes before the state read so that freed buttons count as
                             // available. A position is released in the database only when the
                             // remote confirms the erase.
@@ -272,12 +264,12 @@ namespace BrileTro
                             // count below is of buttons left selectable: only the 4 (MULTI433) or
                             // 3 buttons that have a combo box count.
                             estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
-                            posOcupadas = 0;
+                            posLibres = 0;
                             for (int i = 0; i < (tipoMando == MULTI433 ? 4 : 3); i++)
                             {
                                 if (!estados[i])
                                 {
-                                    posOcupadas++;
+                                    posLibres++;
                                 }
                             }
                             // With nothing to add, the erase alone completes the modification.
@@ -285,7 +277,7 @@ namespace BrileTro
                             {
                                 // As for SIMPLY, equal counts are enough: 3 free buttons take 3
                                 // accesses.
-                                if (posOcupadas >= programar.Count)
+                                if (posLibres >= programar.Count)
                                 {
                                     DeshabilitarComboboxMULTI(estados);
                                     // MULTI433 gets the 4-button panel and MULTI2018_433 the
@@ -337,13 +329,13 @@ namespace BrileTro
                     case "SIMPLY":
                         Thread.Sleep(30);
                         string[] data = global::JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
-                        if(int.Parse(data[6]) == 0x03) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
+                        if(int.Parse(data[6]) == SIMPLY2018_433) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
                         {
                             numeroSerieMando = data[0];
                             if (Convert.ToInt32(llave.IdentificadorNorrivan) == Convert.ToInt32(numeroSerieMando, 16))
                             {
                                 bool[] estados;
-                                int posOcupadas;
+                                int posLibres;
                                 foreach (Acceso acceso in borrar)
                                 {
                                     Posicion posicion = SQLClass.getPosicionLlaveAcceso(llave.IdContenedor, acceso.IdAcceso);
@@ -353,12 +345,12 @@ namespace BrileTro
                                     }
                                 }
                                 estados = global::JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
-                                posOcupadas = 0;
+                                posLibres = 0;
                                 for (int i = 0; i < estados.Length; i++)
                                 {
                                     if (!estados[i])
                                     {
-                                        posOcupadas++;
+                                        posLibres++;
                                     }
                                 }
                                 // For SIMPLY, equal counts are enough, so 2 free buttons take 2
@@ -370,7 +362,7 @@ namespace BrileTro
                                     dialogo.ShowDialog();
                                     this.Close();
                                 }
-                                else if (accesos.Count <= posOcupadas)
+                                else if (accesos.Count <= posLibres)
                                 {
                                     DeshabilitarComboboxSIMPLY(estados);
                                     labelTitulo.Text = Language.rm.GetString("ElegirAccesoBoton");
@@ -466,19 +458,19 @@ namespace BrileTro
                             // new ones.
                             programar = SQLClass.getAccesosLlaves(llave.IdContenedor);
                             bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
-                            int posOcupadas = 0;
+                            int posLibres = 0;
                             // Only the buttons that have a combo box count.
                             for (int i = 0; i < (tipoMando == MULTI433 ? 4 : 3); i++)
                             {
                                 if (!estados[i])
                                 {
-                                    posOcupadas++;
+                                    posLibres++;
                                 }
                             }
 
                             if (programar.Count != 0)
                             {
-                                if (posOcupadas >= programar.Count)
+                                if (posLibres >= programar.Count)
                                 {
                                     DeshabilitarComboboxMULTI(estados);
                                     // The counter is raised when the panel opens, before the
@@ -524,7 +516,7 @@ namespace BrileTro
                     case "SIMPLY":
                         Thread.Sleep(30);
                         string[] data = global::JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
-                        if (int.Parse(data[6]) == 0x03) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
+                        if (int.Parse(data[6]) == SIMPLY2018_433) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
                         {
                             numeroSerieMando = data[0];
                             /*MANEJO DEL RESET DETECTADO*/
@@ -555,12 +547,12 @@ namespace BrileTro
                             else
                             {
                                 bool resultFirmware = false;
-                                int firmwareY = Convert.ToInt32(data[3], 16);
-                                int firmwareX = Convert.ToInt32(data[4], 16);
+                                int tipoFirmware = Convert.ToInt32(data[3], 16);
+                                int versionFirmware = Convert.ToInt32(data[4], 16);
                                 // Firmware is accepted only when data[3] reads 0x55 and data[4] is
                                 // above 4. For example, 55 with 05 passes, but 55 with 04 does
                                 // not.
-                                if (firmwareY != 0x55 || firmwareX <= 0x04)
+                                if (tipoFirmware != 0x55 || versionFirmware <= 0x04)
                                 {
                                     DialogoPersonalizado2botonesConfirmacion dialogo = new DialogoPersonalizado2botonesConfirmacion(1, Language.rm.GetString("VersionFirmwareNoCompatible"));
                                     dialogo.ShowDialog();
@@ -590,15 +582,15 @@ namespace BrileTro
                                 if (resultFirmware)
                                 {
                                     bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
-                                    int posOcupadas = 0;
+                                    int posLibres = 0;
                                     for (int i = 0; i < estados.Length; i++)
                                     {
                                         if (!estados[i])
                                         {
-                                            posOcupadas++;
+                                            posLibres++;
                                         }
                                     }
-                                    if (accesos.Count <= posOcupadas)
+                                    if (accesos.Count <= posLibres)
                                     {
                                         DeshabilitarComboboxSIMPLY(estados);
                                         AumentarRepoLlave(llave);
@@ -683,17 +675,17 @@ namespace BrileTro
                         Thread.Sleep(50);
                         int tipoMando = global::JaltaRia.ManagerFunctions.GetTipoMULTI(SerialPort.serialPortManager);
                         bool[] estados = global::JaltaRia.ManagerFunctions.GetEstadoMulti(SerialPort.serialPortManager);
-                        int posOcupadas = 0;
+                        int posLibres = 0;
                         // Only the buttons that have a combo box count.
                         for (int i = 0; i < (tipoMando == MULTI433 ? 4 : 3); i++)
                         {
                             if (!estados[i])
                             {
-                                posOcupadas++;
+                                posLibres++;
                             }
                         }
                         // Capacity is checked before the serial number is read.
-                        if (posOcupadas >= accesos.Count)
+                        if (posLibres >= accesos.Count)
                         {
                             DeshabilitarComboboxMULTI(estados);
                             Thread.Sleep(50);
@@ -748,14 +740,14 @@ namespace BrileTro
                     case "SIMPLY":
                         Thread.Sleep(30);
                         string[] data = global::JaltaRia.ManagerFunctions.getConfiguracionSimply(SerialPort.serialPortManager);
-                        if (int.Parse(data[6]) == 0x03) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
+                        if (int.Parse(data[6]) == SIMPLY2018_433) //Comprobar que es un mando válido, puesto que el valor 3 se corresponde con 2018-433
                         {
                             bool resultFirmware = false;
-                            int firmwareY = Convert.ToInt32(data[3], 16);
-                            int firmwareX = Convert.ToInt32(data[4], 16);
+                            int tipoFirmware = Convert.ToInt32(data[3], 16);
+                            int versionFirmware = Convert.ToInt32(data[4], 16);
                             // Same firmware rule as in reposición: data[3] must read 0x55 and
                             // data[4] must be above 4.
-                            if (firmwareY != 0x55 || firmwareX <= 0x04)
+                            if (tipoFirmware != 0x55 || versionFirmware <= 0x04)
                             {
                                 DialogoPersonalizado2botonesConfirmacion dialogo = new DialogoPersonalizado2botonesConfirmacion(1, Language.rm.GetString("VersionFirmwareNoCompatible"));
                                 dialogo.ShowDialog();
@@ -790,16 +782,16 @@ namespace BrileTro
                                     {
                                         //MANEJO: KIT FIRMWARE CORRECTO
                                         bool[] estado = global::JaltaRia.ManagerFunctions.GetEstadoSimply(SerialPort.serialPortManager);
-                                        int posOcupadas1 = 0;
+                                        int posLibres1 = 0;
                                         for (int i = 0; i < estado.Length; i++)
                                         {
                                             if (!estado[i])
                                             {
-                                                posOcupadas1++;
+                                                posLibres1++;
                                             }
                                         }
                                         // As in the other SIMPLY paths, equal counts are enough.
-                                        if (accesos.Count <= posOcupadas1)
+                                        if (accesos.Count <= posLibres1)
                                         {
                                             DeshabilitarComboboxSIMPLY(estado);
                                             labelTitulo.Text = Language.rm.GetString("ElegirAccesoBoton");
@@ -1424,11 +1416,11 @@ namespace BrileTro
             // string throws in Substring.
             string IDClave = global::JaltaRia.ReceiverFunctions.reordenarDato(NormalKeyGen(numSerieEncriptado,b16Key));
 
-            string userKEY3 = "0000000000000000";
+            string claveCero = "0000000000000000";
             byte[] b16Key2 = new byte[8];
-            for (int i = 0; i < userKEY3.Length / 2; i++)
+            for (int i = 0; i < claveCero.Length / 2; i++)
             {
-                b16Key2[i] = Convert.ToByte(userKEY3.Substring((userKEY3.Length - 2) - (i * 2), 2), 16);
+                b16Key2[i] = Convert.ToByte(claveCero.Substring((claveCero.Length - 2) - (i * 2), 2), 16);
             }
 
             //ClaveFija
@@ -1473,8 +1465,7 @@ namespace BrileTro
             {
                 temp[0] = message[i];
                 temp[1] = message[i + 1];
-                string var = new string(temp);
-                checksum ^= Convert.ToInt32(var, 16);
+                checksum ^= Convert.ToInt32(new string(temp), 16);
             }
             return checksum.ToString("X2");
         }
