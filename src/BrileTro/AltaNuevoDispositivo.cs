@@ -722,7 +722,7 @@ namespace BrileTro
             //Genero clave de usuario 
             int hexa1 = siguienteAleatorio(random, 0xFFFFFF);
             int hexa2 = siguienteAleatorio(random, 0xFFFFFF);
-            Int64 clave = (Int64)hexa1;
+            Int64 clave = hexa1;
             clave = clave << 24;
             clave = clave + hexa2;
 
@@ -733,8 +733,8 @@ namespace BrileTro
             // The text is always 16 hex digits (5 + 5 + 6); values 0x1, 0x2 and 0x3 give
             // "0000100002000003". Convert.ToInt64 with base 16 reads a leading digit from 8 to F
             // as a negative number.
-            var claveLectorb = hexa3.ToString("X5") + hexa4.ToString("X5") + hexa5.ToString("X6");
-            Int64 claveLector = Convert.ToInt64(claveLectorb, 16);
+            var claveLectorHex = hexa3.ToString("X5") + hexa4.ToString("X5") + hexa5.ToString("X6");
+            Int64 claveLector = Convert.ToInt64(claveLectorHex, 16);
             //Genero serie de números de serie aleatoria
             numerosSerie = new List<string>();
             for (int i = 0; i < numeroUsuarios; i++)
@@ -760,8 +760,8 @@ namespace BrileTro
             int hexa3 = siguienteAleatorio(random, 0xFFFFF);
             int hexa4 = siguienteAleatorio(random, 0xFFFFF);
             int hexa5 = siguienteAleatorio(random, 0xFFFFFF);
-            var claveLectorb = hexa3.ToString("X5") + hexa4.ToString("X5") + hexa5.ToString("X6");
-            Int64 claveLector = Convert.ToInt64(claveLectorb, 16);
+            var claveLectorHex = hexa3.ToString("X5") + hexa4.ToString("X5") + hexa5.ToString("X6");
+            Int64 claveLector = Convert.ToInt64(claveLectorHex, 16);
             //Genero serie de números de serie aleatoria
             numerosSerie = new List<string>();
             for (int i = 0; i < numeroUsuarios; i++)
@@ -835,9 +835,9 @@ namespace BrileTro
                     // The card receiver and the reader are found through the same RFID port
                     // detection. They are told apart only by the model answer: 0x21/0x00 here,
                     // 0x20/0x00 for the reader.
-                    if (respuestaModeloReader[0] == ((byte)0x21).ToString("X2"))
+                    if (respuestaModeloReader[0] == Constantes.NORRIVAN_RX_RFID_PRODUCT_ID.ToString("X2"))
                     {
-                        if (respuestaModeloReader[1] == ((byte)0x00).ToString("X2"))
+                        if (respuestaModeloReader[1] == Constantes.NORRIVAN_RX_RFID_MODEL_1_RELE.ToString("X2"))
                         {
                             return true;
                         }
@@ -875,9 +875,9 @@ namespace BrileTro
                     var respuestaModeloReader = ReceiverFunctions.ReadModelReader(SerialPort.serialPortRFID);
                     SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
-                    if (respuestaModeloReader[0] == ((byte)0x20).ToString("X2"))
+                    if (respuestaModeloReader[0] == Constantes.NORRIVAN_RFID_READER_PRODUCT_ID.ToString("X2"))
                     {
-                        if (respuestaModeloReader[1] == ((byte)0x00).ToString("X2"))
+                        if (respuestaModeloReader[1] == Constantes.NORRIVAN_RFID_READER_MODEL_0.ToString("X2"))
                         {
                             return true;
                         }

@@ -394,16 +394,16 @@ namespace BrileTro
                     configurarEquiposManager();
                     break;
                 case CONFIGURACION_CON_EXITO_MANAGER:
-                    DialogoPersonalizado d4 = new DialogoPersonalizado(0, Language.rm.GetString("ReceptorConfiguradoCorrectamente"));
-                    d4.ShowDialog();
+                    DialogoPersonalizado dialogoExito = new DialogoPersonalizado(0, Language.rm.GetString("ReceptorConfiguradoCorrectamente"));
+                    dialogoExito.ShowDialog();
                     // Aceptar appears only on this step. It sets DialogResult OK and closes the
                     // dialog.
                     buttonConfiguracion.Visible = true;
 
                     break;
                 case CONFIGURACION_FALLIDA_MANAGER:
-                    DialogoPersonalizado d5 = new DialogoPersonalizado(1, Language.rm.GetString("ReceptorNoConfigurado"));
-                    d5.ShowDialog();
+                    DialogoPersonalizado dialogoFallo = new DialogoPersonalizado(1, Language.rm.GetString("ReceptorNoConfigurado"));
+                    dialogoFallo.ShowDialog();
                     break;
             }
 
@@ -791,15 +791,15 @@ namespace BrileTro
                     configurarEquiposKard();
                     break;
                 case CONFIGURACION_CON_EXITO:
-                    DialogoPersonalizado d4 = new DialogoPersonalizado(0, Language.rm.GetString("ReceptorConfiguradoCorrectamente"));
-                    d4.ShowDialog();
+                    DialogoPersonalizado dialogoExito = new DialogoPersonalizado(0, Language.rm.GetString("ReceptorConfiguradoCorrectamente"));
+                    dialogoExito.ShowDialog();
                     // Aceptar appears only after success and closes the dialog with OK.
                     buttonRectangle2.Visible = true;
 
                     break;
                 case CONFIGURACION_FALLIDA:
-                    DialogoPersonalizado d5 = new DialogoPersonalizado(1, Language.rm.GetString("ReceptorNoConfigurado"));
-                    d5.ShowDialog();
+                    DialogoPersonalizado dialogoFallo = new DialogoPersonalizado(1, Language.rm.GetString("ReceptorNoConfigurado"));
+                    dialogoFallo.ShowDialog();
                     break;
             }
         }
@@ -951,9 +951,9 @@ namespace BrileTro
 
                     // The receiver expects "21" then "00", while the reader check expects "20"
                     // then "00". Both devices share one port, so this is what tells them apart.
-                    if (resultado[0] == ((byte)0x21).ToString("X2"))
+                    if (resultado[0] == Constantes.NORRIVAN_RX_RFID_PRODUCT_ID.ToString("X2"))
                     {
-                        if (resultado[1] == ((byte)0x0).ToString("X2"))
+                        if (resultado[1] == Constantes.NORRIVAN_RX_RFID_MODEL_1_RELE.ToString("X2"))
                         {
 
                             return true;
@@ -987,9 +987,9 @@ namespace BrileTro
                     List<string> resultado = global::JaltaRia.ReceiverFunctions.ReadModelReader(global::JaltaRia.SerialPort.serialPortRFID);
                     global::JaltaRia.SerialPortComm.CloseSerialPort(global::JaltaRia.SerialPort.serialPortRFID);
 
-                    if (resultado[0] == ((byte)0x20).ToString("X2"))
+                    if (resultado[0] == Constantes.NORRIVAN_RFID_READER_PRODUCT_ID.ToString("X2"))
                     {
-                        if (resultado[1] == ((byte)0x0).ToString("X2"))
+                        if (resultado[1] == Constantes.NORRIVAN_RFID_READER_MODEL_0.ToString("X2"))
                         {
 
                             return true;

@@ -7,6 +7,7 @@ using BrileTro.FormAltaDispositivo;
 using static JaltaRia.ReceiverFunctions;
 using static JaltaRia.SerialPort;
 using static JaltaRia.SerialPortComm;
+using static JaltaRia.Constantes;
 
 namespace BrileTro.FormConfigurarDispositivo
 {
@@ -104,7 +105,7 @@ namespace BrileTro.FormConfigurarDispositivo
                     CloseSerialPort(serialPortRFID);
 
                     // Compared as two-digit uppercase hex strings, the form the reply list holds.
-                    if (result[0] == ((byte)0x21).ToString("X2") && result[1] == ((byte)0x00).ToString("X2"))
+                    if (result[0] == NORRIVAN_RX_RFID_PRODUCT_ID.ToString("X2") && result[1] == NORRIVAN_RX_RFID_MODEL_1_RELE.ToString("X2"))
                     {
                         return true;
                     }

@@ -254,7 +254,7 @@ namespace BrileTro.FormConfigurarDispositivo
             if (OnFinalizarConfiguracion != null) OnFinalizarConfiguracion();
         }
 
-        private void mostrarFormularioError(int dISPOSITIVO_DESCONOCIDO)
+        private void mostrarFormularioError(int error)
         {
             Form f = new Form();
             f.FormBorderStyle = FormBorderStyle.None;

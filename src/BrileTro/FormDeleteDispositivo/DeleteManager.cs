@@ -45,7 +45,7 @@ namespace BrileTro.FormDeleteDispositivo
             // The stored Modelo must be at least 6 characters long, because characters 0-1 and 4-5
             // select the image. A shorter value throws ArgumentOutOfRangeException before the
             // search starts.
-            var dv = SQLClass.getDispositivoManager(dispositivo.IdDispositivo);
+            var dispositivoManager = SQLClass.getDispositivoManager(dispositivo.IdDispositivo);
             bgwEsperaDispositivo = new BackgroundWorker();
             bgwEsperaDispositivo.DoWork += BuscarReceptorKode;
             bgwEsperaDispositivo.RunWorkerCompleted += ReceptorKodeEncontrado;
@@ -54,7 +54,7 @@ namespace BrileTro.FormDeleteDispositivo
             detectarDispositivo.BotonCancelar.Text = Language.rm.GetString("Cancelar");
             detectarDispositivo.TextoDescripcion.Text = Language.rm.GetString("DescripcionBuscarKode");
             detectarDispositivo.BotonCancelar.Click += cancelarDetectarReceptor;
-            detectarDispositivo.ImagenDispositivo.Image = Utiles.getImagenReceptor(dv.Modelo.Substring(0,2), dv.Modelo.Substring(4,2));
+            detectarDispositivo.ImagenDispositivo.Image = Utiles.getImagenReceptor(dispositivoManager.Modelo.Substring(0,2), dispositivoManager.Modelo.Substring(4,2));
             panelConfiguracion.Controls.Clear();
             panelConfiguracion.Controls.Add(detectarDispositivo);
             detectarDispositivo.Show();
