@@ -820,7 +820,7 @@ namespace BrileTro
             // is 16777218.
             int clave1 = siguienteAleatorioSeguro(16777215);
             int clave2 = siguienteAleatorioSeguro(16777215);
-            long claveInstalacion = (long)clave1;
+            long claveInstalacion = clave1;
             claveInstalacion <<= 24;
             claveInstalacion += clave2;
 
