@@ -269,9 +269,9 @@ namespace BrileTro.FormAltaDispositivo
             int part2 = siguienteAleatorio(random1, 16777215);
             // The key is part1 in the upper 24 bits and part2 in the lower 24 bits, so it always
             // fits in 48 bits; for example part1 0x000001 and part2 0x000002 give 0x000001000002.
-            long clave1 = (long)part1;
+            long clave1 = part1;
             clave1 <<= 24;
-            clave1 += (long)part2;
+            clave1 += part2;
 
             RandomNumberGenerator random2 = RandomNumberGenerator.Create();
             int lector1 = siguienteAleatorio(random2, 1048575);

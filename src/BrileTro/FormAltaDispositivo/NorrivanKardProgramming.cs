@@ -255,21 +255,19 @@ namespace BrileTro.FormAltaDispositivo
 
         private NorrivanKard crearInstalacionNorrivanKard(int numeroUsuarios, int numeroSerie, string modelo)
         {
-            RandomNumberGenerator rndArray = RandomNumberGenerator.Create();
+            RandomNumberGenerator generador = RandomNumberGenerator.Create();
             // Each half is below 2^24, so the shifted sum fits in 48 bits. Example: high 1 and low
             // 2 give 0x1000002, which ToString("X16") pads to "0000000001000002".
-            int high = siguienteAleatorio(rndArray, 0, 16777215);
-            int low = siguienteAleatorio(rndArray, 0, 16777215);
+            int high = siguienteAleatorio(generador, 0, 16777215);
+            int low = siguienteAleatorio(generador, 0, 16777215);
             long claveUsuario = high;
             claveUsuario = claveUsuario << 24;
             claveUsuario += low;
 
-            // This is the same generator instance, not a new one, so all keys and slot serials
-            // come from one stream.
-            RandomNumberGenerator rndArrayLector = rndArray;
-            int high1 = siguienteAleatorio(rndArrayLector, 0, 1048575);
-            int mid = siguienteAleatorio(rndArrayLector, 0, 1048575);
-            int low2 = siguienteAleatorio(rndArrayLector, 0, 16777215);
+            // The same generator serves all keys and slot serials, so they come from one stream.
+            int high1 = siguienteAleatorio(generador, 0, 1048575);
+            int mid = siguienteAleatorio(generador, 0, 1048575);
+            int low2 = siguienteAleatorio(generador, 0, 16777215);
 
             // Each part is zero-padded to a fixed width (5 + 5 + 6 hex digits) and then parsed as
             // one base-16 number. Example: 0x1, 0x2 and 0x3 give "00001" + "00002" + "000003" =
@@ -277,13 +275,12 @@ namespace BrileTro.FormAltaDispositivo
             long claveLector = Convert.ToInt64(high1.ToString("X5") + mid.ToString("X5") + low2.ToString("X6"), 16);
             List<string> Nseries = new List<string>();
 
-            RandomNumberGenerator next = rndArray;
             // One random 24-bit serial per user slot; the bound 0x1000000 allows the full 000000
             // to FFFFFF range. Duplicates are not excluded. A slot count of zero leaves the list
             // empty.
             for (int i = 0; i < numeroUsuarios; i++)
             {
-                string NserieUser = string.Format("{0:X6}", siguienteAleatorio(next, 0, 0x1000000));
+                string NserieUser = string.Format("{0:X6}", siguienteAleatorio(generador, 0, 0x1000000));
                 Nseries.Add(NserieUser);
             }
             // The strings all have the same width and use uppercase hex, so string order matches

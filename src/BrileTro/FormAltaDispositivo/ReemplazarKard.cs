@@ -108,9 +108,9 @@ namespace BrileTro.FormAltaDispositivo
 
                     // Fields are compared as two-digit uppercase hex strings. The receiver must
                     // answer 21 then 00, and the reader probe expects 20 then 00.
-                    if (resultadosModelo[0] == ((byte)0x21).ToString("X2"))
+                    if (resultadosModelo[0] == Constantes.NORRIVAN_RX_RFID_PRODUCT_ID.ToString("X2"))
                     {
-                        if (resultadosModelo[1] == ((byte)0x00).ToString("X2"))
+                        if (resultadosModelo[1] == Constantes.NORRIVAN_RX_RFID_MODEL_1_RELE.ToString("X2"))
                         {
                             return true;
                         }
@@ -223,16 +223,13 @@ namespace BrileTro.FormAltaDispositivo
             panelLayout.Padding = new Padding(10);
 
 
-            // This local is named like the norrivanKard field and hides it, so the field is not
-            // touched here.
-            ButtonTipoDispositivo norrivanKard = new ButtonTipoDispositivo(Language.rm.GetString("LectorKard"), Language.rm.GetString("DescripcionLectorKard"), Properties.Resources.norrivanKard);
-            norrivanKard.Click += new EventHandler(WaitingLectorKard);
-            panelLayout.Controls.Add(norrivanKard);
+            ButtonTipoDispositivo botonLector = new ButtonTipoDispositivo(Language.rm.GetString("LectorKard"), Language.rm.GetString("DescripcionLectorKard"), Properties.Resources.norrivanKard);
+            botonLector.Click += new EventHandler(WaitingLectorKard);
+            panelLayout.Controls.Add(botonLector);
 
-            // Despite its name, this button starts the receiver search.
-            ButtonTipoDispositivo keypad = new ButtonTipoDispositivo(Language.rm.GetString("ReceptorKard"), Language.rm.GetString("DescripcionLectorKard"), Properties.Resources.kardReceiver);
-            keypad.Click += new EventHandler(WaitingReceptorKard);
-            panelLayout.Controls.Add(keypad);
+            ButtonTipoDispositivo botonReceptor = new ButtonTipoDispositivo(Language.rm.GetString("ReceptorKard"), Language.rm.GetString("DescripcionLectorKard"), Properties.Resources.kardReceiver);
+            botonReceptor.Click += new EventHandler(WaitingReceptorKard);
+            panelLayout.Controls.Add(botonReceptor);
 
             panelContainer.Controls.Clear();
             panelContainer.Controls.Add(panelLayout);
@@ -290,9 +287,9 @@ namespace BrileTro.FormAltaDispositivo
                     List<String> resultadosModelo = ReceiverFunctions.ReadModelReader(SerialPort.serialPortRFID);
                     SerialPortComm.CloseSerialPort(SerialPort.serialPortRFID);
 
-                    if (resultadosModelo[0] == ((byte)0x20).ToString("X2"))
+                    if (resultadosModelo[0] == Constantes.NORRIVAN_RFID_READER_PRODUCT_ID.ToString("X2"))
                     {
-                        if (resultadosModelo[1] == ((byte)0x00).ToString("X2"))
+                        if (resultadosModelo[1] == Constantes.NORRIVAN_RFID_READER_MODEL_0.ToString("X2"))
                         {
                             return true;
                         }
