@@ -301,12 +301,12 @@ namespace BrileTro
             pictureBoxMando.Visible = true;
         }
 
-        private long remainingSeconds(Stopwatch tempo, double porcentajeProcesado)
+        private long remainingSeconds(Stopwatch tempo, double proporcion)
         {
-            // The second argument is the ratio total / (done + 1), not a percentage. (ratio - 1) *
-            // elapsed is the remaining time. For example, 400 commands with 99 done gives a ratio
-            // of 400/100 = 4. After 30 s that is (4 - 1) * 30 = 90 s left.
-            return Convert.ToInt32((porcentajeProcesado - 1) * tempo.Elapsed.TotalSeconds);
+            // proporcion is total / (done + 1), and (proporcion - 1) * elapsed is the remaining
+            // time. For example, 400 commands with 99 done gives 400/100 = 4. After 30 s that is
+            // (4 - 1) * 30 = 90 s left.
+            return Convert.ToInt32((proporcion - 1) * tempo.Elapsed.TotalSeconds);
         }
 
         /// <summary>
