@@ -333,7 +333,7 @@ namespace BrileTro
                 string tipo = "";
                 string programado = "";
                 // Tipo 0 is a card; every other value is shown as a remote.
-                if (u[i].Tipo == 0)
+                if (u[i].Tipo == TipoLlave.TARJETA)
                 {
                     tipo = Language.rm.GetString("Tarjeta");
                 }
@@ -602,11 +602,11 @@ namespace BrileTro
         }
         private void mostrarAcceso(ButtonMenuLateral pulsado)
         {
-            int label = (int)pulsado.Tag;
+            int indiceAcceso = (int)pulsado.Tag;
             // The index is kept so that dialogs which change devices or keys can redraw the same
             // access afterwards.
-            this.buttonPulsado = label;
-            this.accesoElegido = listaAccesos[label].IdAcceso;
+            this.buttonPulsado = indiceAcceso;
+            this.accesoElegido = listaAccesos[indiceAcceso].IdAcceso;
             //cambiar el boton seleccionado en el panel izquierdo a un color
             for (int i = 0; i < flowLayoutAccesos.Controls.Count; i++)
             {
@@ -617,14 +617,14 @@ namespace BrileTro
             labelPulsado.changeState(true);
             labelPulsado.BackColor = Colors.colorGrisMenuLateralSelected;
             //colocar los datos en el panel central
-            this.labelNombreAcceso.Text = listaAccesos[label].Nombre;
+            this.labelNombreAcceso.Text = listaAccesos[indiceAcceso].Nombre;
 
 
-            this.dispositivos = SQLClass.getDispositvosAcceso(listaAccesos[label].IdAcceso);
+            this.dispositivos = SQLClass.getDispositvosAcceso(listaAccesos[indiceAcceso].IdAcceso);
             // The delete and rename icons read the access id from Tag when clicked, so it must
             // follow the access on screen.
-            this.pictureBorrarAcceso.Tag = listaAccesos[label].IdAcceso;
-            this.pictureModificarAcceso.Tag = listaAccesos[label].IdAcceso;
+            this.pictureBorrarAcceso.Tag = listaAccesos[indiceAcceso].IdAcceso;
+            this.pictureModificarAcceso.Tag = listaAccesos[indiceAcceso].IdAcceso;
             if (dispositivos.Count != 0)
             {
                 //eliminar todos los objetos
@@ -632,7 +632,7 @@ namespace BrileTro
                 for (int i = 0; i < dispositivos.Count; i++)
                 {
                     int ocupados = SQLClass.getPosicionesOcupadasDispositivo(dispositivos[i].IdDispositivo);
-                    CuadroDispositivo c = new CuadroDispositivo(dispositivos[i].TipoDispositivo, dispositivos[i].Nombre, listaAccesos[label].Nombre, ocupados, dispositivos[i].NumeroUsuarios, dispositivos[i].IdDispositivo);
+                    CuadroDispositivo c = new CuadroDispositivo(dispositivos[i].TipoDispositivo, dispositivos[i].Nombre, listaAccesos[indiceAcceso].Nombre, ocupados, dispositivos[i].NumeroUsuarios, dispositivos[i].IdDispositivo);
                     flowLayoutPanel1.Controls.Add(c);
                     c.BotonConfigurar.Click += botonConfigurar_Click;
                     c.BotonConfigurar.Tag = dispositivos[i].IdDispositivo;
@@ -896,17 +896,17 @@ namespace BrileTro
 
                 // The row index is only valid while usuarios matches the rows; see
                 // refrescarListViewUsuarios.
-                int itemeleccionado = listViewUsuarios.SelectedItems[0].Index;
-                this.idUsuarioElegido = usuarios[itemeleccionado].IdUsuarios;
+                int itemSeleccionado = listViewUsuarios.SelectedItems[0].Index;
+                this.idUsuarioElegido = usuarios[itemSeleccionado].IdUsuarios;
 
                 List<Llave> l = SQLClass.getLlavesUsuario(this.idUsuarioElegido, instalacion.IdInstalacion);
 
-                labelNombreUsuario.Text = usuarios[itemeleccionado].Nombre + " " + usuarios[itemeleccionado].Apellidos;
+                labelNombreUsuario.Text = usuarios[itemSeleccionado].Nombre + " " + usuarios[itemSeleccionado].Apellidos;
 
-                labelDNI.Text = usuarios[itemeleccionado].Dni;
-                labelDireccion.Text = usuarios[itemeleccionado].Direccion;
-                labelEmail.Text = usuarios[itemeleccionado].Email;
-                labelTelefono.Text = Convert.ToString(usuarios[itemeleccionado].Telefono);
+                labelDNI.Text = usuarios[itemSeleccionado].Dni;
+                labelDireccion.Text = usuarios[itemSeleccionado].Direccion;
+                labelEmail.Text = usuarios[itemSeleccionado].Email;
+                labelTelefono.Text = Convert.ToString(usuarios[itemSeleccionado].Telefono);
                 labelLlaves.Text = Convert.ToString(l.Count);
                
                 
@@ -994,12 +994,12 @@ namespace BrileTro
                 
                 
 
-                int itemeleccionado = listViewLlaves.SelectedItems[0].Index;
-                this.idLlaveElegida = this.llaves[itemeleccionado].IdContenedor;
+                int itemSeleccionado = listViewLlaves.SelectedItems[0].Index;
+                this.idLlaveElegida = this.llaves[itemSeleccionado].IdContenedor;
 
 
                 //ponerImagen llave
-                mostrarLlaveElegida(itemeleccionado);
+                mostrarLlaveElegida(itemSeleccionado);
 
             }
             else
@@ -1026,7 +1026,7 @@ namespace BrileTro
 
         private void mostrarLlaveElegida(int llaveElegida)
         {
-            if (llaves[llaveElegida].Tipo == 0)
+            if (llaves[llaveElegida].Tipo == TipoLlave.TARJETA)
             {
                 this.pictureBoxLlave.Image = Properties.Resources.norrivanKardTag;
 
@@ -1190,7 +1190,7 @@ namespace BrileTro
 
             // Tipo 0 is a card and any other value a remote, matching the list labels. A remote
             // that already has an identifier opens through the overload with the extra true.
-            if (llave.Tipo == 0)
+            if (llave.Tipo == TipoLlave.TARJETA)
             {
                 VistaProgramacionKard f = new VistaProgramacionKard(instalacion.IdInstalacion, llave);
                 f.ShowDialog();
@@ -1316,8 +1316,8 @@ namespace BrileTro
         private void pictureBox1_Click(object sender, EventArgs e)
         {
             // Tag holds the id of the access on screen, set in mostrarAcceso.
-            int a = (int)((PictureBox)sender).Tag;
-            this.dispositivos = SQLClass.getDispositvosAcceso(a);
+            int idAcceso = (int)((PictureBox)sender).Tag;
+            this.dispositivos = SQLClass.getDispositvosAcceso(idAcceso);
             // An access that still has devices cannot be deleted; the user gets a message instead.
             if (dispositivos.Count == 0)
             {
@@ -1325,7 +1325,7 @@ namespace BrileTro
                 f.ShowDialog();
                 if (f.DialogResult == DialogResult.OK)
                 {
-                    if (SQLClass.borrarAcceso(a))
+                    if (SQLClass.borrarAcceso(idAcceso))
                     {
                         // The buttons are rebuilt after the deletion, so the first remaining
                         // access is shown rather than an old index.
@@ -1367,8 +1367,8 @@ namespace BrileTro
 
         private void pictureBox1_Click_2(object sender, EventArgs e)
         {
-            int a = (int)((PictureBox)sender).Tag;
-            ModificarNombreAcceso f = new ModificarNombreAcceso(a);
+            int idAcceso = (int)((PictureBox)sender).Tag;
+            ModificarNombreAcceso f = new ModificarNombreAcceso(idAcceso);
             
             f.ShowDialog();
             if (f.DialogResult == DialogResult.OK)

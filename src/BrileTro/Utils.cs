@@ -37,14 +37,13 @@ namespace BrileTro
         /// </summary>
         private static string RemoveDiacritics(string text)
         {
-            string@string=text.Normalize(NormalizationForm.FormD);
-            System.Text.StringBuilder sb=new System.Text.StringBuilder();
-            var original=@string;
-            foreach (var @char in original)
+            string descompuesto = text.Normalize(NormalizationForm.FormD);
+            StringBuilder sb = new StringBuilder();
+            foreach (char caracter in descompuesto)
             {
-                if (CharUnicodeInfo.GetUnicodeCategory(@char) != UnicodeCategory.NonSpacingMark)
+                if (CharUnicodeInfo.GetUnicodeCategory(caracter) != UnicodeCategory.NonSpacingMark)
                 {
-                    sb.Append(@char);
+                    sb.Append(caracter);
                 }
             }
             return sb.ToString().Normalize(NormalizationForm.FormC);
